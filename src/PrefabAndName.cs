@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PrefabAndName
+{
+    public string enabler;
+    public GameObject prefab;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour; it adds nothing beyond its base class.
+/// </summary>
+public class UpsightController : MonoBehaviour
+{}

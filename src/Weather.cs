@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class Weather : MonoBehaviour 
+{
+    public WeatherData[] possibleEffects;
+
+	// Use this for initialization
+	void Start () 
+    {
+        float chanceToEnable = Random.value;
+
+        if (possibleEffects != null && possibleEffects.Length > 0)
+        {
+            foreach (WeatherData data in possibleEffects)
+            {
+                if (data != null)
+                {
+                    if (data.chance <= chanceToEnable)
+                    {
+                        data.enableObjects.SetActive(true);
+                    }
+                    else
+                    {
+                        data.enableObjects.SetActive(false);
+                    }
+                }
+            }
+        }
+	}
+	
+}
+
+[System.Serializable]
+public class WeatherData
+{
+    public GameObject enableObjects;
+
+    public float chance;
+}
