@@ -679,16 +679,45 @@ public class Character
 
 	public EventResult EquipWeapon (string weaponName)
 	{
-		EventResult result = new EventResult (true);
-
-		return result;
+		return EquipWeapon (weaponName, -1);
 	}
 
 	public EventResult EquipWeapon (string weaponName, int slot)
 	{
-		EventResult result = new EventResult (true);
+		// Only the name is stored, and the equipped getters read the entry back from the unlocked
+		// list, so a weapon that is not unlocked is refused.
+		if (unlockedWeapons.GetValue<WeaponEntry> (weaponName) == null) {
+			return new EventResult (false, "You have not unlocked this weapon!");
+		}
 
-		return result;
+		// Slot -1 takes the first empty slot, checking 1, 2 and 3 in that order.
+		if (slot == -1) {
+			if (EquippedWeapon1 == null) {
+				slot = 1;
+			} else if (EquippedWeapon2 == null) {
+				slot = 2;
+			} else if (EquippedWeapon3 == null) {
+				slot = 3;
+			} else {
+				return new EventResult (false, "You cannot equip more than three weapons!");
+			}
+		}
+
+		switch (slot) {
+		case 1: {
+				equipment.SetValue (KEY_WEAPON_1, weaponName);
+				return new EventResult (true);
+			}
+		case 2: {
+				equipment.SetValue (KEY_WEAPON_2, weaponName);
+				return new EventResult (true);
+			}
+		case 3: {
+				equipment.SetValue (KEY_WEAPON_3, weaponName);
+				return new EventResult (true);
+			}
+		}
+		return new EventResult (false, "There is no weapon slot " + slot + "!");
 	}
 
 	/// <summary>

@@ -274,7 +274,7 @@ public class DatabaseAccess : MonoBehaviour
 		// The rank from the reply is used directly as the index into WeaponRanks; a missing
 		// weapon, a -1 rank, or an out-of-range rank skips the update.
 		if(WeaponDatabase.Asset.GetWeaponData(i_name) != null && 
-			HasIndex(WeaponDatabase.Asset.GetWeaponData(i_name).WeaponRanks, i_rank.rank) &&
+			WeaponDatabase.Asset.GetWeaponData(i_name).WeaponRanks.ContainsKey(i_rank.rank) &&
 			WeaponDatabase.Asset.GetWeaponData(i_name).WeaponRanks[i_rank.rank] != null)
 		{
 			WeaponDatabase.Asset.GetWeaponData(i_name).WeaponRanks[i_rank.rank].rank 	= i_rank.rank;
@@ -654,7 +654,7 @@ public class DatabaseAccess : MonoBehaviour
 		SkillType t_perk 	= FindPerkType(i_name);
 		// The rank must index both perkRanks and PerkRanks, otherwise the record is skipped.
 		if(!HasIndex(SkillDatabase.Asset.GetSkillData(t_perk).perkRanks, i_perk.rank) ||
-			!HasIndex(SkillDatabase.Asset.GetSkillData(t_perk).PerkRanks, i_perk.rank))
+			!SkillDatabase.Asset.GetSkillData(t_perk).PerkRanks.ContainsKey(i_perk.rank))
 			return;
 		// Stores this SkillRank object itself in the slot. The parser creates a new one after
 		// every "next", so later records never share it.

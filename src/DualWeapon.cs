@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using ASM;
+using static ASM;
 
 /// <summary>
 /// Two guns sharing one attack: the main gun uses Ammo, the second uses DualAmmo and fires

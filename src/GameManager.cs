@@ -538,7 +538,7 @@ public class GameManager : MonoBehaviour {
 
 	void OnDestroy(){
 		if(InputManager.SceneInstance != null){
-			InputManager.SceneInstance.pauseGame -= PauseGame;	
+			InputManager.SceneInstance.pauseGame -= PauseGameEvent;	
 		}
 		LoadingManager.onLevelWillLoad -= OnLevelWillLoad;
 		// The time scale is restored so a paused or ended game does not leave the next scene
@@ -1155,7 +1155,7 @@ public class GameManager : MonoBehaviour {
 							// on its second, and is immune after that. The count is stored on the
 							// zombie, so new spawns start fresh.
 							if (z.numShakeStun == 0){ // The first time player shakes device
-								z.ApplyStatusEffect("Shake_Stun_0", MovableActor.ActorStatusEffectType.STUN, shakeStunDuration);
+								z.ApplyStatusEffect("Shake_Stun_0", MovableActor.ActorStatusEffectType.STUN, shakeStunDuration, 1f);
 								z.numShakeStun = 1;
 								if (FloatingTextManager.SceneInstance != null)
 								{
@@ -1163,7 +1163,7 @@ public class GameManager : MonoBehaviour {
 								}
 							}
 							else if(z.numShakeStun == 1){ // The second time player shakes device
-								z.ApplyStatusEffect("Shake_Stun_1", MovableActor.ActorStatusEffectType.STUN, shakeStunDuration*0.5F);
+								z.ApplyStatusEffect("Shake_Stun_1", MovableActor.ActorStatusEffectType.STUN, shakeStunDuration*0.5F, 1f);
 								z.numShakeStun = 2;
 								if (FloatingTextManager.SceneInstance != null)
 								{

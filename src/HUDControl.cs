@@ -269,7 +269,7 @@ public class HUDControl : GenericMenuControl {
 			return;
 		}
 
-		if(GameManager.SceneInstance.gameType == GameManager.GameType.NORMAL)
+		if(GameManager.SceneInstance.gameType == GameManager.GameType.DAY_TIMED)
 		{
 			float time = GameManager.SceneInstance.LevelTime;
 			// The level time is split into whole and fractional parts: "F4" on the fraction gives

@@ -2,7 +2,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using Pririlix;
 
 public class HighScoreLeaderboardElement : UIElement
 {

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using DataCortex;
 
-using Pririlix;
 
 public class IAPStoreElement : UIElement
 {
@@ -19,17 +18,17 @@ public class IAPStoreElement : UIElement
 	{
 		base.Refresh();
 
-		List<Pririlix.SKUDatabase.StoreProduct> storeItems = new List<Pririlix.SKUDatabase.StoreProduct>(Pririlix.SKUDatabase.Asset.ActiveSKUList);
+		List<SKUDatabase.StoreProduct> storeItems = new List<SKUDatabase.StoreProduct>(SKUDatabase.Asset.ActiveSKUList);
 
 		// Create list for displaying items
-		List<Pririlix.SKUDatabase.StoreProduct> items = new List<Pririlix.SKUDatabase.StoreProduct>();
+		List<SKUDatabase.StoreProduct> items = new List<SKUDatabase.StoreProduct>();
 
 		for (int itemIndex = 0; itemIndex < storeItems.Count; ++itemIndex)
 		{
-			Pririlix.SKUDatabase.StoreProduct storeItem = storeItems[itemIndex];
+			SKUDatabase.StoreProduct storeItem = storeItems[itemIndex];
 			// Each listed product is looked up again by its local id; a failed lookup leaves null
 			// in the list.
-			items.Add(Pririlix.SKUDatabase.Asset.GetProductBySku(storeItem.localId));
+			items.Add(SKUDatabase.Asset.GetProductBySku(storeItem.localId));
 		}
 
 		items.Sort((a, b) =>

@@ -117,7 +117,7 @@ public class LevelSummaryLeaderboardElement : UIElement
             // CONSTRUCTION" filters clear it.
             bool queryComplete = true;
             //This can occur when the scene loads, but there's a wait before CoroutineManager is initialized.  So just wait a second.
-            if (scoreFramework.Running == ScoreFramework.RunningState.Running)
+            if (scoreFramework.Running == 1)
             {
                 if (m_DelayQuery)
                     CoroutineManager.Instance.StartCoroutine(QueryDelay());
@@ -174,7 +174,7 @@ public class LevelSummaryLeaderboardElement : UIElement
     IEnumerator _SubmitScore()
     {
         // Waits for any in-flight query so the submission does not overlap it.
-        while (scoreFramework.Running == ScoreFramework.RunningState.Running)
+        while (scoreFramework.Running == 1)
             yield return null;
 
         //player settings scores
@@ -229,7 +229,7 @@ public class LevelSummaryLeaderboardElement : UIElement
 
     IEnumerator QueryRefresh()
     {
-        while (scoreFramework.Running == ScoreFramework.RunningState.Running)
+        while (scoreFramework.Running == 1)
             yield return null;
 
         Refresh();
@@ -243,7 +243,7 @@ public class LevelSummaryLeaderboardElement : UIElement
 
     IEnumerator QueryComplete(ScoreFramework.UserFilter i_userFilter)
     {
-        while (scoreFramework.Running == ScoreFramework.RunningState.Running)
+        while (scoreFramework.Running == 1)
             yield return null;
 
         status.gameObject.SetActive(false);

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ASM;
+using static ASM;
 
 /// <summary>
 /// Projectile that damages every active zombie within a horizontal band around its position when it

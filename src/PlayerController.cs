@@ -764,7 +764,7 @@ public class PlayerController : MovableActor
             {
                 Handheld.Vibrate();
             }
-            CameraManager.SceneInstance.ShakeCamera(shakeiterations: 1, damper: 1f, shakeAmount: 0.25f);
+            CameraManager.SceneInstance.ShakeCamera(numShakes: 1, strength: 1f, duration: 0.25f);
         }
     }
 

@@ -88,6 +88,16 @@ public class ScoreFramework : MonoBehaviour
         TrackProgress,
     }
 
+    /// <summary>
+    /// Mode codes DatabaseTools sends to DatabaseTools.php
+    /// </summary>
+    public enum DatabaseCommandType
+    {
+        create,
+        deleteBelowScore,
+        deleteBelowDate,
+    }
+
     #region Vars
 
     public TrackingType trackingType;

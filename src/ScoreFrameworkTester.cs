@@ -202,7 +202,7 @@ public class ScoreFrameworkTester : ScoreFramework
 		}
 
 		// DISPLAY ADMIN TOOLS IN GAME VIEW!
-		if(developmentMode == DevelopmentMode.Developing)
+		if(developmentMode == DeveloperType.debug)
 		{
 			EditorTools();
 		}

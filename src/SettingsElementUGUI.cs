@@ -82,7 +82,7 @@ public class SettingsElementUGUI : TabMasterElement
         // another quit prompt.
         DisableExit();
 
-        HUDControl.SceneInstance.confirmationPrompt.SetPrompt("End the round and exit to Main Menu?", new StringMessage(HUDControl.SceneInstance.gameObject, "DoActionFromMessage", "method:HideGroup:method-name:Popup:name"), null);
+        HUDControl.SceneInstance.confirmationPrompt.SetPrompt("End the round and exit to Main Menu?", new StringMessage(UIController.SceneInstance.gameObject, "DoActionFromMessage", "method:HideGroup:method-name:Popup:name"), null);
         HUDControl.SceneInstance.confirmationPrompt.Show();
 
         while (HUDControl.SceneInstance.confirmationPrompt.Result == null)

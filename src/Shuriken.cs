@@ -2,7 +2,7 @@ using RAIN.Core;
 using RAIN.Action;
 using RAIN.Memory;
 using UnityEngine;
-using ASM;
+using static ASM;
 
 /// <summary>
 /// Spinning projectile that hits the first valid zombie it touches, knocks it back and removes

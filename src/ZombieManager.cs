@@ -483,7 +483,7 @@ public class ZombieManager : MonoBehaviour
 	/// </summary>
 	private void GenerateDepthBands()
 	{
-		if(GameManager.SceneInstance.gameType == GameManager.GameType.TIMED)
+		if(GameManager.SceneInstance.gameType == GameManager.GameType.DAY_TIMED)
 		{
 			for(int i = 0; i < _timedZombieSpawns.Count; i++)
 			{
@@ -1181,7 +1181,7 @@ public class ZombieManager : MonoBehaviour
             {
                 // Segment kills are counted only in timed mode, the only mode driving segment
                 // triggers.
-                if (GameManager.SceneInstance.gameType == GameManager.GameType.TIMED)
+                if (GameManager.SceneInstance.gameType == GameManager.GameType.DAY_TIMED)
                 {
                     _segmentKills++;
                     _segmentKilledZombies.Add(_activeZombies[azIndex].zombieObj.GetComponent<Zombie>().zombieName);

@@ -1,0 +1,35 @@
+// The host's scene loader: builds each scene the game loads with only the objects whose
+// components the game's code looks up (Unity's scene files are not rebuilt).
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes {
+	public const string Boot = "Boot";
+
+	/// Build order, as Application.LoadLevel(int) and OnLevelWasLoaded number the scenes.
+	public static readonly string[] Names = { Boot, "Menu_Main" };
+
+	static readonly Dictionary<string, System.Action> builders = new Dictionary<string, System.Action> {
+		{ Boot, BuildBoot },
+		{ "Menu_Main", BuildMenuMain },
+	};
+
+	public static void Register() {
+		Engine.Scenes.Clear();
+		Engine.Scenes.AddRange(Names);
+		Engine.SceneLoader = Build;
+	}
+
+	public static void Build(string name) {
+		if (builders.TryGetValue(name, out System.Action build)) build();
+		else Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+	}
+
+	/// The first scene: waits its delay, then loads the main menu.
+	static void BuildBoot() {
+		new GameObject("LoadFTUEScene").AddComponent<LoadFTUEScene>();
+	}
+
+	static void BuildMenuMain() {
+	}
+}

@@ -1,0 +1,112 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Modal yes/no (or single OK) prompt. Result stays null until the player answers; setting up a
+/// new prompt or clearing it resets it. Answering sends the StringMessage given for that answer.
+/// The prompt does not hide itself; callers or the sent messages hide it.
+/// </summary>
+public class ConfirmationPrompt : UIElement
+{
+	public Text promptLabel;
+	public Text yesLabel;
+	public Text noLabel;
+	public GameObject yesButton;
+	public GameObject noButton;
+
+	/// <summary>
+	/// Extra art per prompt kind (the last SetPrompt argument, e.g. "Boost", "Weapon"); only the
+	/// entry whose enabler matches is active.
+	/// </summary>
+	public ConditionalGameObject[] promptKinds = new ConditionalGameObject[0];
+
+	private StringMessage _yesMessage;
+	private StringMessage _noMessage;
+	private bool? _result;
+
+	public bool? Result
+	{
+		get { return _result; }
+	}
+
+	public void SetPrompt(string prompt, StringMessage yesMessage, StringMessage noMessage)
+	{
+		SetPrompt(prompt, yesMessage, noMessage, "YES", "NO");
+	}
+
+	public void SetPrompt(string prompt, StringMessage yesMessage, StringMessage noMessage, string yesText, string noText)
+	{
+		SetPrompt(prompt, yesMessage, noMessage, yesText, noText, string.Empty);
+	}
+
+	public void SetPrompt(string prompt, StringMessage yesMessage, StringMessage noMessage, string yesText, string noText, string promptKind)
+	{
+		promptLabel.text = prompt;
+		yesLabel.text = yesText;
+		noLabel.text = noText;
+		yesButton.SetActive(true);
+		noButton.SetActive(true);
+		SetPromptKind(promptKind);
+
+		_yesMessage = yesMessage;
+		_noMessage = noMessage;
+		_result = null;
+	}
+
+	public void SetPromptSimple(string prompt, StringMessage okMessage)
+	{
+		SetPromptSimple(prompt, okMessage, "OK");
+	}
+
+	/// <summary>
+	/// A prompt with one button; pressing it answers yes.
+	/// </summary>
+	public void SetPromptSimple(string prompt, StringMessage okMessage, string okText)
+	{
+		promptLabel.text = prompt;
+		yesLabel.text = okText;
+		yesButton.SetActive(true);
+		noButton.SetActive(false);
+		SetPromptKind(string.Empty);
+
+		_yesMessage = okMessage;
+		_noMessage = null;
+		_result = null;
+	}
+
+	public void ClearPrompt()
+	{
+		promptLabel.text = string.Empty;
+		_yesMessage = null;
+		_noMessage = null;
+		_result = null;
+	}
+
+	// The answer is stored before the message goes out, so a handler that sets up a new prompt
+	// keeps its fresh (null) Result.
+	public void ReplyYes()
+	{
+		_result = true;
+		if (_yesMessage != null)
+		{
+			_yesMessage.Call();
+		}
+	}
+
+	public void ReplyNo()
+	{
+		_result = false;
+		if (_noMessage != null)
+		{
+			_noMessage.Call();
+		}
+	}
+
+	private void SetPromptKind(string promptKind)
+	{
+		foreach (ConditionalGameObject kind in promptKinds)
+		{
+			kind.gameObject.SetActive(kind.enabler == promptKind);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Instance types CreateInstance.InstanceCreatation knows.
+/// </summary>
+public enum ObjectInstance {
+	DataCortex,
+}
