@@ -1,13 +1,14 @@
 // The host's scene loader: builds each scene the game loads with only the objects whose
-// components the game's code looks up (Unity's scene files are not rebuilt).
+// components the game's code looks up (Unity's scene files are not rebuilt). Each scene's builder
+// is in its own file (Scenes.<Area>.cs).
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class Scenes {
+public static partial class Scenes {
 	public const string Boot = "Boot";
 
 	/// Build order, as Application.LoadLevel(int) and OnLevelWasLoaded number the scenes.
-	public static readonly string[] Names = { Boot, "Menu_Main" };
+	public static readonly string[] Names = { Boot, "Menu_Main", "Menu_Loading", "Level_FTUE", "Level_Farm", "Level_Zoo", "Level_Prison", "Level_Hospital", "TropicoBoss" };
 
 	static readonly Dictionary<string, System.Action> builders = new Dictionary<string, System.Action> {
 		{ Boot, BuildBoot },

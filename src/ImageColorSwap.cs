@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// Like FontColorSwap, for Images: colours them for the selected or the deselected state.
+/// </summary>
 [System.Serializable]
 public class ImageColorSwap
 {

@@ -211,17 +211,17 @@ public class PlayerData {
 
 	[XmlIgnore]
 	public ItemData EquippedItem1 {
-		get { return null; }
+		get { return ItemDatabase.Asset.GetItemData(equipment.GetValue<string>(KEY_ITEM_1)); }
 	}
 
 	[XmlIgnore]
 	public ItemData EquippedItem2 {
-		get { return null; }
+		get { return ItemDatabase.Asset.GetItemData(equipment.GetValue<string>(KEY_ITEM_2)); }
 	}
 
 	[XmlIgnore]
 	public ItemData EquippedItem3 {
-		get { return null; }
+		get { return ItemDatabase.Asset.GetItemData(equipment.GetValue<string>(KEY_ITEM_3)); }
 	}
 
 	// All the types that each xml file may use.
@@ -229,6 +229,7 @@ public class PlayerData {
 	public static Type[] extraTypes = {
 		typeof(KillCombo),
 		typeof(MissileStrike),
+		typeof(AirStrike),
 		typeof(Barricade),
 		typeof(MeatDecoy),
 		typeof(BallisticVest),

@@ -41,9 +41,9 @@ namespace UnityEngine {
 		internal static void Register(GameObject go) { sceneObjects.Add(go); }
 
 		/// Starts over with an empty scene, time 0 and no pending work (for tests).
+		/// Every object gets OnDisable and OnDestroy, as when the player quits.
 		public static void Reset() {
-			foreach (GameObject go in sceneObjects.ToArray()) go.destroyed = true;
-			foreach (Component c in sceneObjects.SelectMany(go => go.components)) c.destroyed = true;
+			foreach (GameObject go in SceneObjects().Where(g => g.transform.parentRef == null).ToArray()) DestroyNow(go);
 			sceneObjects.Clear();
 			coroutines.Clear();
 			invokes.Clear();
