@@ -12,8 +12,18 @@ public static partial class Scenes {
 
 	static readonly Dictionary<string, System.Action> builders = new Dictionary<string, System.Action> {
 		{ Boot, BuildBoot },
-		{ "Menu_Main", BuildMenuMain },
 	};
+
+	// Each area's file adds the builders of its scenes.
+	static partial void AddMenuScenes(Dictionary<string, System.Action> scenes);
+	static partial void AddLoadingScenes(Dictionary<string, System.Action> scenes);
+	static partial void AddLevelScenes(Dictionary<string, System.Action> scenes);
+
+	static Scenes() {
+		AddMenuScenes(builders);
+		AddLoadingScenes(builders);
+		AddLevelScenes(builders);
+	}
 
 	public static void Register() {
 		Engine.Scenes.Clear();
@@ -29,8 +39,5 @@ public static partial class Scenes {
 	/// The first scene: waits its delay, then loads the main menu.
 	static void BuildBoot() {
 		new GameObject("LoadFTUEScene").AddComponent<LoadFTUEScene>();
-	}
-
-	static void BuildMenuMain() {
 	}
 }
