@@ -18,6 +18,8 @@ public static partial class Scenes {
 	static partial void AddMenuScenes(Dictionary<string, System.Action> scenes);
 	static partial void AddLoadingScenes(Dictionary<string, System.Action> scenes);
 	static partial void AddLevelScenes(Dictionary<string, System.Action> scenes);
+	// The audio objects every scene holds (music, sound), added after the scene's own objects.
+	static partial void AddSceneAudio(string sceneName);
 
 	static Scenes() {
 		AddMenuScenes(builders);
@@ -32,8 +34,10 @@ public static partial class Scenes {
 	}
 
 	public static void Build(string name) {
-		if (builders.TryGetValue(name, out System.Action build)) build();
-		else Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+		if (builders.TryGetValue(name, out System.Action build)) {
+			build();
+			AddSceneAudio(name);
+		} else Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 	}
 
 	/// The first scene: waits its delay, then loads the main menu.
