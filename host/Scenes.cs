@@ -20,6 +20,8 @@ public static partial class Scenes {
 	static partial void AddLevelScenes(Dictionary<string, System.Action> scenes);
 	// The audio objects every scene holds (music, sound), added after the scene's own objects.
 	static partial void AddSceneAudio(string sceneName);
+	// The web-service settings given to the online objects of the scene just built.
+	static partial void UseOnlineSettings();
 
 	static Scenes() {
 		AddMenuScenes(builders);
@@ -37,11 +39,16 @@ public static partial class Scenes {
 		if (builders.TryGetValue(name, out System.Action build)) {
 			build();
 			AddSceneAudio(name);
+			UseOnlineSettings();
 		} else Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 	}
 
-	/// The first scene: waits its delay, then loads the main menu.
+	/// The first scene: waits its delay, then loads the main menu. The services that live for the
+	/// whole session start here: the tuning download, analytics and sign-in.
 	static void BuildBoot() {
 		new GameObject("LoadFTUEScene").AddComponent<LoadFTUEScene>();
+		new GameObject("DatabaseAccessSwitch").AddComponent<DatabaseAccessSwitch>();
+		new GameObject("CustomUpsightManager").AddComponent<CustomUpsightManager>();
+		new GameObject("SuperSimpleSocialScript").AddComponent<SuperSimpleSocialScript>();
 	}
 }

@@ -918,6 +918,7 @@ public class AchievementManager : MonoBehaviour
         {
             LoadDailyQuests();
         }
+        SetObservers(Application.loadedLevelName);
 	}
 	
 	// Update is called once per frame

@@ -443,6 +443,7 @@ public class GameManager : MonoBehaviour {
 		}
 		etcActors = new List<GameObject>();
 		_achManager = AchievementManager.GetInstance();
+		_achManager.SetObservers(levelName);
 		
 		//Make the HUD prefab a child of our manager object.
 		GameObject hud_object = (GameObject)Instantiate(UI_Prefab);
@@ -1139,8 +1140,9 @@ public class GameManager : MonoBehaviour {
 	public void StunZombieShake(){
 		
 		// A shake is ignored until the cooldown timer reaches shakeStunCooldown. Awake starts the
-		// timer full so the first shake works.
+		// timer full so the first shake works; each shake that counts starts it again.
 		if (_shakeCooldownTimer >= shakeStunCooldown && SceneInstance != null){
+			_shakeCooldownTimer = 0f;
 			
 			Vector3 playerPos = SceneInstance.playerController.transform.position;
 			
@@ -1583,6 +1585,7 @@ public class GameManager : MonoBehaviour {
 				package.strings.Add("method:ShowGroup:method-name:LevelSummary:name");
 				PackageManager.Instance.SendPackage<StringsPackage>(package);
 				
+				LoadingManager.LoadLevel("Menu_Main", LoadingManager.LoadingDirection.FORWARD);
 			}
 		}
 	}

@@ -89,8 +89,8 @@ public class HighScoreLeaderboardElement : UIElement
 
     private void QueryGlobal()
     {
-        // Asks for page 1 with the given time filter and the player's name.
-        CoroutineManager.Instance.StartCoroutine(scoreFramework.GetHighScores(timeFilter.ToString(), 1, DataManager.PlayerData.Name));
+        // Asks for the top three with the given time filter and the player's name.
+        CoroutineManager.Instance.StartCoroutine(scoreFramework.GetHighScores(timeFilter.ToString(), 3, DataManager.PlayerData.Name));
     }
 
     private void SetData()

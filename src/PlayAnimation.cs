@@ -29,8 +29,17 @@ public class PlayAnimation : MonoBehaviour
 		_playing = false;
 	}
 	
+	// A play ends when the clip has run out.
 	void Update()
 	{
+		if (_playing && !GetComponent<Animation>().isPlaying)
+		{
+			_playing = false;
+			if (onAnimationComplete != null)
+			{
+				onAnimationComplete();
+			}
+		}
 	}
 	
 	// Resets the Animation as if it never got played.

@@ -1854,23 +1854,40 @@ public class PlayerController : MovableActor
             }
         }
 
-        // Any non-dual weapon always goes into slot 1, replacing the reference held there, and is
-        // then selected.
-        defaultWeapon = newWeapon;
-        defaultWeapon.transform.parent = actorObject.transform;
-        defaultWeapon.transform.localScale = Vector3.one;
-        defaultWeapon.transform.position = new Vector3(weaponAnchor.transform.position.x, weaponAnchor.transform.position.y, 0);
-        defaultWeapon.Equip(this);
-
-        defaultWeapon.Initialize();
-        defaultWeapon.gameObject.SetActive(false);
-        if (ammoOverride >= 0)
+        // A non-dual weapon takes the slot of the weapon of its name, else the first empty slot (slot
+        // 1 when none is empty), and is then selected. Only a positive ammo override replaces the
+        // weapon's ammo.
+        int slot = IsEquipped(newWeapon.name);
+        if (slot == -1)
         {
-            defaultWeapon.Ammo = ammoOverride;
+            slot = defaultWeapon == null ? 1 : secondaryWeapon == null ? 2 : tertiaryWeapon == null ? 3 : 1;
         }
-        EventManager.Instance.WeaponEquipped(defaultWeapon);
+        if (slot == 2)
+        {
+            secondaryWeapon = newWeapon;
+        }
+        else if (slot == 3)
+        {
+            tertiaryWeapon = newWeapon;
+        }
+        else
+        {
+            defaultWeapon = newWeapon;
+        }
+        newWeapon.transform.parent = actorObject.transform;
+        newWeapon.transform.localScale = Vector3.one;
+        newWeapon.transform.position = new Vector3(weaponAnchor.transform.position.x, weaponAnchor.transform.position.y, 0);
+        newWeapon.Equip(this);
 
-        SwapWeapon(1);
+        newWeapon.Initialize();
+        newWeapon.gameObject.SetActive(false);
+        if (ammoOverride > 0)
+        {
+            newWeapon.Ammo = ammoOverride;
+        }
+        EventManager.Instance.WeaponEquipped(newWeapon);
+
+        SwapWeapon(slot);
 
         return true;
     }

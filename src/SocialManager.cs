@@ -82,7 +82,7 @@ public class SocialManager : MonoBehaviour
             }
             else
             {
-                DataManager.PlayerData.Name = Social.localUser.userName;
+                ProcessAuthentication(true);
             }
         }
     }
@@ -192,6 +192,7 @@ public class SocialManager : MonoBehaviour
 
             Debug.Log(text);
             DataManager.PlayerData.Name = Social.localUser.userName;
+            UpdateAchievements();
         }
         else
         {

@@ -1166,7 +1166,7 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "&description=" + weapon.description
 						+ "&hiddendescription=" + weapon.hiddenDescription
 						+ "&killsneeded=" + weapon.progressionData.killsNeeded.ToString()
-						+ "&ranks=" + ConvertFormattableStringToUrlString2( ConvertArrayToFormattableList(weapon.weaponRanks).ToString(), urlKeys, weapon.weaponRanks.Length, urlKeys.Length, 6)
+						+ "&ranks=" + ConvertFormattableStringToUrlString2( string.Join("_", weapon.weaponRanks.Select(r => r.ToString()).ToArray()), urlKeys, weapon.weaponRanks.Length, urlKeys.Length, 6)
 						+ "&action=" + action;
 				
 				connectionString = FormatURL(connectionString);

@@ -65,19 +65,13 @@ namespace UnityEngine {
 			if (string.IsNullOrEmpty(name)) return null;
 			lock (typeCache) {
 				if (typeCache.TryGetValue(name, out Type cached)) return cached;
-				Type found = null;
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-					found = a.GetType(name, false);
-					if (found != null) break;
-				}
-				if (found == null) {
-					foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-						Type[] types;
-						try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-						found = types.FirstOrDefault(t => t.Name == name && !t.IsNested);
-						if (found != null) break;
-					}
-				}
+				// The game's and the stand-ins' own classes come before any other assembly's.
+				Assembly stubs = typeof(Engine).Assembly;
+				var own = AppDomain.CurrentDomain.GetAssemblies().Where(a => a == stubs || a.GetName().Name == "Game").ToList();
+				Type found = own.Select(a => a.GetType(name, false)).FirstOrDefault(t => t != null)
+					?? stubs.GetType("UnityEngine." + name, false)
+					?? own.SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name && !t.IsNested)
+					?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name, false)).FirstOrDefault(t => t != null);
 				typeCache[name] = found;
 				return found;
 			}

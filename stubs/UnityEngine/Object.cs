@@ -73,7 +73,10 @@ namespace UnityEngine {
 				foreach (Component c in go.components)
 					if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
 			}
-			return found.ToArray();
+			// An array of the asked type, as Unity's (so "as Weapon[]" works).
+			var result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 	}
 

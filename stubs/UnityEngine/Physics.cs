@@ -13,7 +13,7 @@ namespace UnityEngine {
 			"Player", "Zombies", "Loot", "HUD", "EtcActors", "LevelMiddleground", "NGUI"
 		};
 
-		int mask;
+		[SerializeField] int mask;
 
 		public int value { get { return mask; } set { mask = value; } }
 

@@ -44,7 +44,7 @@ namespace UnityEngine.SocialPlatforms {
 		class User : ILocalUser {
 			public string userName { get { return "LocalPlayer"; } }
 			public string id { get { return "local-0"; } }
-			public bool authenticated { get; private set; }
+			public bool authenticated { get; set; }
 			public bool underage { get { return false; } }
 
 			public void Authenticate(Action<bool> callback) {
@@ -71,6 +71,8 @@ namespace UnityEngine.SocialPlatforms {
 		readonly List<Score> scores = new List<Score>();
 
 		public ILocalUser localUser { get { return user; } }
+
+		internal void SignOutUser() { user.authenticated = false; }
 
 		bool SignedIn(Action<bool> callback) {
 			if (user.authenticated) return true;
