@@ -24,15 +24,15 @@ public static partial class Scenes {
 		public FloatingTextManager floatingText;
 	}
 
-	static GameObject Child(Transform parent, string name, float x = 0f, float y = 0f, float z = 0f) {
+	static GameObject LevelChild(Transform parent, string name, float x = 0f, float y = 0f, float z = 0f) {
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);
 		go.transform.localPosition = new Vector3(x, y, z);
 		return go;
 	}
 
-	static GameObject Tagged(string name, string tag, Transform parent = null, float x = 0f, float y = 0f, float z = 0f) {
-		GameObject go = parent == null ? new GameObject(name) : Child(parent, name, x, y, z);
+	static GameObject LevelTagged(string name, string tag, Transform parent = null, float x = 0f, float y = 0f, float z = 0f) {
+		GameObject go = parent == null ? new GameObject(name) : LevelChild(parent, name, x, y, z);
 		go.tag = tag;
 		return go;
 	}
@@ -40,22 +40,22 @@ public static partial class Scenes {
 	public static Level BuildLevel() {
 		var level = new Level();
 
-		GameObject rootObject = Tagged("UIRootMain", "UIRootMain");
+		GameObject rootObject = LevelTagged("UIRootMain", "UIRootMain");
 		UIRoot uiRoot = rootObject.AddComponent<UIRoot>();
 		uiRoot.scalingStyle = UIRoot.Scaling.FixedSize;
 		uiRoot.manualHeight = 480;
 		rootObject.transform.localScale = Vector3.one * (2f / 480f);
 		Transform root = level.root = rootObject.transform;
 
-		Transform leftBound = Child(root, "LevelLeftBound", -1200f).transform;
-		Transform rightBound = Child(root, "LevelRightBound", 1200f).transform;
+		Transform leftBound = LevelChild(root, "LevelLeftBound", -1200f).transform;
+		Transform rightBound = LevelChild(root, "LevelRightBound", 1200f).transform;
 
 		// The camera (follow, parallax, shake through the alternate camera) sees one unit above and
 		// below its centre: 480 of the game's pixels.
-		GameObject cameraObject = Tagged("Main Camera", "MainCamera", root, 0f, 0f, -200f);
+		GameObject cameraObject = LevelTagged("Main Camera", "MainCamera", root, 0f, 0f, -200f);
 		Camera mainCamera = cameraObject.AddComponent<Camera>();
 		mainCamera.orthographicSize = 1f;
-		Camera altCamera = Child(cameraObject.transform, "Alternate Camera").AddComponent<Camera>();
+		Camera altCamera = LevelChild(cameraObject.transform, "Alternate Camera").AddComponent<Camera>();
 		altCamera.orthographicSize = 1f;
 		altCamera.enabled = false;
 		CameraManager cameraManager = level.cameraManager = cameraObject.AddComponent<CameraManager>();
@@ -66,54 +66,55 @@ public static partial class Scenes {
 		cameraManager.levelLeftBound = leftBound;
 		cameraManager.levelRightBound = rightBound;
 		foreach (bool isLeft in new[] { true, false }) {
-			CameraLeftRightAnchors edge = Child(cameraObject.transform, isLeft ? "CameraLeftEdge" : "CameraRightEdge").AddComponent<CameraLeftRightAnchors>();
+			CameraLeftRightAnchors edge = LevelChild(cameraObject.transform, isLeft ? "CameraLeftEdge" : "CameraRightEdge").AddComponent<CameraLeftRightAnchors>();
 			edge.isLeft = isLeft;
 			edge.camera = mainCamera;
 			edge.scalingPos = new Vector3(240f, 0f, 0f);
 			if (isLeft) cameraManager.cameraLeftEdge = edge.transform;
 			else cameraManager.cameraRightEdge = edge.transform;
 		}
-		cameraManager.parallaxSets = new[] { new ParallaxSet { parallaxObject = Child(root, "Background", 0f, 0f, 2000f).transform, parallaxScale = 0.5f } };
+		cameraManager.parallaxSets = new[] { new ParallaxSet { parallaxObject = LevelChild(root, "Background", 0f, 0f, 2000f).transform, parallaxScale = 0.5f } };
 
-		GameObject players = Child(root, "Players", 0f, -120f);
-		GameObject mobs = Child(root, "Mobs", 0f, -120f);
-		GameObject effects = Child(root, "Effects");
-		GameObject effectsNGUI = Child(root, "EffectsNGUI");
+		GameObject players = LevelChild(root, "Players", 0f, -120f);
+		GameObject mobs = LevelChild(root, "Mobs", 0f, -120f);
+		GameObject etcActors = LevelChild(root, "EtcActors", 0f, -120f);
+		GameObject effects = LevelChild(root, "Effects");
+		GameObject effectsNGUI = LevelChild(root, "EffectsNGUI");
 
-		GameObject lootObject = Tagged("LootManager", "LootManager", root, 0f, -120f);
+		GameObject lootObject = LevelTagged("LootManager", "LootManager", root, 0f, -120f);
 		LootManager loot = level.loot = lootObject.AddComponent<LootManager>();
 		loot.lootPanel = lootObject;
 
-		GameObject textObject = Tagged("FloatingTextManager", "FloatingTextManager", root);
+		GameObject textObject = LevelTagged("FloatingTextManager", "FloatingTextManager", root);
 		FloatingTextManager floatingText = level.floatingText = textObject.AddComponent<FloatingTextManager>();
 		floatingText.floatingTextPrefab = (GameObject)Resources.Load("Prefabs/UI/FloatingText");
-		floatingText.mainMessageObj = Child(textObject.transform, "MainMessage", 0f, 160f).AddComponent<FloatingTextControl>();
-		floatingText.mainMessageObj.uGUIlabel = Child(floatingText.mainMessageObj.transform, "Label").AddComponent<Text>();
+		floatingText.mainMessageObj = LevelChild(textObject.transform, "MainMessage", 0f, 160f).AddComponent<FloatingTextControl>();
+		floatingText.mainMessageObj.uGUIlabel = LevelChild(floatingText.mainMessageObj.transform, "Label").AddComponent<Text>();
 
 		GameObject hudRoot = new GameObject("HUD Root");
 
-		GameObject managerObject = Tagged("GameManager", "GameManager");
+		GameObject managerObject = LevelTagged("GameManager", "GameManager");
 		GameManager gameManager = level.gameManager = managerObject.AddComponent<GameManager>();
 		gameManager.UI_Prefab = (GameObject)Resources.Load("Prefabs/UI/HUD");
 		gameManager.HUD_Parent = hudRoot.transform;
 		gameManager.playerContainer = players;
 		gameManager.effectContainer = effects;
 		gameManager.effectContainerNGUI = effectsNGUI;
-		gameManager.etcActorContainer = effects;
-		gameManager.missileLauncherPosition = Child(root, "MissileLauncher", 0f, 200f);
+		gameManager.etcActorContainer = etcActors;
+		gameManager.missileLauncherPosition = LevelChild(root, "MissileLauncher", 0f, 200f);
 		gameManager.levelLeftBounds = leftBound.gameObject;
 		gameManager.levelRightBounds = rightBound.gameObject;
 
-		level.input = Tagged("InputManager", "InputManager").AddComponent<InputManager>();
+		level.input = LevelTagged("InputManager", "InputManager").AddComponent<InputManager>();
 
-		GameObject zombieObject = Tagged("ZombieManager", "ZombieManager");
+		GameObject zombieObject = LevelTagged("ZombieManager", "ZombieManager");
 		zombieObject.AddComponent<ZombieSpawnMaster>();
 		ZombieManager zombies = level.zombies = zombieObject.AddComponent<ZombieManager>();
 		zombies.mobParent = mobs;
 		zombies.spawnPointParent = mobs;
 		var spawnPoints = new List<SpawnPoint>();
 		foreach (float x in new[] { -1000f, 1000f }) {
-			SpawnPoint point = Child(mobs.transform, x < 0 ? "SpawnLeft" : "SpawnRight", x).AddComponent<SpawnPoint>();
+			SpawnPoint point = LevelChild(mobs.transform, x < 0 ? "SpawnLeft" : "SpawnRight", x).AddComponent<SpawnPoint>();
 			point.spawnPointName = point.name;
 			spawnPoints.Add(point);
 		}

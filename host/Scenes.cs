@@ -18,6 +18,8 @@ public static partial class Scenes {
 	static partial void AddMenuScenes(Dictionary<string, System.Action> scenes);
 	static partial void AddLoadingScenes(Dictionary<string, System.Action> scenes);
 	static partial void AddLevelScenes(Dictionary<string, System.Action> scenes);
+	static partial void AddTutorialScenes(Dictionary<string, System.Action> scenes);
+	static partial void AddBossScenes(Dictionary<string, System.Action> scenes);
 	// The audio objects every scene holds (music, sound), added after the scene's own objects.
 	static partial void AddSceneAudio(string sceneName);
 	// The web-service settings given to the online objects of the scene just built.
@@ -27,6 +29,8 @@ public static partial class Scenes {
 		AddMenuScenes(builders);
 		AddLoadingScenes(builders);
 		AddLevelScenes(builders);
+		AddTutorialScenes(builders);
+		AddBossScenes(builders);
 	}
 
 	public static void Register() {

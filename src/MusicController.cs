@@ -144,6 +144,11 @@ public class MusicController : MonoBehaviour
         mainMixer.GetFloat(baseExposedVariableName, out baseLevel);
         mainMixer.GetFloat(midExposedVariableName, out midLevel);
         mainMixer.GetFloat(epicExposedVariableName, out epicLevel);
+        // The rate below covers the gap from unaudibleThreshold, so a muted layer starts there; a
+        // falling one is muted again on the first step.
+        baseLevel = Mathf.Max(baseLevel, unaudibleThreshold);
+        midLevel = Mathf.Max(midLevel, unaudibleThreshold);
+        epicLevel = Mathf.Max(epicLevel, unaudibleThreshold);
 
         //up to down to get total gap.
         float valumeIncrement = (fullVolumeValue - unaudibleThreshold) / fadeTime;

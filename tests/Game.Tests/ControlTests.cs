@@ -56,7 +56,6 @@ public class ControlTests : GameTest {
 
 		Run("swipe", "900", "500", "1100", "500");
 		Assert.Equal("Pistol", player.activeWeapon.name);
-		Engine.Step();
 		Run("swipe", "900", "500", "700", "500");
 		Assert.Equal("Machete", player.activeWeapon.name);
 

@@ -1,0 +1,131 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J25: daily quests: granted and refilled by date, followed through the level's stats, completed
+// with their notice and rewards, and saved at the level's end.
+public class AchievementTests : GameTest {
+	/// Spawns zombies of a type beside the camera and kills each, as a weapon's last hit does.
+	internal static void Kill(string zombie, int count) {
+		for (int i = 0; i < count; i++) {
+			ZombieManager.SceneInstance.SpawnZombieManual(zombie, Actor.FacingType.LEFT);
+			GameObject[] active = ZombieManager.SceneInstance.ActiveZombies;
+			active[active.Length - 1].GetComponent<Zombie>().Kill();
+			Engine.Step();
+		}
+	}
+
+	/// The notice panel, as the HUD and the menu hold it.
+	static GameObject Notice(string parentTag = null) {
+		GameObject notice = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/Achievement_InGame"));
+		if (parentTag != null) notice.transform.SetParent(GameObject.FindGameObjectWithTag(parentTag).transform, false);
+		return notice;
+	}
+
+	static string Text(GameObject notice, string child) { return notice.transform.Find(child).GetComponent<Text>().text; }
+
+	static PlayerData Returning(DateTime lastGiven) {
+		PlayerData profile = DataManager.PlayerData;
+		profile.SetFTUECompete();
+		profile.QuestInit = true;
+		profile.SetLastQuestGivenDay(lastGiven);
+		return profile;
+	}
+
+	[Fact]
+	public void QuestFollowsTheLevelKillsShowsItsNoticeAndPaysAtTheLevelEnd() {
+		PlayerData profile = Returning(DateTime.Now);
+		Achievement quest = new Achievement { name = "Zombie Challenge", info = "Kill 30 Zombie zombies", currentLoc = Achievement.e_location.Farm, goldReward = 150, xpReward = 200 };
+		quest.requirements.Add(new AchievementReq("Zombie_Generic", 30));
+		profile.savedQuest.Add(quest);
+		int gold = profile.Gold;
+		GameManager game = LevelTests.Play("DAY_TIMED");
+		GameObject notice = Notice("HUD");
+
+		Kill("Zombie_Generic", 29);
+		Assert.False(quest.completed);
+		Kill("Zombie_Generic", 1);
+		Assert.True(quest.completed);
+		Assert.Equal(30f, AchievementManager.GetInstance().GetValue("game_Zombie_Generic"));
+		Assert.Contains(quest, game.completedAchievements);
+		Assert.Equal(150, game.levelAchievementGold);
+		Engine.Run(0.7f);
+		Assert.Equal("Zombie Challenge", Text(notice, "Title"));
+		Assert.Equal("150", Text(notice, "Gold"));
+		Assert.True(notice.transform.Find("Icons/Icon_Zombie_Generic").gameObject.activeSelf);
+		Assert.Equal(new Vector3(0f, 300f, 0f), notice.transform.localPosition);
+		Engine.Run(4.5f);
+		Assert.Equal(new Vector3(0f, 400f, 0f), notice.transform.localPosition);
+
+		game.AddSessionTime(1f - game.LevelTimeSeconds);
+		LevelTests.RunUntil(() => Application.loadedLevelName == "Menu_Main", 12f);
+		Assert.Equal(150, DataManager.PlayerData.Gold - gold - game.levelGold);
+		Engine.Reset();
+		Assert.Empty(DataManager.PlayerData.savedQuest);
+		Assert.Equal(30f, DataManager.PlayerData.savedStats.Find(s => s.name == "global_Zombie_Generic").value);
+	}
+
+	[Fact]
+	public void EachLevelFollowsItsOwnAndAnywhereQuestsFromAFreshCount() {
+		PlayerData profile = Returning(DateTime.Now);
+		Achievement farm = new Achievement { name = "General Challenge", currentLoc = Achievement.e_location.Farm };
+		farm.requirements.Add(new AchievementReq("kills", 25));
+		Achievement anywhere = new Achievement { name = "General Challenge" };
+		anywhere.requirements.Add(new AchievementReq("kills", 20));
+		profile.savedQuest.AddRange(new[] { farm, anywhere });
+		LevelTests.Play("DAY_TIMED", "Level_Zoo");
+		Kill("Zombie_ZooGoer", 25);
+		Assert.False(farm.completed);
+		Assert.True(anywhere.completed);
+
+		Program.Run(new[] { "play", "Level_Farm" });
+		LevelTests.RunUntil(() => Application.loadedLevelName == "Level_Farm", 5f);
+		Engine.Step();
+		Assert.Equal(0f, AchievementManager.GetInstance().GetValue("game_kills"));
+		Kill("Zombie_Generic", 24);
+		Assert.False(farm.completed);
+		Kill("Zombie_Generic", 1);
+		Assert.True(farm.completed);
+	}
+
+	[Fact]
+	public void DailyQuestsAreGrantedOnTheFirstRunAndRefilledOncePerDay() {
+		DataManager.PlayerData.SetFTUECompete();
+		Engine.LoadScene("Menu_Main");
+		GameObject notice = Notice();
+		GameObject summary = new GameObject("UI - Summary");
+		AchievementManager quests = AchievementManager.GetInstance();
+		Engine.Run(0.2f);
+		Assert.Equal(3, quests.dailies.Count);
+		Assert.Same(quests.dailies, DataManager.PlayerData.savedQuest);
+		Assert.Equal("", Text(notice, "Title"));
+		UnityEngine.Object.Destroy(summary);
+		Engine.Run(1f);
+		Assert.Equal(quests.dailies[0].name, Text(notice, "Title"));
+		Engine.Run(5.5f);
+		Assert.Equal(quests.dailies[1].info, Text(notice, "Description"));
+		foreach (Achievement daily in quests.dailies) {
+			Assert.Single(daily.requirements);
+			Assert.InRange(daily.goldReward, 50, 190);
+			Assert.False(Achievement.CheckDuplicate(daily, quests.dailies.FindAll(d => d != daily)));
+		}
+
+		DataManager.PlayerData.savedQuest.RemoveRange(1, 2);
+		Returning(DateTime.Now.AddDays(-2)).SaveXML();
+		Engine.Reset();
+		Notice();
+		quests = AchievementManager.GetInstance();
+		Engine.Step();
+		Assert.Equal(3, quests.dailies.Count);
+		Assert.Equal(DateTime.Now.Date, DataManager.PlayerData.LastQuestGiven.Date);
+
+		quests.dailies.RemoveAt(0);
+		DataManager.PlayerData.SaveXML();
+		Engine.Reset();
+		Notice();
+		quests = AchievementManager.GetInstance();
+		Engine.Step();
+		Assert.Equal(2, quests.dailies.Count);
+	}
+}
