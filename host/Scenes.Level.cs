@@ -84,6 +84,7 @@ public static partial class Scenes {
 		GameObject lootObject = LevelTagged("LootManager", "LootManager", root, 0f, -120f);
 		LootManager loot = level.loot = lootObject.AddComponent<LootManager>();
 		loot.lootPanel = lootObject;
+		loot.goldDropPrefab = (GameObject)Resources.Load("Prefabs/Loot/GoldDrop");
 
 		GameObject textObject = LevelTagged("FloatingTextManager", "FloatingTextManager", root);
 		FloatingTextManager floatingText = level.floatingText = textObject.AddComponent<FloatingTextManager>();
@@ -106,6 +107,8 @@ public static partial class Scenes {
 		gameManager.levelRightBounds = rightBound.gameObject;
 
 		level.input = LevelTagged("InputManager", "InputManager").AddComponent<InputManager>();
+		// The COMBATFLIP skill's dodge leap, listening to the move actions of the input.
+		LevelChild(root, "CombatFlip").AddComponent<CombatFlip>();
 
 		GameObject zombieObject = LevelTagged("ZombieManager", "ZombieManager");
 		zombieObject.AddComponent<ZombieSpawnMaster>();

@@ -187,7 +187,6 @@ public class Cheats : MonoBehaviour {
     [ContextMenu("Add 1 minute")]
     private void AddBoost()
     {
-        // Adds ten minutes, not the one minute the menu label shows.
-        DataManager.PlayerData.AddStimBonusTimeMinutes(10);
+        DataManager.PlayerData.AddStimBonusTimeMinutes(1);
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Modal yes/no (or single OK) prompt. Result stays null until the player answers; setting up a
 /// new prompt or clearing it resets it. Answering sends the StringMessage given for that answer.
-/// The prompt does not hide itself; callers or the sent messages hide it.
+/// The sent messages or the callers hide the prompt; an answer that sends nothing hides it.
 /// </summary>
 public class ConfirmationPrompt : UIElement
 {
@@ -91,6 +91,10 @@ public class ConfirmationPrompt : UIElement
 		{
 			_yesMessage.Call();
 		}
+		else
+		{
+			Hide();
+		}
 	}
 
 	public void ReplyNo()
@@ -99,6 +103,10 @@ public class ConfirmationPrompt : UIElement
 		if (_noMessage != null)
 		{
 			_noMessage.Call();
+		}
+		else
+		{
+			Hide();
 		}
 	}
 

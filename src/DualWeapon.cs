@@ -158,6 +158,11 @@ public class DualWeapon : PlayerWeapon
 	{
         // The base sets Ammo first; the override then replaces it when ammoOverride is positive.
         base.SetData(wData, rankIndex, ammoOverride);
+        // A rank of -1 (a dual weapon the character does not own) reads rank 0, as in the base.
+        if (rankIndex == -1)
+        {
+            rankIndex = 0;
+        }
         if(ammoOverride > 0)
 		{
 			this.Ammo = ammoOverride;

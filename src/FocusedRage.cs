@@ -33,6 +33,7 @@ public class FocusedRage :  KillCombo {
         // the same factor.
         GameManager.SceneInstance.playerController.externalMoveSpeedModifier *= offensiveMultiplier;
         GameManager.SceneInstance.playerController.defaultWeapon.rateOfFire *= offensiveMultiplier;
+        GameManager.SceneInstance.playerController.defaultWeapon.RefreshCooldownDuration();
         // Damage is floored to int; with multiplier 2 an even value round-trips, e.g. 7 becomes 14
         // and then back to 7.
         GameManager.SceneInstance.playerController.defaultWeapon.minDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.defaultWeapon.minDamage * offensiveMultiplier);
@@ -41,12 +42,14 @@ public class FocusedRage :  KillCombo {
         if (GameManager.SceneInstance.playerController.secondaryWeapon != null)
         {
             GameManager.SceneInstance.playerController.secondaryWeapon.rateOfFire *= offensiveMultiplier;
+            GameManager.SceneInstance.playerController.secondaryWeapon.RefreshCooldownDuration();
             GameManager.SceneInstance.playerController.secondaryWeapon.minDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.secondaryWeapon.minDamage * offensiveMultiplier);
             GameManager.SceneInstance.playerController.secondaryWeapon.maxDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.secondaryWeapon.maxDamage * offensiveMultiplier);
         }
         if (GameManager.SceneInstance.playerController.tertiaryWeapon != null)
         {
             GameManager.SceneInstance.playerController.tertiaryWeapon.rateOfFire *= offensiveMultiplier;
+            GameManager.SceneInstance.playerController.tertiaryWeapon.RefreshCooldownDuration();
             GameManager.SceneInstance.playerController.tertiaryWeapon.minDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.tertiaryWeapon.minDamage * offensiveMultiplier);
             GameManager.SceneInstance.playerController.tertiaryWeapon.maxDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.tertiaryWeapon.maxDamage * offensiveMultiplier);
         }
@@ -64,6 +67,7 @@ public class FocusedRage :  KillCombo {
         yield return new WaitForSeconds(duration);
         GameManager.SceneInstance.playerController.externalMoveSpeedModifier /= offensiveMultiplier;
         GameManager.SceneInstance.playerController.defaultWeapon.rateOfFire /= offensiveMultiplier;
+        GameManager.SceneInstance.playerController.defaultWeapon.RefreshCooldownDuration();
         // With a non-integer multiplier flooring does not round-trip, e.g. 5 * 1.5 = 7, then 7 /
         // 1.5 = 4.
         GameManager.SceneInstance.playerController.defaultWeapon.minDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.defaultWeapon.minDamage / offensiveMultiplier);
@@ -71,12 +75,14 @@ public class FocusedRage :  KillCombo {
         if (GameManager.SceneInstance.playerController.secondaryWeapon != null)
         {
             GameManager.SceneInstance.playerController.secondaryWeapon.rateOfFire /= offensiveMultiplier;
+            GameManager.SceneInstance.playerController.secondaryWeapon.RefreshCooldownDuration();
             GameManager.SceneInstance.playerController.secondaryWeapon.minDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.secondaryWeapon.minDamage / offensiveMultiplier);
             GameManager.SceneInstance.playerController.secondaryWeapon.maxDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.secondaryWeapon.maxDamage / offensiveMultiplier);
         }
         if (GameManager.SceneInstance.playerController.tertiaryWeapon != null)
         {
             GameManager.SceneInstance.playerController.tertiaryWeapon.rateOfFire /= offensiveMultiplier;
+            GameManager.SceneInstance.playerController.tertiaryWeapon.RefreshCooldownDuration();
             GameManager.SceneInstance.playerController.tertiaryWeapon.minDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.tertiaryWeapon.minDamage / offensiveMultiplier);
             GameManager.SceneInstance.playerController.tertiaryWeapon.maxDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.tertiaryWeapon.maxDamage / offensiveMultiplier);
         }

@@ -1566,6 +1566,7 @@ public class GameManager : MonoBehaviour {
 			if(isBossLevel){
 				StringsPackage cutscenePackage = PackageManager.Instance.CreatePackage<StringsPackage>("Package_Cutscene_Info");
 				cutscenePackage.strings.Add ("BossDefeated");
+				cutscenePackage.strings.Add ("Menu_Main");
 				cutscenePackage.strings.Add ("false");
 				cutscenePackage.strings.Add ("true");
 				PackageManager.Instance.SendPackage<StringsPackage>(cutscenePackage);
@@ -1575,6 +1576,7 @@ public class GameManager : MonoBehaviour {
 				package.strings.Add("method:ShowGroup:method-name:LevelSummary:name");
 				PackageManager.Instance.SendPackage<StringsPackage>(package);
 				
+				LoadingManager.LoadLevel("Menu_Cutscene", LoadingManager.LoadingDirection.FORWARD);
 			} else if (Application.loadedLevelName == "Level_FTUE"){
 				
 				LoadingManager.LoadLevel("Menu_Main", LoadingManager.LoadingDirection.FORWARD);

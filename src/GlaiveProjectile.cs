@@ -79,8 +79,9 @@ public class GlaiveProjectile : MonoBehaviour
         if(this.returningToPlayer)
         {
             // Moves a share of the remaining gap each frame, so it slows as it nears and never
-            // overshoots.
-            transform.Translate((GameManager.SceneInstance.playerController.transform.position + this.returnOffset - transform.position) * Time.deltaTime * this.returnSpeed);
+            // overshoots. The gap is in world space, so it is applied in world space: a glaive thrown
+            // to the left is turned 180 degrees and would otherwise fly away.
+            transform.Translate((GameManager.SceneInstance.playerController.transform.position + this.returnOffset - transform.position) * Time.deltaTime * this.returnSpeed, Space.World);
             // Within 0.1 units the round is returned and the glaive destroyed; it is never
             // returned otherwise.
             if(Vector3.Distance(GameManager.SceneInstance.playerController.transform.position + this.returnOffset, transform.position) < 0.1f)

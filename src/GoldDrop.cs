@@ -45,6 +45,16 @@ public class GoldDrop : MonoBehaviour
 
 
 	}
+
+	// The player touching the coin picks it up once: its gold is credited and it rises and fades.
+	void OnTriggerEnter(Collider other)
+	{
+		if (!_started && other.gameObject == GameManager.SceneInstance.playerController.gameObject)
+		{
+			GameManager.SceneInstance.NotifyGoldLooted(_gold);
+			BeginTween();
+		}
+	}
 	#endregion
 	#region methods
 

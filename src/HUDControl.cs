@@ -680,7 +680,7 @@ public class HUDControl : GenericMenuControl {
 
 		if (GameManager.SceneInstance.consumableSlot2 != null && GameManager.SceneInstance.consumableSlot2.Name == consumableName)
 		{
-			if (consumableSmokeEffect != null)
+			if (consumableSmokeEffect.prefab != null)
 			{
 				consumableSmokeEffect.anchor = GameManager.SceneInstance.playerController.gameObject;
 				GameManager.SceneInstance.PlayEffect(ref consumableSmokeEffect, GameManager.SceneInstance.playerController);
@@ -700,7 +700,7 @@ public class HUDControl : GenericMenuControl {
 
 		if (GameManager.SceneInstance.consumableSlot3 != null && GameManager.SceneInstance.consumableSlot3.Name == consumableName)
 		{
-			if (consumableSmokeEffect != null)
+			if (consumableSmokeEffect.prefab != null)
 			{
 				consumableSmokeEffect.anchor = GameManager.SceneInstance.playerController.gameObject;
 				GameManager.SceneInstance.PlayEffect(ref consumableSmokeEffect, GameManager.SceneInstance.playerController);

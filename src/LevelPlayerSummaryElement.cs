@@ -78,10 +78,6 @@ public class LevelPlayerSummaryElement : UIElement
 			_lDataNext = LevelDatabase.Asset.GetLevelData(_lData.levelIndex+1);
 		}
 		
-		// The score is recorded while the element initialises, so this step runs once for each
-		// initialisation.
-		DataManager.PlayerData.RecordLevelScore(_levelReportPackage.levelReport);
-		
 		//Show unlocks right away
 		PlayProgressionUnlocks();
 		

@@ -2,9 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Drops loot pick-ups at the player's x on the ground line (this object's height and depth) under
-/// lootPanel, keeps the loot lying there for PlayerController to pick up, and hands out weapon
-/// instances by name. enableDrop switches the drops made by the loot tables on and off.
+/// Drops loot pick-ups on the ground line (this object's height and depth) under lootPanel, keeps
+/// the loot lying there for PlayerController to pick up, and hands out weapon instances by name.
+/// A kill drops the zombie's gold coin and maybe a pick-up where the zombie fell; the other drops
+/// land at the player. enableDrop switches the drops made by the loot tables on and off.
 /// </summary>
 public class LootManager : MonoBehaviour {
 	private static LootManager _sceneInstance;
@@ -22,6 +23,7 @@ public class LootManager : MonoBehaviour {
 	}
 
 	public GameObject lootPanel;
+	public GameObject goldDropPrefab;
 	public bool enableDrop = true;
 
 	private List<GameObject> _activeLoot = new List<GameObject>();
@@ -62,7 +64,7 @@ public class LootManager : MonoBehaviour {
 		for (int i = 0; i < count; i++) {
 			LootData lData = PickLoot();
 			if (lData != null) {
-				_activeLoot.Add(Drop(lData));
+				_activeLoot.Add(Drop(lData, PlayerX));
 			}
 		}
 	}
@@ -70,7 +72,31 @@ public class LootManager : MonoBehaviour {
 	public void DropCustomLoot(string lootName) {
 		LootData lData = LootDatabase.Asset.GetLootData(lootName);
 		if (lData != null) {
-			_customActiveLoot.Add(Drop(lData));
+			_customActiveLoot.Add(Drop(lData, PlayerX));
+		}
+	}
+
+	/// <summary>
+	/// What a kill drops where the zombie fell: a coin worth minGold to maxGold with the zombie's
+	/// goldDropChance (counted by GameManager as dropped, credited when the player touches it), and,
+	/// while enableDrop is on, one pick-up from the tables with the level's auto drop chance
+	/// (minReservedAutoDropChance).
+	/// </summary>
+	public void DropKillLoot(ZombieData zData, Vector3 position) {
+		if (Random.value < zData.goldDropChance) {
+			int gold = Random.Range(zData.minGold, zData.maxGold + 1);
+			GameObject coin = (GameObject)Instantiate(goldDropPrefab, new Vector3(position.x, transform.position.y, transform.position.z), goldDropPrefab.transform.rotation);
+			coin.transform.parent = lootPanel.transform;
+			coin.transform.localScale = Vector3.one;
+			coin.GetComponent<GoldDrop>().SetGold(gold);
+			GameManager.SceneInstance.coinDrop(gold);
+		}
+
+		if (enableDrop && Random.value < LevelDatabase.Asset.minReservedAutoDropChance) {
+			LootData lData = PickLoot();
+			if (lData != null) {
+				_activeLoot.Add(Drop(lData, position.x));
+			}
 		}
 	}
 
@@ -137,8 +163,12 @@ public class LootManager : MonoBehaviour {
 		return null;
 	}
 
-	private GameObject Drop(LootData lData) {
-		Vector3 dropPos = new Vector3(GameManager.SceneInstance.playerController.transform.position.x, transform.position.y, transform.position.z);
+	private float PlayerX {
+		get { return GameManager.SceneInstance.playerController.transform.position.x; }
+	}
+
+	private GameObject Drop(LootData lData, float x) {
+		Vector3 dropPos = new Vector3(x, transform.position.y, transform.position.z);
 		GameObject lootObj = (GameObject)Instantiate(lData.lootPrefab, dropPos, lData.lootPrefab.transform.rotation);
 		lootObj.transform.parent = lootPanel.transform;
 		lootObj.transform.localScale = Vector3.one;

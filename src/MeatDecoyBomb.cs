@@ -17,7 +17,7 @@ public class MeatDecoyBomb :  TargetedKillCombo {
     }
 
     public override void Activate() {
-        // Without a target only the base behaviour runs and nothing is spawned.
+        // Without a target the base aims one facing unit ahead of the player.
         base.Activate();
     }
 

@@ -294,6 +294,7 @@ public class SkillStoreElementUGUI : UIElement
 					{
 						// Affordable, do unlock
 						cost = _pData.PerkRanks[0].goldCost;
+						unlocking = true;
 						UIController.SceneInstance.ConfirmationPrompt.SetPrompt("PURCHASE " + _pData.displayName + " FOR " + _pData.PerkRanks[0].goldCost.ToString() + "?", null, null, "PURCHASE", "CANCEL", "Weapon");
 
 						showPrompt = true;

@@ -57,7 +57,7 @@ public class SkillUpgradeElementUGUI : UIElement
 			_rankNext = _rank + 1;
 
 			skillTitle.text = _data.displayName;
-			skillDescription.text = _data.GetFormattedDescription(_rank);
+			skillDescription.text = _data.GetFormattedDescription(_rank < 0 ? 0 : _rank);
 			
 			rankControl.SetRankMax(2);
 			rankControl.SetRank(_rank);

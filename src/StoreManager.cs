@@ -203,6 +203,7 @@ public class StoreManager : MonoBehaviour
 	private void PurchaseSucceededEvent(GooglePurchase product)
 	{
         Logger.Log("PurchaseSucceededEvent: " + product);
+		SKUDatabase.Asset.GetProductBySku(product.productId).productData = product;
 		GoogleIAB.consumeProduct(product.productId);
 	}
 

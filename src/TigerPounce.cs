@@ -127,9 +127,7 @@ public class TigerPounce : ZombieAbility
 		tween.Add("time", jumpTime);
 		tween.Add("orienttopath", false);
 		tween.Add("movetopath", false);
-		// The callback is sent to the parent object and not to this ability, so OnJumpComplete
-		// here runs only if the parent forwards it.
-		tween.Add("oncompletetarget", parent.gameObject);
+		tween.Add("oncompletetarget", this.gameObject);
 		tween.Add("oncomplete","OnJumpComplete");
 		tween.Add("easetype", iTween.EaseType.linear);
 		

@@ -112,11 +112,13 @@ public class Watch2EarnElementUGUI : UIElement
         {
             UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple ("YOU MUST COMPLETE THE AD TO RECIEVE YOUR REWARD", 
                                                                            new StringMessage(this.gameObject, "RewardAccepted", "true"), "OK");
+            UIController.SceneInstance.ConfirmationPrompt.Show ();
         }
         else
         {
             UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple ("AN UNKNOWN ERROR HAS OCCURRED", 
                                                                            new StringMessage(this.gameObject, "RewardAccepted", "true"), "OK");
+            UIController.SceneInstance.ConfirmationPrompt.Show ();
         }
     }
     public void OnSPBrandEngageResponseReceived(bool offersAvailable) {

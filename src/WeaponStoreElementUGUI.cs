@@ -221,7 +221,7 @@ public class WeaponStoreElementUGUI : UIElement
         EventResult result = DataManager.PlayerData.ActiveCharacter.EquipWeapon(_wData.weaponName, _activeSlot);
         if (!result.success)
         {
-            UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple(result.message, new StringMessage(UIController.SceneInstance.gameObject, "HideElement", "Element_ConfirmationPrompt"), "OK");
+            UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple(result.message, new StringMessage(UIController.SceneInstance.gameObject, "HideElement", "ConfirmationPrompt_UGUI"), "OK");
             UIController.SceneInstance.ConfirmationPrompt.Show();
         }
         UIController.SceneInstance.RefreshElement("Element_Armory");

@@ -5,7 +5,8 @@ using System.Collections;
 /// Base enemy. Takes its stats from ZombieData, faces and walks toward the player (or targetObject
 /// when one is set) and attacks through its weapon: a melee weapon fires itself on its range
 /// trigger (Weapon AutoFire), a ranged one passes the trigger on to WeaponRangeEnter/Stay/Exit.
-/// On death it reports to GameManager and ZombieManager and is released after a delay.
+/// On death it reports to GameManager and ZombieManager, drops its loot (LootManager) and is
+/// released after a delay.
 /// </summary>
 public class Zombie : MovableActor {
 	public string zombieName = string.Empty;
@@ -17,11 +18,15 @@ public class Zombie : MovableActor {
 	// Set while the player stands in the weapon's range; the zombie stops walking then.
 	protected bool _hittingPlayer = false;
 
+	// The sheet row SetData took (what the zombie drops on death); defaults until then.
+	private ZombieData _data = new ZombieData();
+
 	/// <summary>
 	/// The weapon is equipped first, so its own WeaponData (if any) is the base and the zombie
 	/// sheet's weapon attributes override only where their use flag is set.
 	/// </summary>
 	public void SetData(ZombieData zData) {
+		_data = zData;
 		zombieName = zData.zombieName;
 		score = zData.score;
 		// zombieDifficultyModifier is set by the spawner before this; 0.12 gives 12% more health.
@@ -133,21 +138,17 @@ public class Zombie : MovableActor {
 		}
 		GameManager.SceneInstance.NotifyDead(this);
 		ZombieManager.SceneInstance.NotifyDead(this);
+		LootManager.SceneInstance.DropKillLoot(_data, transform.position);
 		// The release runs on CoroutineManager so it is not tied to this object's state.
 		CoroutineManager.Instance.StartCoroutine(ReleaseAfterDeath(3f));
 	}
 
 	/// <summary>
-	/// The body stays as a corpse in the DEAD state, which only a revive or the release ends.
+	/// The body stays as a corpse in the DEAD state, which only a revive or the release ends. Its
+	/// collider stays on: a reviver (ShamanRevive) finds the dead by their colliders.
 	/// </summary>
 	protected override void DoDeactivate() {
-		GetComponent<Collider>().enabled = false;
 		asm.StartState(ASM.ASM_OverrideStateType.DEAD, 999f, new string[] { activeWeapon.name });
-	}
-
-	protected override void DoActivate() {
-		base.DoActivate();
-		GetComponent<Collider>().enabled = true;
 	}
 
 	protected override void DoRevive() {
@@ -157,10 +158,10 @@ public class Zombie : MovableActor {
 	}
 
 	/// <summary>
-	/// A zombie revived during the delay is not released.
+	/// A zombie revived during the delay (active again) is not released.
 	/// </summary>
 	protected override void DoReleaseAfterDeath() {
-		if (this && IsDead) {
+		if (this && !_isActive) {
 			ZombieManager.SceneInstance.NotifyReleased(this);
 			base.DoReleaseAfterDeath();
 		}

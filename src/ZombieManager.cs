@@ -1187,6 +1187,13 @@ public class ZombieManager : MonoBehaviour
                     _segmentKilledZombies.Add(_activeZombies[azIndex].zombieObj.GetComponent<Zombie>().zombieName);
                 }
 
+                // The dead zombie's depth goes back to its band for the next of its kind.
+                int zdIndex = _depthBands.FindIndex(x => x.zombieTypeName == zombie.zombieName);
+                if (zdIndex != -1 && _depthBands[zdIndex].zombieObjectIDs.Contains(zombie.gameObject.GetInstanceID()))
+                {
+                    RemoveZombieFromDepthBand(zombie, zdIndex);
+                }
+
                 // Dead zombies stay tracked until released or revived. Revival moves the same
                 // entry back to the active list.
                 _deadZombies.Add(_activeZombies[azIndex]);

@@ -1,6 +1,6 @@
 // Stand-in for Google Play Games' PlayGamesPlatform: the engine stand-in's local sign-in platform
 // (UnityEngine.SocialPlatforms.Local) under Play Games' name; Activate makes it Social.Active.
-// Its native UI calls only log; SignOut signs the user out.
+// Its native UI calls only log.
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -15,10 +15,6 @@ namespace GooglePlayGames {
 		public static PlayGamesPlatform Activate() {
 			Social.Active = Instance;
 			return Instance;
-		}
-
-		public void SignOut() {
-			SignOutUser();
 		}
 
 		public void ShowLeaderboardUI(string leaderboardId) {

@@ -51,7 +51,7 @@ namespace UnityEngine {
 			CopyFields(st, ct, map);
 			foreach (Component c in source.components) {
 				if (c is Transform || c.destroyed) continue;
-				var cc = (Component)Activator.CreateInstance(c.GetType(), true);
+				var cc = Component.Create(c.GetType());
 				clone.Attach(cc);
 				map[c] = cc;
 			}

@@ -2,6 +2,8 @@
 // GameObject, enabled state, coroutines and Invoke* run by the frame loop (Engine).
 using System;
 using System.Collections;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 	public class Component : Object {
@@ -9,6 +11,19 @@ namespace UnityEngine {
 		internal bool awoken;
 
 		public GameObject gameObject { get { return gameObjectRef; } }
+
+		/// A new component of the type. One with no parameterless constructor is made as Unity's
+		/// serializer makes it: its base's constructor runs and its fields come from the data.
+		internal static Component Create(Type type) {
+			const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			if (type.GetConstructor(any, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(type, true);
+			object c = RuntimeHelpers.GetUninitializedObject(type);
+			Type b = type.BaseType;
+			while (b.GetConstructor(any, null, Type.EmptyTypes, null) == null) b = b.BaseType;
+			b.GetConstructor(any, null, Type.EmptyTypes, null).Invoke(c, null);
+			return (Component)c;
+		}
+
 		public Transform transform { get { return gameObjectRef.transform; } }
 
 		public override string name {

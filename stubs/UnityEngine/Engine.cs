@@ -51,6 +51,8 @@ namespace UnityEngine {
 			pendingScene = null;
 			QuitRequested = false;
 			Time.Reset();
+			Random.Reset();
+			Social.Reset();
 			Input.Reset();
 			Physics.Reset();
 			Application.loadedLevelName = "";

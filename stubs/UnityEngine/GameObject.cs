@@ -75,7 +75,7 @@ namespace UnityEngine {
 				if (componentType != transformComponent.GetType()) ReplaceTransform((Transform)Activator.CreateInstance(componentType, true));
 				return transformComponent;
 			}
-			var c = (Component)Activator.CreateInstance(componentType, true);
+			var c = Component.Create(componentType);
 			Attach(c);
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })

@@ -57,7 +57,8 @@ namespace UnityEngine {
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (IsNull(go)) return;
-			go.transform.root.gameObject.dontDestroyOnLoad = true;
+			// Kept when it is a root at the load (a child goes with its root).
+			go.dontDestroyOnLoad = true;
 		}
 
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }

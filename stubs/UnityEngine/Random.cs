@@ -3,7 +3,10 @@ using System;
 
 namespace UnityEngine {
 	public static class Random {
-		static readonly System.Random rng = CreateRng();
+		static System.Random rng = CreateRng();
+
+		/// Starts the sequence again from GAME_SEED (Engine.Reset).
+		internal static void Reset() { rng = CreateRng(); }
 
 		static System.Random CreateRng() {
 			int seed;

@@ -117,6 +117,12 @@ namespace UnityEngine {
 
 		public static ILocalUser localUser { get { return Active.localUser; } }
 
+		/// Signs the user out and forgets the active platform (Engine.Reset).
+		internal static void Reset() {
+			(active as Local)?.SignOutUser();
+			active = null;
+		}
+
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
 		public static void LoadAchievements(Action<IAchievement[]> callback) { Active.LoadAchievements(callback); }
 		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }

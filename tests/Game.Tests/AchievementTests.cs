@@ -6,12 +6,12 @@ using Xunit;
 // J25: daily quests: granted and refilled by date, followed through the level's stats, completed
 // with their notice and rewards, and saved at the level's end.
 public class AchievementTests : GameTest {
-	/// Spawns zombies of a type beside the camera and kills each, as a weapon's last hit does.
+	/// Spawns zombies of a type beside the camera and kills each with a hit of the player's weapon.
 	internal static void Kill(string zombie, int count) {
 		for (int i = 0; i < count; i++) {
 			ZombieManager.SceneInstance.SpawnZombieManual(zombie, Actor.FacingType.LEFT);
 			GameObject[] active = ZombieManager.SceneInstance.ActiveZombies;
-			active[active.Length - 1].GetComponent<Zombie>().Kill();
+			active[active.Length - 1].GetComponent<Zombie>().DealDamage(10000, GameManager.SceneInstance.playerController.activeWeapon);
 			Engine.Step();
 		}
 	}
@@ -24,6 +24,22 @@ public class AchievementTests : GameTest {
 	}
 
 	static string Text(GameObject notice, string child) { return notice.transform.Find(child).GetComponent<Text>().text; }
+
+	/// The menu's UIController with its confirmation prompt, as Menu_Main holds them.
+	static ConfirmationPrompt MenuPrompt() {
+		GameObject prompt = new GameObject("ConfirmationPrompt_UGUI");
+		ConfirmationPrompt confirm = prompt.AddComponent<ConfirmationPrompt>();
+		foreach (string part in new[] { "Prompt", "Yes", "No" }) new GameObject(part).AddComponent<Text>().transform.SetParent(prompt.transform);
+		confirm.promptLabel = prompt.transform.Find("Prompt").GetComponent<Text>();
+		confirm.yesLabel = prompt.transform.Find("Yes").GetComponent<Text>();
+		confirm.noLabel = prompt.transform.Find("No").GetComponent<Text>();
+		confirm.yesButton = confirm.yesLabel.gameObject;
+		confirm.noButton = confirm.noLabel.gameObject;
+		new GameObject("UIController").AddComponent<UIController>();
+		return confirm;
+	}
+
+	static string Label(Component row, string child) { return row.transform.Find(child).GetComponent<UILabel>().text; }
 
 	static PlayerData Returning(DateTime lastGiven) {
 		PlayerData profile = DataManager.PlayerData;
@@ -71,8 +87,8 @@ public class AchievementTests : GameTest {
 		PlayerData profile = Returning(DateTime.Now);
 		Achievement farm = new Achievement { name = "General Challenge", currentLoc = Achievement.e_location.Farm };
 		farm.requirements.Add(new AchievementReq("kills", 25));
-		Achievement anywhere = new Achievement { name = "General Challenge" };
-		anywhere.requirements.Add(new AchievementReq("kills", 20));
+		Achievement anywhere = new Achievement { name = "Weapon Challenge" };
+		anywhere.requirements.Add(new AchievementReq("Machete", 20));
 		profile.savedQuest.AddRange(new[] { farm, anywhere });
 		LevelTests.Play("DAY_TIMED", "Level_Zoo");
 		Kill("Zombie_ZooGoer", 25);
@@ -127,5 +143,41 @@ public class AchievementTests : GameTest {
 		quests = AchievementManager.GetInstance();
 		Engine.Step();
 		Assert.Equal(2, quests.dailies.Count);
+	}
+
+	[Fact]
+	public void QuestRowShowsItsQuestAndItsSkipReplacesAQuestOncePerDay() {
+		Achievement quest = new Achievement { name = "General Challenge", info = "Get 200 kills", currentLoc = Achievement.e_location.Farm, goldReward = 100 };
+		quest.requirements.Add(new AchievementReq("kills", 200));
+		Returning(DateTime.Now).savedQuest.Add(quest);
+		ConfirmationPrompt prompt = MenuPrompt();
+		AchievementManager quests = AchievementManager.GetInstance();
+		Engine.Step();
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/UI/Element_LeaderboardQuest");
+		LeaderboardQuestElement row = (LeaderboardQuestElement)UIController.SceneInstance.CreateElement(prefab, null);
+		row.setData(quest);
+		Assert.Equal("Get 200 kills", Label(row, "Label_Description"));
+		Assert.Equal("100", Label(row, "Gold/Label"));
+		Assert.False(row.xpInfo.activeSelf);
+		Assert.Equal("Farm", Label(row, "Label_Map"));
+		Assert.Equal("achievement_farm", row.locationSprite.spriteName);
+		Assert.True(row.transform.Find("Icons/Icon_kills").gameObject.activeSelf);
+
+		UICamera.Click(row.skip.gameObject);
+		Engine.Step();
+		Assert.StartsWith("Are you sure you want to skip this quest?", prompt.promptLabel.text);
+		prompt.ReplyYes();
+		Engine.Step();
+		Assert.DoesNotContain(quest, quests.dailies);
+		Assert.Single(quests.dailies);
+		Assert.Equal(DateTime.Now.Date, DataManager.PlayerData.LastQuestReroll.Date);
+		row.setData(quests.dailies[0]);
+		Assert.False(row.skip.gameObject.activeSelf);
+
+		row.skipQuest();
+		Engine.Step();
+		prompt.ReplyYes();
+		Engine.Step();
+		Assert.Empty(quests.dailies);
 	}
 }

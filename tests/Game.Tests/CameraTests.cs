@@ -13,6 +13,9 @@ public class CameraTests : GameTest {
 	[Fact]
 	public void CameraLooksAheadOfThePlayerAndStopsAtTheLevelEdge() {
 		GameManager game = LevelTests.Play();
+		// No zombies in the way: they would stop the walk.
+		ZombieManager.SceneInstance.DisableSpawning();
+		ZombieManager.SceneInstance.DestroyAllZombies();
 		Transform camera = CameraManager.SceneInstance.transform;
 		Transform background = GameObject.Find("Background").transform;
 		Assert.InRange(camera.localPosition.x, -251f, -240f);

@@ -15,6 +15,7 @@ public class HudTests : GameTest {
 	[Fact]
 	public void HudFollowsKillsStreakGoldAmmoAndWeaponSlots() {
 		GameManager game = LevelTests.Play();
+		game.playerController.SetImmunityTimer(60f);  // no zombie hit stops the attack below
 		Assert.Equal("0", LevelTests.Label("Kills"));
 		Assert.Equal("0", LevelTests.Label("TotalGold"));
 		Assert.Equal("inf.", LevelTests.Label("Ammo"));

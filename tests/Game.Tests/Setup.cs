@@ -12,6 +12,7 @@ public abstract class GameTest : IDisposable {
 
 	protected GameTest() {
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+		Environment.SetEnvironmentVariable("GAME_SEED", "1");
 		Engine.Reset();
 		Scenes.Register();
 	}

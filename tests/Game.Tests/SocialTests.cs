@@ -8,7 +8,6 @@ using Xunit;
 // platform achievements PlayerData unlocks, LeaderboardManager the level's kills.
 public class SocialTests : LoggedTest {
 	public SocialTests() {
-		PlayGamesPlatform.Instance.SignOut();
 		SocialManager.failedAuthentication = false;
 	}
 

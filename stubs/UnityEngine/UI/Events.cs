@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events (UnityEvent, UnityEvent<T0>, UnityAction): Invoke calls the
-// listeners added in code and the persistent ones a prefab wires (a target object and a method
-// name, called as a Unity message is).
+// listeners added in code and the persistent ones a prefab wires (a target object, a method name
+// and, if set, the string argument the call passes instead of the event's own; called as a Unity
+// message is).
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +13,7 @@ namespace UnityEngine.Events {
 	public class PersistentCall {
 		public Object target;
 		public string methodName;
+		public string argument;
 	}
 
 	[Serializable]
@@ -20,7 +22,7 @@ namespace UnityEngine.Events {
 
 		internal void InvokePersistent(object arg) {
 			foreach (PersistentCall call in m_PersistentCalls.ToArray())
-				if (call.target != null && !string.IsNullOrEmpty(call.methodName)) Engine.Call(call.target, call.methodName, arg);
+				if (call.target != null && !string.IsNullOrEmpty(call.methodName)) Engine.Call(call.target, call.methodName, call.argument ?? arg);
 		}
 	}
 
