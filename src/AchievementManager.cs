@@ -77,7 +77,7 @@ public class AchievementManager : MonoBehaviour
 			ConstructNewDaily();
 			DataManager.PlayerData.SetLastRerollGivenDay(DateTime.Now);
 		}
-		UIController.SceneInstance.RefreshElement("Element_Leaderboards");
+		UIController.SceneInstance.RefreshElement("Element_Leaderboard");
 	}
 
     /// <summary>

@@ -94,10 +94,24 @@ public class PlayerReviveControl : MonoBehaviour
     }
 
     /// <summary>
+    /// The watch button: plays the loaded offer, whose result comes back to OnMBEResultReceived.
+    /// </summary>
+    public void WatchAd()
+    {
+        if (sponsorPayPlugin != null && offersAvailible)
+        {
+            sponsorPayPlugin.OnBrandEngageResultReceived -= OnMBEResultReceived;
+            sponsorPayPlugin.OnBrandEngageResultReceived += OnMBEResultReceived;
+            sponsorPayPlugin.StartBrandEngage();
+        }
+    }
+
+    /// <summary>
     /// Sent by the brandengage control when an offer is finished, or returns to the app by pressing X.
     /// </summary>
     public void OnMBEResultReceived(string message)
     {
+        sponsorPayPlugin.OnBrandEngageResultReceived -= OnMBEResultReceived;
         // A shown ad uses up its offer, so a fresh one is requested at once for the next revive.
         offersAvailible = false;
         if (!aquiringOffers)
@@ -108,11 +122,11 @@ public class PlayerReviveControl : MonoBehaviour
             sponsorPayPlugin.OnBrandEngageRequestErrorReceived += OnSPBrandEngageErrorReceived;
         }
 
-        // Only a fully watched ad revives; aborted or unknown results show a prompt instead.
+        // Only a fully watched ad revives (Defeat revives once the answer is in); aborted or
+        // unknown results show a prompt instead.
         if (message == "CLOSE_FINISHED")
         {
             GameManager.SceneInstance.Answer_WillReviveWithAd();
-            GameManager.SceneInstance.RevivePlayer();
         }
         else if (message == "CLOSE_ABORTED")
         {

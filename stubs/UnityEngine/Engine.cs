@@ -1,7 +1,7 @@
 // Stand-in for the Unity player's frame loop. Not a Unity type: the host and the tests drive it
 // with Engine.Step / Engine.Run. It calls the Unity messages by reflection (Awake, OnEnable,
 // Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, ...), runs coroutines and
-// Invoke*, destroys objects at the end of the frame and loads scenes through the SceneLoader
+// Invoke, destroys objects at the end of the frame and loads scenes through the SceneLoader
 // that the host registers.
 using System;
 using System.Collections;
@@ -31,7 +31,6 @@ namespace UnityEngine {
 			public MonoBehaviour owner;
 			public string methodName;
 			public float due;
-			public float repeat;
 		}
 
 		internal static IEnumerable<GameObject> SceneObjects() {
@@ -266,23 +265,14 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeat) {
-			invokes.Add(new InvokeEntry { owner = owner, methodName = methodName, due = Time.time + time, repeat = repeat });
-		}
-
-		internal static void CancelInvokes(MonoBehaviour owner, string methodName) {
-			invokes.RemoveAll(i => i.owner == owner && (methodName == null || i.methodName == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName) {
-			return invokes.Any(i => i.owner == owner && (methodName == null || i.methodName == methodName));
+		internal static void AddInvoke(MonoBehaviour owner, string methodName, float time) {
+			invokes.Add(new InvokeEntry { owner = owner, methodName = methodName, due = Time.time + time });
 		}
 
 		static void RunInvokes() {
 			foreach (InvokeEntry i in invokes.Where(e => e.due <= Time.time).ToArray()) {
 				if (!invokes.Contains(i)) continue;
-				if (i.repeat > 0) i.due += i.repeat;
-				else invokes.Remove(i);
+				invokes.Remove(i);
 				if (i.owner != null && i.owner.gameObject.activeInHierarchy) Call(i.owner, i.methodName, null);
 			}
 		}

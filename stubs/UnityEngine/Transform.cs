@@ -56,8 +56,6 @@ namespace UnityEngine {
 			return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
 		}
 
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) {
 			position += relativeTo == Space.World ? translation : rotation * translation;
@@ -128,30 +126,6 @@ namespace UnityEngine {
 		}
 
 		public Transform FindChild(string name) { return Find(name); }
-
-		public bool IsChildOf(Transform other) {
-			for (Transform t = this; t != null; t = t.parentRef)
-				if (t == other) return true;
-			return false;
-		}
-
-		public void DetachChildren() {
-			foreach (Transform c in children.ToArray()) c.SetParent(null, true);
-		}
-
-		public int GetSiblingIndex() { return parentRef == null ? 0 : parentRef.children.IndexOf(this); }
-
-		public void SetAsLastSibling() {
-			if (parentRef == null) return;
-			parentRef.children.Remove(this);
-			parentRef.children.Add(this);
-		}
-
-		public void SetAsFirstSibling() {
-			if (parentRef == null) return;
-			parentRef.children.Remove(this);
-			parentRef.children.Insert(0, this);
-		}
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}

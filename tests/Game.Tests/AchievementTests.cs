@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // J25: daily quests: granted and refilled by date, followed through the level's stats, completed
-// with their notice and rewards, and saved at the level's end.
+// with their notice and rewards, saved at the level's end and listed on the leaderboard's quest tab.
 public class AchievementTests : GameTest {
 	/// Spawns zombies of a type beside the camera and kills each with a hit of the player's weapon.
 	internal static void Kill(string zombie, int count) {
@@ -16,28 +16,10 @@ public class AchievementTests : GameTest {
 		}
 	}
 
-	/// The notice panel, as the HUD and the menu hold it.
-	static GameObject Notice(string parentTag = null) {
-		GameObject notice = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/UI/Achievement_InGame"));
-		if (parentTag != null) notice.transform.SetParent(GameObject.FindGameObjectWithTag(parentTag).transform, false);
-		return notice;
-	}
+	/// The notice panel the HUD or the menu holds.
+	static GameObject Notice() { return Achievement_InGame.GetInstance().gameObject; }
 
 	static string Text(GameObject notice, string child) { return notice.transform.Find(child).GetComponent<Text>().text; }
-
-	/// The menu's UIController with its confirmation prompt, as Menu_Main holds them.
-	static ConfirmationPrompt MenuPrompt() {
-		GameObject prompt = new GameObject("ConfirmationPrompt_UGUI");
-		ConfirmationPrompt confirm = prompt.AddComponent<ConfirmationPrompt>();
-		foreach (string part in new[] { "Prompt", "Yes", "No" }) new GameObject(part).AddComponent<Text>().transform.SetParent(prompt.transform);
-		confirm.promptLabel = prompt.transform.Find("Prompt").GetComponent<Text>();
-		confirm.yesLabel = prompt.transform.Find("Yes").GetComponent<Text>();
-		confirm.noLabel = prompt.transform.Find("No").GetComponent<Text>();
-		confirm.yesButton = confirm.yesLabel.gameObject;
-		confirm.noButton = confirm.noLabel.gameObject;
-		new GameObject("UIController").AddComponent<UIController>();
-		return confirm;
-	}
 
 	static string Label(Component row, string child) { return row.transform.Find(child).GetComponent<UILabel>().text; }
 
@@ -57,7 +39,7 @@ public class AchievementTests : GameTest {
 		profile.savedQuest.Add(quest);
 		int gold = profile.Gold;
 		GameManager game = LevelTests.Play("DAY_TIMED");
-		GameObject notice = Notice("HUD");
+		GameObject notice = Notice();
 
 		Kill("Zombie_Generic", 29);
 		Assert.False(quest.completed);
@@ -130,7 +112,7 @@ public class AchievementTests : GameTest {
 		DataManager.PlayerData.savedQuest.RemoveRange(1, 2);
 		Returning(DateTime.Now.AddDays(-2)).SaveXML();
 		Engine.Reset();
-		Notice();
+		Engine.LoadScene("Menu_Main");
 		quests = AchievementManager.GetInstance();
 		Engine.Step();
 		Assert.Equal(3, quests.dailies.Count);
@@ -139,23 +121,27 @@ public class AchievementTests : GameTest {
 		quests.dailies.RemoveAt(0);
 		DataManager.PlayerData.SaveXML();
 		Engine.Reset();
-		Notice();
+		Engine.LoadScene("Menu_Main");
 		quests = AchievementManager.GetInstance();
 		Engine.Step();
 		Assert.Equal(2, quests.dailies.Count);
 	}
 
 	[Fact]
-	public void QuestRowShowsItsQuestAndItsSkipReplacesAQuestOncePerDay() {
+	public void QuestTabShowsTheQuestsAndASkipReplacesAQuestOncePerDay() {
 		Achievement quest = new Achievement { name = "General Challenge", info = "Get 200 kills", currentLoc = Achievement.e_location.Farm, goldReward = 100 };
 		quest.requirements.Add(new AchievementReq("kills", 200));
 		Returning(DateTime.Now).savedQuest.Add(quest);
-		ConfirmationPrompt prompt = MenuPrompt();
+		Engine.LoadScene("Menu_Main");
 		AchievementManager quests = AchievementManager.GetInstance();
 		Engine.Step();
-		GameObject prefab = (GameObject)Resources.Load("Prefabs/UI/Element_LeaderboardQuest");
-		LeaderboardQuestElement row = (LeaderboardQuestElement)UIController.SceneInstance.CreateElement(prefab, null);
-		row.setData(quest);
+		UIController ui = UIController.SceneInstance;
+		LeaderboardElement board = (LeaderboardElement)ui.ShowElement("Element_Leaderboard", "quest");
+		board.SendMessage("SetUserFilterType", "Quests");
+		ui.RefreshElement("Element_Leaderboard");
+		Engine.Run(0.1f);
+		LeaderboardQuestElement row = board.questGrid.GetComponentInChildren<LeaderboardQuestElement>();
+		Assert.True(board.questTabElement.gameObject.activeSelf);
 		Assert.Equal("Get 200 kills", Label(row, "Label_Description"));
 		Assert.Equal("100", Label(row, "Gold/Label"));
 		Assert.False(row.xpInfo.activeSelf);
@@ -163,15 +149,16 @@ public class AchievementTests : GameTest {
 		Assert.Equal("achievement_farm", row.locationSprite.spriteName);
 		Assert.True(row.transform.Find("Icons/Icon_kills").gameObject.activeSelf);
 
+		ConfirmationPrompt prompt = ui.ConfirmationPrompt;
 		UICamera.Click(row.skip.gameObject);
 		Engine.Step();
 		Assert.StartsWith("Are you sure you want to skip this quest?", prompt.promptLabel.text);
 		prompt.ReplyYes();
-		Engine.Step();
+		Engine.Run(0.1f);
 		Assert.DoesNotContain(quest, quests.dailies);
 		Assert.Single(quests.dailies);
 		Assert.Equal(DateTime.Now.Date, DataManager.PlayerData.LastQuestReroll.Date);
-		row.setData(quests.dailies[0]);
+		Assert.Equal(quests.dailies[0].info, Label(row, "Label_Description"));
 		Assert.False(row.skip.gameObject.activeSelf);
 
 		row.skipQuest();

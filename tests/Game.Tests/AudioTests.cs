@@ -113,10 +113,6 @@ public class AudioTests : GameTest {
 		ZombieManager.SceneInstance.SpawnZombieManual("Zombie_Generic", Actor.FacingType.LEFT);
 		GameObject[] zombies = ZombieManager.SceneInstance.ActiveZombies;
 		Zombie zombie = zombies[zombies.Length - 1].GetComponent<Zombie>();
-		AudioActor voice = zombie.gameObject.AddComponent<AudioActor>();
-		voice.actor = AudioActor.GameActor.Zombie;
-		voice.isZombie = true;
-		voice.walkingStepsPerSecond = 2f;
 		Engine.Run(0.6f);
 		Assert.True(AudioController.IsPlaying("ZombieMovement"));
 		Assert.True(AudioController.IsPlaying("ZombieGrunts") || AudioController.IsPlaying("ZombieGrowls"));

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // J6: a level session from setup to its end: the timer, pause, victory, defeat with the revive
-// offer, the battle report and the way back to the main menu.
+// offer (J23: paid or by watching a video), the battle report and the way back to the main menu.
 public class LevelTests : GameTest {
 	/// Sends the game mode the way the menu does, loads the level and waits out the second before
 	/// the controls come on.
@@ -122,6 +122,26 @@ public class LevelTests : GameTest {
 		RunUntil(() => Application.loadedLevelName == "Menu_Main", 10f);
 		Assert.Empty(Report().Loot);
 		Assert.Equal(0, DataManager.PlayerData.inventory.GetItem("BonusCoinCrate")?.Quantity ?? 0);
+	}
+
+	[Fact]
+	public void TheVideoReviveWaitsForAnOfferAndWatchingItRevivesOnce() {
+		GameManager game = Play();
+		Die(game);
+		Engine.Run(2.5f);
+		Assert.Null(GameObject.Find("Button_WatchAd"));
+		Assert.Equal("LOADING VIDEO...", Label("Label_Buffering"));
+
+		SponsorPay.SponsorPayPlugin.TestProvideOffer("CLOSE_FINISHED");
+		Engine.Run(2.5f);
+		Assert.Null(GameObject.Find("Label_Buffering"));
+		Click("Button_WatchAd");
+		Assert.True(game.playerController.IsDead);
+		Engine.Run(1.1f);
+		Assert.False(game.playerController.IsDead || game.Paused);
+		Assert.Equal(1, game.numRevivesUsed);
+		Assert.Equal(5000, DataManager.PlayerData.Gold);
+		Assert.Null(GameObject.Find("RevivalPrompt"));
 	}
 
 	[Fact]
