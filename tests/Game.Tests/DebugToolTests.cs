@@ -14,7 +14,7 @@ public class DebugToolTests : GameTest {
 
 	[Fact]
 	public void CheatsKeepThePlayerAliveHoldTheClockAndGiveStreakGoldAndBoost() {
-		GameManager game = LevelTests.Play("DAY");
+		GameManager game = LevelTests.Play("DAY_TIMED");
 		Cheats cheats = new GameObject("Cheats").AddComponent<Cheats>();
 		cheats.pauseTimer = true;
 		cheats.killStreakOverride = 50;
@@ -147,13 +147,16 @@ public class DebugToolTests : GameTest {
 public class ScoreAdminTests : OnlineTest {
 	[Fact]
 	public void AdminButtonsFillAndEmptyATableAndClearTheRegistration() {
-		ScoreFrameworkTester tester = new GameObject("ScoreFrameworkTester").AddComponent<ScoreFrameworkTester>();
+		GameObject panel = new GameObject("ScoreFrameworkTester");
+		panel.SetActive(false);
+		ScoreFrameworkTester tester = panel.AddComponent<ScoreFrameworkTester>();
 		tester.rootURL = LocalServers.ScoreUrl;
 		tester.developmentMode = ScoreFramework.DeveloperType.debug;
 		tester.resetNames = 5;
 		tester.displayOptions = new ScoreFramework.Module();
 		tester.scoreScope = new ScoreFramework.ScoreScopeSettings();
 		PlayerPrefs.SetInt("nameRegistered", 1);
+		panel.SetActive(true);
 		Engine.Step();
 
 		Press(tester, "Create Tables");
