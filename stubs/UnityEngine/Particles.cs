@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.ParticleSystem: keeps its settings, whether it plays and how many
-// particles were emitted; nothing is simulated or drawn.
+// Stand-in for UnityEngine.ParticleSystem: keeps its settings and whether it plays; nothing is
+// emitted, simulated or drawn.
 namespace UnityEngine {
 	public class ParticleSystem : Component {
 		public float startSpeed = 5f;
@@ -8,10 +8,8 @@ namespace UnityEngine {
 		bool playing;
 
 		public bool isPlaying { get { return playing; } }
-		/// How many particles Emit was asked for (not a Unity member: what a test can look at).
-		public int emittedCount { get; private set; }
 
 		public void Play() { playing = true; }
-		public void Emit(int count) { emittedCount += count; }
+		public void Emit(int count) { }
 	}
 }
