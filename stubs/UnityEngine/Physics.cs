@@ -84,11 +84,6 @@ namespace UnityEngine {
 			return scene.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Collider>()).Where(c => c.enabled).ToArray();
 		}
 
-		static bool Overlap(Bounds a, Bounds b) {
-			Vector3 amin = a.min, amax = a.max, bmin = b.min, bmax = b.max;
-			return amin.x <= bmax.x && amax.x >= bmin.x && amin.y <= bmax.y && amax.y >= bmin.y && amin.z <= bmax.z && amax.z >= bmin.z;
-		}
-
 		static void Send(Collider to, string message, Collider other) {
 			if (!Live(to) || other == null) return;
 			var targets = new List<GameObject> { to.gameObject };
@@ -105,7 +100,7 @@ namespace UnityEngine {
 				for (int j = i + 1; j < all.Length; j++) {
 					Collider a = all[i], b = all[j];
 					if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject) continue;
-					if (Overlap(a.bounds, b.bounds)) now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
+					if (a.bounds.Intersects(b.bounds)) now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
 				}
 			foreach (var pair in touching.ToArray()) {
 				if (now.Contains(pair)) continue;
