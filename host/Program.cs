@@ -7,12 +7,23 @@
 //   swipe X1 Y1 X2 Y2      swipe across the screen
 //   down F X Y / move F X Y / up F X Y   finger F touches, moves, lifts
 //   shake S                shake the device for S seconds
-//   click NAME             click the active UI object of that name (uGUI button or NGUI widget)
+//   click NAME             click the active UI object of that name (uGUI button or NGUI widget),
+//                          else the OnGUI button showing that text
+//   slide NAME VALUE       move the named uGUI slider to VALUE
+//   type NAME TEXT         type TEXT into the named NGUI input and submit it
 //   play LEVEL             load a level, as the menu's level buttons do
-//   screen                 print the texts of the active UI widgets
+//   screen                 print the texts of the active UI widgets, the camera's x and each
+//                          player's, zombie's and boss's position and health
 //   quit                   quit the application
+// and the editor's inspector, for the developer tools (COMPONENT GameObject: the object itself):
+//   add COMPONENT [OBJECT]                    add a component to the object (new if none has the name)
+//   set OBJECT COMPONENT MEMBER VALUE         set a field or property (number, bool, string, enum name)
+//   call OBJECT COMPONENT METHOD [ARG...]     run a method or [ContextMenu] item
 using System;
+using System.Collections;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class Program {
@@ -81,6 +92,26 @@ public static class Program {
 				LoadingManager.LoadLevel(words[1]);
 				Engine.Step();
 				break;
+			case "slide":
+				Find(words[1])?.GetComponent<UnityEngine.UI.Slider>().value = Number(words[2]);
+				Engine.Step();
+				break;
+			case "type":
+				Find(words[1])?.GetComponent<UIInput>().Type(string.Join(" ", words, 2, words.Length - 2));
+				Engine.Step();
+				break;
+			case "add":
+				Add(words[1], words.Length > 2 ? words[2] : words[1]);
+				Engine.Step();
+				break;
+			case "set":
+				Set(Target(words[1], words[2]), words[3], string.Join(" ", words, 4, words.Length - 4));
+				Engine.Step();
+				break;
+			case "call":
+				Call(Target(words[1], words[2]), words[3], words.Skip(4).ToArray());
+				Engine.Step();
+				break;
 			case "screen":
 				Screen();
 				break;
@@ -94,11 +125,12 @@ public static class Program {
 		return true;
 	}
 
-	/// A uGUI button is clicked through its onClick; anything else gets NGUI's click messages.
+	/// A uGUI button is clicked through its onClick; anything else gets NGUI's click messages; with
+	/// no such object, the OnGUI button showing that text is pressed.
 	static void Click(string name) {
 		GameObject target = GameObject.Find(name);
 		if (target == null) {
-			Console.WriteLine("? no active object named " + name);
+			GUI.Click(name);
 			return;
 		}
 		UnityEngine.UI.Button button = target.GetComponent<UnityEngine.UI.Button>();
@@ -106,11 +138,100 @@ public static class Program {
 		else UICamera.Click(target);
 	}
 
-	/// The stand-in for looking at the screen: the texts of the active labels.
+	/// The stand-in for looking at the screen: the texts of the active labels, where the camera
+	/// looks and where the actors are.
 	static void Screen() {
 		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
 			if (label.enabled && label.text.Length > 0) Console.WriteLine(label.name + ": " + label.text);
 		foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
 			if (text.enabled && text.text.Length > 0) Console.WriteLine(text.name + ": " + text.text);
+		if (Camera.main != null) Console.WriteLine("Camera: x " + Camera.main.transform.position.x.ToString("0.00", CultureInfo.InvariantCulture));
+		foreach (PlayerController player in UnityEngine.Object.FindObjectsOfType<PlayerController>()) Actor("Player", player, player.Health);
+		foreach (Zombie zombie in UnityEngine.Object.FindObjectsOfType<Zombie>()) Actor("Zombie", zombie, zombie.Health);
+		foreach (Boss boss in UnityEngine.Object.FindObjectsOfType<Boss>()) Actor("Boss", boss, boss.Health);
+	}
+
+	static void Actor(string kind, Component actor, float health) {
+		Vector3 p = actor.transform.position;
+		Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1}: x {2:0.00} y {3:0.00} health {4:0}", kind, actor.name, p.x, p.y, health));
+	}
+
+	// ---- the editor's part: the scene hierarchy and the inspector ----
+
+	/// An object of the open scene by name or path; an inactive one too, as the hierarchy lists it.
+	static GameObject Find(string name) {
+		GameObject found = GameObject.Find(name);
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+			found = found ?? go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name)?.gameObject;
+		if (found == null) Console.WriteLine("? no object named " + name);
+		return found;
+	}
+
+	/// The named component of the object (GameObject: the object itself), or null.
+	static object Target(string objectName, string componentName) {
+		GameObject go = Find(objectName);
+		if (go == null) return null;
+		Type type = Engine.FindType(componentName);
+		object target = componentName == "GameObject" ? go : type != null && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
+		if (target == null) Console.WriteLine("? " + objectName + " has no component " + componentName);
+		return target;
+	}
+
+	/// Drops the game's component on the object, as into the open scene: its public arrays and
+	/// [Serializable] class fields are filled as Unity's serializer fills them (on a new object,
+	/// before it wakes).
+	static void Add(string componentName, string objectName) {
+		Type type = Engine.FindType(componentName);
+		if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type) || type.IsAbstract) {
+			Console.WriteLine("? no component " + componentName);
+			return;
+		}
+		GameObject go = GameObject.Find(objectName);
+		bool created = go == null;
+		if (created) {
+			go = new GameObject(objectName);
+			go.SetActive(false);
+		}
+		Component component = go.AddComponent(type);
+		foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public)) {
+			Type t = field.FieldType;
+			if (field.GetValue(component) != null || field.IsInitOnly) continue;
+			if (t.IsArray) field.SetValue(component, Array.CreateInstance(t.GetElementType(), 0));
+			else if (t.IsClass && t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null) field.SetValue(component, Activator.CreateInstance(t));
+		}
+		Scenes.UseOnlineSettings(go);
+		if (created) go.SetActive(true);
+	}
+
+	static object Value(string word, Type type) {
+		return type.IsEnum ? Enum.Parse(type, word) : type == typeof(string) ? word : Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+	}
+
+	const BindingFlags AnyMember = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	static void Set(object target, string member, string value) {
+		if (target == null) return;
+		FieldInfo field = target.GetType().GetField(member, AnyMember);
+		PropertyInfo property = target.GetType().GetProperty(member, AnyMember);
+		if (field != null) field.SetValue(target, Value(value, field.FieldType));
+		else if (property != null && property.CanWrite) property.SetValue(target, Value(value, property.PropertyType));
+		else Console.WriteLine("? " + target.GetType().Name + " has no member " + member);
+	}
+
+	static void Call(object target, string method, string[] args) {
+		if (target == null) return;
+		MethodInfo m = null;
+		for (Type t = target.GetType(); t != null && m == null; t = t.BaseType)
+			m = t.GetMethods(AnyMember | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+		if (m == null) {
+			Console.WriteLine("? " + target.GetType().Name + " has no method " + method + " taking " + args.Length);
+			return;
+		}
+		object[] values = m.GetParameters().Select((p, i) => Value(args[i], p.ParameterType)).ToArray();
+		try {
+			if (m.Invoke(target, values) is IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);
+		} catch (TargetInvocationException e) {
+			Debug.LogException(e.InnerException);
+		}
 	}
 }

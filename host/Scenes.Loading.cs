@@ -31,15 +31,18 @@ public static partial class Scenes {
 
 	/// Points the online objects of the scene just built at the services the settings name.
 	static partial void UseOnlineSettings() {
-		foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
-			if (root.transform.parent != null) continue;
-			foreach (UnityDataConnector connector in root.GetComponentsInChildren<UnityDataConnector>(true)) {
-				connector.webServiceUrl = Setting("GAME_SHEETS_URL", connector.webServiceUrl);
-				connector.spreadsheetId = Setting("GAME_SHEETS_ID", connector.spreadsheetId);
-				connector.password = Setting("GAME_SHEETS_PASS", connector.password);
-			}
-			foreach (ScoreFramework scores in root.GetComponentsInChildren<ScoreFramework>(true))
-				scores.rootURL = Setting("GAME_SCORES_URL", scores.rootURL);
+		foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>())
+			if (root.transform.parent == null) UseOnlineSettings(root);
+	}
+
+	/// Points the online objects of one tree at the services the settings name.
+	public static void UseOnlineSettings(GameObject root) {
+		foreach (UnityDataConnector connector in root.GetComponentsInChildren<UnityDataConnector>(true)) {
+			connector.webServiceUrl = Setting("GAME_SHEETS_URL", connector.webServiceUrl);
+			connector.spreadsheetId = Setting("GAME_SHEETS_ID", connector.spreadsheetId);
+			connector.password = Setting("GAME_SHEETS_PASS", connector.password);
 		}
+		foreach (ScoreFramework scores in root.GetComponentsInChildren<ScoreFramework>(true))
+			scores.rootURL = Setting("GAME_SCORES_URL", scores.rootURL);
 	}
 }

@@ -2,7 +2,8 @@
 // SingletonMonoBehaviour): plays no sound; it keeps what is playing by audio id, the music channel
 // and its playlist, category volumes and pauses. An id listed in a category's AudioItems belongs to
 // that category and stops after the item's Length in seconds (real time); an item of Length 0
-// (music, loops) or an id not listed plays until stopped.
+// (music, loops) or an id not listed plays until stopped. The stand-in for hearing the music: a
+// line on standard output each time music starts, stops, pauses or resumes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -81,7 +82,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController> {
 
 	public static bool Stop(string audioID, float fadeOut) {
 		if (Instance == null || Instance.playing.RemoveAll(o => o.audioID == audioID) == 0) return false;
-		if (Instance.music != null && Instance.music.audioID == audioID) Instance.music = null;
+		if (Instance.music != null && Instance.music.audioID == audioID) Instance.Hear("stopped", null);
 		return true;
 	}
 
@@ -89,7 +90,8 @@ public class AudioController : SingletonMonoBehaviour<AudioController> {
 		if (Instance == null) return null;
 		StopMusic(0f);
 		Instance.playlistIndex = -1;
-		return Instance.music = Instance.Begin(audioID, 1f);
+		Instance.Hear("playing", Instance.Begin(audioID, 1f));
+		return Instance.music;
 	}
 
 	public static AudioObject PlayMusicPlaylist() {
@@ -106,19 +108,21 @@ public class AudioController : SingletonMonoBehaviour<AudioController> {
 	public static bool StopMusic(float fadeOut) {
 		if (Instance == null || Instance.music == null) return false;
 		Instance.playing.Remove(Instance.music);
-		Instance.music = null;
+		Instance.Hear("stopped", null);
 		return true;
 	}
 
 	public static bool PauseMusic(float fadeOut) {
 		if (Instance == null || Instance.music == null) return false;
 		Instance.music.paused = true;
+		Instance.Hear("paused", Instance.music);
 		return true;
 	}
 
 	public static bool UnpauseMusic(float fadeIn) {
 		if (Instance == null || Instance.music == null) return false;
 		Instance.music.paused = false;
+		Instance.Hear("resumed", Instance.music);
 		return true;
 	}
 
@@ -144,6 +148,17 @@ public class AudioController : SingletonMonoBehaviour<AudioController> {
 		return Array.Find(AudioCategories, c => c.Name == name);
 	}
 
+	/// Prints the music's change and makes `track` the music (null: none).
+	void Hear(string change, AudioObject track) {
+		Console.WriteLine("Music " + change + ": " + (track ?? music).audioID);
+		music = track;
+	}
+
+	protected override void OnDestroy() {
+		if (music != null) Hear("stopped", null);
+		base.OnDestroy();
+	}
+
 	AudioObject Begin(string audioID, float volume) {
 		var sound = new AudioObject { audioID = audioID, volume = volume };
 		foreach (AudioCategory category in AudioCategories) {
@@ -167,7 +182,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController> {
 			if (sound.remaining > 0f) continue;
 			playing.Remove(sound);
 			if (sound != music) continue;
-			music = null;
+			Hear("stopped", null);
 			if (playlistIndex < 0) continue;
 			int next = playlistIndex + 1;
 			if (next >= musicPlaylist.Length) {

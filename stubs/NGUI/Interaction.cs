@@ -85,13 +85,23 @@ public class UIButton : MonoBehaviour {
 	}
 }
 
-/// Shows value on its label (defaultText while empty); Submit, called by the host or a test after
-/// typing, calls the onSubmit delegates.
+/// Shows value on its label (defaultText while empty and not selected); Submit, called by the host
+/// or a test after typing, calls the onSubmit delegates.
 public class UIInput : MonoBehaviour {
 	public UILabel label;
 	[SerializeField] string mValue = "";
 	[SerializeField] string mDefaultText = "";
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+	bool selected;
+
+	/// The device keyboard: selects the input, types the text, submits it and deselects the input.
+	public void Type(string text) {
+		selected = true;
+		value = text;
+		Submit();
+		selected = false;
+		UpdateLabel();
+	}
 
 	public string defaultText {
 		get { return mDefaultText; }
@@ -114,7 +124,7 @@ public class UIInput : MonoBehaviour {
 	}
 
 	void UpdateLabel() {
-		if (label != null) label.text = mValue.Length == 0 ? mDefaultText : mValue;
+		if (label != null) label.text = mValue.Length == 0 && !selected ? mDefaultText : mValue;
 	}
 }
 

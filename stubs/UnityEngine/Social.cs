@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms: a local sign-in. Social.Active
 // (settable: Google Play Games' stand-in puts its platform there) starts as Local, whose user
-// signs in at once; achievement progress and scores reported through it are kept in memory and
-// read back by its load calls.
+// signs in at once (with the setting GAME_SIGNIN=declined it declines, as a player may);
+// achievement progress and scores reported through it are kept in memory and read back by its
+// load calls.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,8 +49,8 @@ namespace UnityEngine.SocialPlatforms {
 			public bool underage { get { return false; } }
 
 			public void Authenticate(Action<bool> callback) {
-				authenticated = true;
-				callback?.Invoke(true);
+				authenticated = Environment.GetEnvironmentVariable("GAME_SIGNIN") != "declined";
+				callback?.Invoke(authenticated);
 			}
 		}
 
