@@ -14,12 +14,6 @@ public class ConfirmationPrompt : UIElement
 	public GameObject yesButton;
 	public GameObject noButton;
 
-	/// <summary>
-	/// Extra art per prompt kind (the last SetPrompt argument, e.g. "Boost", "Weapon"); only the
-	/// entry whose enabler matches is active.
-	/// </summary>
-	public ConditionalGameObject[] promptKinds = new ConditionalGameObject[0];
-
 	private StringMessage _yesMessage;
 	private StringMessage _noMessage;
 	private bool? _result;
@@ -34,19 +28,16 @@ public class ConfirmationPrompt : UIElement
 		SetPrompt(prompt, yesMessage, noMessage, "YES", "NO");
 	}
 
-	public void SetPrompt(string prompt, StringMessage yesMessage, StringMessage noMessage, string yesText, string noText)
-	{
-		SetPrompt(prompt, yesMessage, noMessage, yesText, noText, string.Empty);
-	}
-
-	public void SetPrompt(string prompt, StringMessage yesMessage, StringMessage noMessage, string yesText, string noText, string promptKind)
+	/// <summary>
+	/// The last argument (a prompt kind such as "Boost" or "Weapon") is taken and not used.
+	/// </summary>
+	public void SetPrompt(string prompt, StringMessage yesMessage, StringMessage noMessage, string yesText, string noText, string promptKind = null)
 	{
 		promptLabel.text = prompt;
 		yesLabel.text = yesText;
 		noLabel.text = noText;
 		yesButton.SetActive(true);
 		noButton.SetActive(true);
-		SetPromptKind(promptKind);
 
 		_yesMessage = yesMessage;
 		_noMessage = noMessage;
@@ -67,7 +58,6 @@ public class ConfirmationPrompt : UIElement
 		yesLabel.text = okText;
 		yesButton.SetActive(true);
 		noButton.SetActive(false);
-		SetPromptKind(string.Empty);
 
 		_yesMessage = okMessage;
 		_noMessage = null;
@@ -107,14 +97,6 @@ public class ConfirmationPrompt : UIElement
 		else
 		{
 			Hide();
-		}
-	}
-
-	private void SetPromptKind(string promptKind)
-	{
-		foreach (ConditionalGameObject kind in promptKinds)
-		{
-			kind.gameObject.SetActive(kind.enabler == promptKind);
 		}
 	}
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Pick-one prompt: the player steps through the options and confirms one. FinalSelection stays
-/// null until an option is confirmed; SetPrompt resets it.
+/// Pick-one prompt: shows an option and confirms it. FinalSelection stays null until an option is
+/// confirmed; SetPrompt resets it.
 /// </summary>
 public class SelectionPrompt : UIElement
 {
@@ -36,24 +36,6 @@ public class SelectionPrompt : UIElement
 		_selectMessage = selectMessage;
 		_finalSelection = null;
 		optionLabel.text = options.Length > 0 ? options[_index] : string.Empty;
-	}
-
-	public void NextOption()
-	{
-		if (_options.Length > 0)
-		{
-			_index = (_index + 1) % _options.Length;
-			optionLabel.text = _options[_index];
-		}
-	}
-
-	public void PreviousOption()
-	{
-		if (_options.Length > 0)
-		{
-			_index = (_index + _options.Length - 1) % _options.Length;
-			optionLabel.text = _options[_index];
-		}
 	}
 
 	public void Select()
