@@ -46,8 +46,6 @@ public class AudioObject {
 	public float volume = 1f;
 	internal bool paused;
 	internal float remaining = float.PositiveInfinity;
-
-	public bool IsPaused() { return paused || (category != null && category.paused); }
 }
 
 public class AudioController : SingletonMonoBehaviour<AudioController> {
@@ -162,7 +160,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController> {
 		float dt = now - lastRealtime;
 		lastRealtime = now;
 		foreach (AudioObject sound in playing.ToArray()) {
-			if (sound.IsPaused()) continue;
+			if (sound.paused || (sound.category != null && sound.category.paused)) continue;
 			sound.remaining -= dt;
 			if (sound.remaining > 0f) continue;
 			playing.Remove(sound);

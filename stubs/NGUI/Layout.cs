@@ -1,5 +1,5 @@
 // Stand-in for NGUI's layout parts: UIRoot (scales the UI so activeHeight pixels fill the screen
-// height), UIPanel (keeps its alpha), UIGrid (lays its active children out in cells), UIScrollView
+// height), UIPanel (keeps its alpha), UIGrid (lays its active children out in a column), UIScrollView
 // (a marker), UIAnchor and UIStretch (place and size against the 1280x720 screen in the root's
 // pixels), and NGUIMath's widget bounds.
 using System;
@@ -10,15 +10,13 @@ public class UIRoot : MonoBehaviour {
 
 	public Scaling scalingStyle = Scaling.PixelPerfect;
 	public int manualHeight = 720;
-	public int minimumHeight = 320;
-	public int maximumHeight = 1536;
 
-	/// The UI's height in pixels: manualHeight when fixed, else the screen's (clamped). This is
-	/// not a mobile player, so FixedSizeOnMobiles acts as PixelPerfect.
+	/// The UI's height in pixels: manualHeight when fixed, else the screen's. This is not a
+	/// mobile player, so FixedSizeOnMobiles acts as PixelPerfect.
 	public int activeHeight {
 		get {
 			if (scalingStyle == Scaling.FixedSize) return manualHeight;
-			return Mathf.Clamp(Math.Max(2, Screen.height), minimumHeight, maximumHeight);
+			return Screen.height;
 		}
 	}
 
@@ -40,17 +38,13 @@ public class UIPanel : MonoBehaviour {
 	public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp(value, 0f, 1f); } }
 }
 
-/// Lays the children out in cells of cellWidth x cellHeight, left to right and downwards
-/// (Horizontal) or top to bottom and rightwards (Vertical), maxPerLine to a line (0: one line);
-/// on Start and on the Update after repositionNow is set.
+/// Lays the active children out top to bottom, cellHeight apart (Vertical, the one arrangement
+/// the scenes set); on Start and on the Update after repositionNow is set.
 public class UIGrid : MonoBehaviour {
-	public enum Arrangement { Horizontal, Vertical }
+	public enum Arrangement { Vertical }
 
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine;
-	public float cellWidth = 200f;
+	public Arrangement arrangement = Arrangement.Vertical;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
 	public bool repositionNow;
 
 	void Start() { Reposition(); }
@@ -62,17 +56,10 @@ public class UIGrid : MonoBehaviour {
 	}
 
 	public void Reposition() {
-		int x = 0, y = 0;
+		int y = 0;
 		foreach (Transform t in transform) {
-			if (hideInactive && !t.gameObject.activeSelf) continue;
-			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, z)
-				: new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) {
-				x = 0;
-				++y;
-			}
+			if (!t.gameObject.activeSelf) continue;
+			t.localPosition = new Vector3(0f, -cellHeight * y++, t.localPosition.z);
 		}
 	}
 }

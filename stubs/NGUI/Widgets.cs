@@ -86,41 +86,8 @@ public class UISpriteData {
 	public int paddingBottom;
 }
 
-/// Steps the sprite on this object through the atlas sprites whose names start with namePrefix
-/// (sorted), framesPerSecond a second in unscaled time; 0 frames per second holds the frame.
+/// Keeps its frame rate; the sprite is not stepped.
 [RequireComponent(typeof(UISprite))]
 public class UISpriteAnimation : MonoBehaviour {
 	public int framesPerSecond = 30;
-	public string namePrefix = "";
-	public bool loop = true;
-
-	readonly List<string> spriteNames = new List<string>();
-	float delta;
-	int index;
-	bool active = true;
-
-	void Start() { RebuildSpriteList(); }
-
-	void Update() {
-		if (!active || spriteNames.Count < 2 || framesPerSecond <= 0) return;
-		delta += RealTime.deltaTime;
-		float rate = 1f / framesPerSecond;
-		if (delta <= rate) return;
-		delta -= rate;
-		if (++index >= spriteNames.Count) {
-			index = 0;
-			active = loop;
-		}
-		UISprite sprite = GetComponent<UISprite>();
-		if (active && sprite != null) sprite.spriteName = spriteNames[index];
-	}
-
-	void RebuildSpriteList() {
-		spriteNames.Clear();
-		UISprite sprite = GetComponent<UISprite>();
-		if (sprite == null || sprite.atlas == null) return;
-		foreach (UISpriteData sp in sprite.atlas.spriteList)
-			if (sp != null && (string.IsNullOrEmpty(namePrefix) || sp.name.StartsWith(namePrefix, StringComparison.Ordinal))) spriteNames.Add(sp.name);
-		spriteNames.Sort(StringComparer.Ordinal);
-	}
 }

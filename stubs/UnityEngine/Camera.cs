@@ -1,14 +1,11 @@
-// Stand-in for UnityEngine.Camera: the projection of an orthographic or perspective camera at
-// its transform onto its rect of the 1280x720 screen (Screen); nothing is rendered. Cameras start
-// orthographic, as every camera of this 2D game is.
-using System;
+// Stand-in for UnityEngine.Camera: the projection of an orthographic camera (every camera of this
+// 2D game is one) at its transform onto its rect of the 1280x720 screen (Screen); nothing is
+// rendered.
 using System.Linq;
 
 namespace UnityEngine {
 	public class Camera : Behaviour {
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
@@ -25,18 +22,15 @@ namespace UnityEngine {
 		float pixelHeight { get { return rect.height * Screen.height; } }
 		public float aspect { get { return pixelHeight == 0 ? 0f : pixelWidth / pixelHeight; } }
 
-		// Half the view's height and width at distance z in front of the camera.
-		float HalfHeight(float z) { return orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * Math.PI / 360.0); }
-
 		public Vector3 WorldToScreenPoint(Vector3 position) {
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float h = HalfHeight(local.z), w = h * aspect;
+			float h = orthographicSize, w = h * aspect;
 			float nx = w == 0 ? 0 : local.x / w, ny = h == 0 ? 0 : local.y / h;
 			return new Vector3(rect.x * Screen.width + (nx + 1f) * 0.5f * pixelWidth, rect.y * Screen.height + (ny + 1f) * 0.5f * pixelHeight, local.z);
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position) {
-			float h = HalfHeight(position.z), w = h * aspect;
+			float h = orthographicSize, w = h * aspect;
 			float nx = pixelWidth == 0 ? 0 : (position.x - rect.x * Screen.width) / pixelWidth * 2f - 1f;
 			float ny = pixelHeight == 0 ? 0 : (position.y - rect.y * Screen.height) / pixelHeight * 2f - 1f;
 			return transform.position + transform.rotation * new Vector3(nx * w, ny * h, position.z);
@@ -44,8 +38,7 @@ namespace UnityEngine {
 
 		public Ray ScreenPointToRay(Vector3 position) {
 			Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			Vector3 direction = orthographic ? transform.forward : (origin - transform.position).normalized;
-			return new Ray(origin, direction);
+			return new Ray(origin, transform.forward);
 		}
 	}
 }

@@ -56,10 +56,9 @@ namespace UnityEngine {
 		public float sleepVelocity;
 		public RigidbodyConstraints constraints;
 		public CollisionDetectionMode collisionDetectionMode;
-		public Vector3 velocity;
 
-		/// Kept as a velocity only: nothing moves the body.
-		public void AddForce(float x, float y, float z) { velocity += new Vector3(x, y, z); }
+		/// Nothing moves the body.
+		public void AddForce(float x, float y, float z) { }
 	}
 
 	public class Collision {
