@@ -3,8 +3,8 @@ using System.Collections;
 using System.Xml.Serialization;
 
 /// <summary>
-/// Targeted combo: the position passed to Activate is only used by the base class; the strike
-/// itself lands beside wherever the player stands when the delay ends.
+/// Targeted combo: the position passed to Activate goes unused (the base class does nothing with
+/// it); the strike itself lands beside wherever the player stands when the delay ends.
 /// </summary>
 public class MissileStrike :  TargetedKillCombo {
 

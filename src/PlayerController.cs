@@ -436,8 +436,8 @@ public class PlayerController : MovableActor
             Weapon wep = LootManager.SceneInstance.GetWeapon(DataManager.PlayerData.ActiveCharacter.EquippedWeapon1.Name);
             if (wep != null)
             {
-                // Each equipped weapon goes through Equip with 0 ammo. That call also runs its
-                // slot placement and weapon swap.
+                // Each equipped weapon goes through Equip with 0 ammo, which keeps the weapon's own
+                // ammo. That call also runs its slot placement and weapon swap.
                 Equip(wep, 0);
             }
         }
@@ -1919,8 +1919,8 @@ public class PlayerController : MovableActor
 
             if (replacement != null)
             {
-                // The replacement is equipped by Equip's rules, so a non-dual weapon lands in slot
-                // 1.
+                // The replacement is equipped by Equip's rules, so a non-dual weapon lands in the
+                // slot of a weapon of its name, else in the first empty slot.
                 Equip(replacement, ammoOverride);
             }
 

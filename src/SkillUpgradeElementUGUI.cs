@@ -65,7 +65,7 @@ public class SkillUpgradeElementUGUI : UIElement
 			if (_rank == -1)
 			{
 				// An unowned skill shows one star less than rank 0 would need, while the
-				// description uses rank -1.
+				// description uses rank 0.
 				rankControl.SetRank(0);
 				purchaseButtonSprite.sprite = Resources.Load<Sprite>(purchaseSpriteName);
 				upgradeText.text = "PURCHASE";
