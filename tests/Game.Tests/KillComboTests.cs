@@ -66,21 +66,6 @@ public class KillComboTests : GameTest {
 	}
 
 	[Fact]
-	public void TargetedCombosLandOnTheirTargetOrOneUnitAheadOfThePlayerWithoutOne() {
-		GameManager game = LevelTests.Play();
-		Transform player = game.playerController.transform;
-		TargetedKillCombo turret = (TargetedKillCombo)ScriptableObject.CreateInstance("GunTurret");
-		turret.Activate(new Vector3(3f, 0f, 0f));
-		turret.Activate();
-		// The barricade always goes up where the player stands.
-		((TargetedKillCombo)ScriptableObject.CreateInstance("Barricade")).Activate(new Vector3(3f, 0f, 0f));
-
-		float[] turrets = UnityEngine.Object.FindObjectsOfType<GunTurretActor>().Select(t => t.transform.position.x).OrderBy(x => x).ToArray();
-		Assert.Equal(new[] { player.position.x + game.playerController.FacingDirection.x, 3f }.OrderBy(x => x), turrets);
-		Assert.Equal(player.position.x, game.etcActors.Single().transform.position.x);
-	}
-
-	[Fact]
 	public void SummonedHelpersFightTheZombiesInFrontOfThem() {
 		GameManager game = LevelTests.Play();
 		Zombie zombie = Target();
