@@ -155,7 +155,7 @@ public class ArmoryElementUGUI : TabMasterElement
 		i = 0;
 		ii = 0;
 		// Each pass consumes two entries (i and i+1) for one element; the extra i++ at the end
-		// skips the second. An odd count would make comboData[i+1] read past the end.
+		// skips the second. With an odd count the last element gets the last combo alone.
 		for(; i < comboData.Count; i++)
 		{
 			// These checks repeat the RemoveAll filters above, so after filtering they never skip
@@ -170,12 +170,12 @@ public class ArmoryElementUGUI : TabMasterElement
 			
 			if (_comboElements.Count > ii)
 			{
-				_comboElements[ii].SetData(comboData[i], comboData[i+1]);
+				_comboElements[ii].SetData(comboData[i], i + 1 < comboData.Count ? comboData[i+1] : null);
 			}
 			else
 			{
 				ComboStoreElementUGUI element = UIController.SceneInstance.CreateElement (comboElementPrefab, comboGrid.transform) as ComboStoreElementUGUI;
-				element.SetData(comboData[i], comboData[i+1]);
+				element.SetData(comboData[i], i + 1 < comboData.Count ? comboData[i+1] : null);
 				_comboElements.Add(element);
 			}
 			ii++;
@@ -186,6 +186,26 @@ public class ArmoryElementUGUI : TabMasterElement
 		for (int j = comboData.Count; j < _comboElements.Count; j++)
 		{
 			_comboElements[j].Hide("immediate");
+		}
+		
+		List<ItemData> itemsData = new List<ItemData>(ItemDatabase.Asset.consumables);
+		itemsData.RemoveAll (x => !x.isPurchasable);
+		for(i = 0; i < itemsData.Count; i++)
+		{
+			if (_itemElements.Count > i)
+			{
+				_itemElements[i].SetData(itemsData[i]);
+			}
+			else
+			{
+				ItemStoreElement element = UIController.SceneInstance.CreateElement (itemElementPrefab, itemGrid.transform) as ItemStoreElement;
+				element.SetData(itemsData[i]);
+				_itemElements.Add(element);
+			}
+		}
+		for (int j = itemsData.Count; j < _itemElements.Count; j++)
+		{
+			_itemElements[j].Hide("immediate");
 		}
 	}
 	

@@ -394,7 +394,7 @@ public class ComboStoreElementUGUI : UIElement
 
 		if (!equipped)
 		{
-			UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple("FAILED TO EQUIP COMBO.", new StringMessage(UIController.SceneInstance.gameObject, "HideElement", "Element_ConfirmationPrompt"), "OK");
+			UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple("FAILED TO EQUIP COMBO.", new StringMessage(UIController.SceneInstance.gameObject, "HideElement", "ConfirmationPrompt_UGUI"), "OK");
 			UIController.SceneInstance.ConfirmationPrompt.Show();
 		}
 		
@@ -415,7 +415,7 @@ public class ComboStoreElementUGUI : UIElement
 
         if (!equipped)
         {
-            UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple("FAILED TO EQUIP COMBO.", new StringMessage(UIController.SceneInstance.gameObject, "HideElement", "Element_ConfirmationPrompt"), "OK");
+            UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple("FAILED TO EQUIP COMBO.", new StringMessage(UIController.SceneInstance.gameObject, "HideElement", "ConfirmationPrompt_UGUI"), "OK");
             UIController.SceneInstance.ConfirmationPrompt.Show();
         }
 

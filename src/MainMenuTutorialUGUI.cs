@@ -31,6 +31,7 @@ public class MainMenuTutorialUGUI : MonoBehaviour
 		{
 			DataManager.PlayerData.SetFTUECompete();
 			DataManager.SaveData();
+			AchievementManager.GetInstance().UpdateOnAwake();
 		}
 	}
 

@@ -58,9 +58,28 @@ public class SettingsElementUGUI : TabMasterElement
 
         UpdateSimpleControlsOverlay();
 
-     
+        if (_controlSchemes.Count == 0)
+        {
+            foreach (ControlScheme scheme in ControlSchemes.Asset.controlSchemes)
+            {
+                if (scheme.schemeType == ControlScheme.ControlSchemeType.GAME)
+                    _controlSchemes.Add(scheme);
+            }
+        }
+        controlsName.text = DataManager.Options.activeControlScheme;
 
         base._Show(parameters);
+    }
+
+    /// <summary>
+    /// Move to the next control scheme, show its name and save the options.
+    /// </summary>
+    public void NextControls()
+    {
+        int index = _controlSchemes.FindIndex(x => x.name == DataManager.Options.activeControlScheme);
+        DataManager.Options.activeControlScheme = _controlSchemes[(index + 1) % _controlSchemes.Count].name;
+        controlsName.text = DataManager.Options.activeControlScheme;
+        DataManager.Options.SaveXML();
     }
     #endregion
 

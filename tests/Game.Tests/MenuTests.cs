@@ -132,6 +132,37 @@ public class MenuTests : MenuTest {
 	}
 
 	[Fact]
+	public void TheNextControlsButtonSavesSchemeBForTheNextLevel() {
+		OpenMenu();
+		Click("Button_Settings");
+		Assert.Equal("TypeA", Label("Label_Controls"));
+		Click("Button_NextControls");
+		Assert.Equal("TypeB", Label("Label_Controls"));
+		Assert.Equal("TypeB", Options.LoadXML().activeControlScheme);
+		GameManager game = LevelTests.Play();
+		Program.Run(new[] { "swipe", "900", "500", "1100", "500" });
+		Assert.Equal("Pistol", game.playerController.activeWeapon.name);
+	}
+
+	[Fact]
+	public void TheLeaderboardsButtonOpensTheBoardsWithTheDaysQuestsAfterTheWalkthrough() {
+		DataManager.PlayerData.LevelPlayerUp();
+		OpenMenu();
+		Click("Button_Armory");
+		Click("Button_SkillsTab");
+		Press(Object.FindObjectOfType<ArmoryElementUGUI>().GetSkillStoreElement(SkillType.DUALPISTOLS), "Button_Purchase");
+		Click("Button_Back");
+		Click("Button_Back");
+		Click("Button_Leaderboards");
+		Assert.Equal("LEADERBOARDS", Label("Label_Title"));
+		Assert.True(Shown("Element_Leaderboard") && !Shown("Element_Navigation"));
+		Click("Button_QuestsTab");
+		Engine.Run(0.1f);
+		Assert.True(Shown("Tab_LeaderboardQuests") && !Shown("Tab_LeaderboardGlobal"));
+		Assert.Equal(AchievementManager.GetInstance().dailies[0].info, Label("Tab_LeaderboardQuests/Grid/Element_LeaderboardQuest/Label_Description"));
+	}
+
+	[Fact]
 	public void NameEntryKeepsOnlyLettersAndDigits() {
 		OpenMenu();
 		Click("Button_ProfileTab");

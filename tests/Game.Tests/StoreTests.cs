@@ -103,15 +103,72 @@ public class StoreTests : MenuTest {
 	}
 
 	[Fact]
+	public void ConsumablesAreBoughtForGoldAndAnEquippedOneIsUsedFromTheLevelTray() {
+		OpenMenu();
+		Click("Button_Armory");
+		Click("Button_ItemsTab");
+		Assert.True(Shown("Tab_Items") && !Shown("Tab_Weapons"));
+		Press(Armory.GetItemStoreElement("WhiteFlare"), "Button_Buy");
+		Press(Armory.GetItemStoreElement("HerbalTea"), "Button_Buy");
+		Assert.Equal(4750, DataManager.PlayerData.Gold);
+		Assert.Equal("1", Armory.GetItemStoreElement("HerbalTea").quantity.text);
+		DataManager.PlayerData.SpendGold(4700);
+		Press(Armory.GetItemStoreElement("WhiteFlare"), "Button_Buy");
+		Assert.Equal("INSUFFICIENT GOLD.", Prompt);
+		Click("Button_No");
+		Assert.Equal(50, DataManager.PlayerData.Gold);
+
+		Press(Armory.GetItemStoreElement("HerbalTea"), "Button_Equip");
+		GameManager game = LevelTests.Play();
+		UseableButtonTray tray = HUDControl.SceneInstance.useableButtonTray;
+		Assert.Equal("HerbalTea", tray.buttons.Single().consumable.Name);
+		tray.buttons[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Engine.Step();
+		Assert.Null(DataManager.PlayerData.inventory.GetItem("HerbalTea"));
+	}
+
+	[Fact]
+	public void AnOddCombosLastCardShowsItAlone() {
+		KillComboData[] others = KillComboDatabase.Asset.comboDatas.Where(c => c.isPurchasable && c.killComboName != "Barricade").ToArray();
+		foreach (KillComboData combo in others) combo.isPurchasable = false;
+		try {
+			OpenMenu();
+			Click("Button_Armory");
+			Click("Button_CombosTab");
+			ComboStoreElementUGUI card = Armory.GetComboStoreElement("Barricade");
+			Assert.True(card.gameObject.activeInHierarchy);
+			Assert.Null(card._kData2);
+		} finally {
+			foreach (KillComboData combo in others) combo.isPurchasable = true;
+		}
+	}
+
+	[Fact]
+	public void TheFailedComboEquipPromptCloses() {
+		OpenMenu();
+		Click("Button_Armory");
+		Click("Button_CombosTab");
+		ComboStoreElementUGUI card = Object.FindObjectOfType<ComboStoreElementUGUI>();
+		card.SetData(new KillComboData { comboLevel = 0 }, new KillComboData { comboLevel = 0 });
+		Press(card, "Combo1/Button_Equip");
+		Assert.Equal("FAILED TO EQUIP COMBO.", Prompt);
+		Click("Button_Yes");
+		Assert.Null(Prompt);
+		Press(card, "Combo2/Button_Equip");
+		Click("Button_Yes");
+		Assert.Null(Prompt);
+	}
+
+	[Fact]
 	public void TheCarouselBuysAndUpgradesCharactersForGold() {
 		OpenMenu();
 		Click("Button_Characters");
 		Assert.Equal("Talvebex", Label("Element_Characters/Label_Name"));
+		Assert.Equal("2000", Label("Button_UpgradeCharacter/Label_Price"));
 		Click("Button_UpgradeCharacter");
-		Assert.Equal("CANNOT PURCHASE AT THIS TIME.", Prompt);
-		Click("Button_Yes");
-		Assert.Null(Prompt);
-		Assert.Equal(0, Talvebex.Rank);
+		Assert.Equal(1, Talvebex.Rank);
+		Assert.Equal(3000, DataManager.PlayerData.Gold);
+		DataManager.PlayerData.AddGold(2000);
 		Click("Skin_camo");
 		Assert.Equal("default", Talvebex.Skin);
 
