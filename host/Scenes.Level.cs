@@ -2,7 +2,8 @@
 // layout (BuildLevel); a scene with more parts (tutorial, boss) builds the same layout and adds to
 // the returned objects before they wake. The level lies under UIRootMain, whose scale makes one
 // local unit one of the game's pixels (480 to the screen height), as PixelUnit reckons; the ground
-// line is y -120 and the level runs from x -1200 to 1200.
+// line is y -120 and the level runs from x -1200 to 1200. The four levels add their effects and
+// ambience (Scenes.Effects.cs).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +11,7 @@ using UnityEngine.UI;
 public static partial class Scenes {
 	static partial void AddLevelScenes(Dictionary<string, System.Action> scenes) {
 		foreach (string level in new[] { "Level_Farm", "Level_Zoo", "Level_Prison", "Level_Hospital" })
-			scenes[level] = () => BuildLevel();
+			scenes[level] = () => AddLevelEffects(BuildLevel(), level == "Level_Zoo");
 	}
 
 	/// The objects of a level that a scene builder may adjust or add to.

@@ -13,7 +13,8 @@ public static partial class Scenes {
 
 	/// The main menu: the input manager with the menu's control scheme (swipes for the character
 	/// carousel) and the UI root holding every prefab of Resources/Scenes/Menu_Main, in file name
-	/// order; one of them holds the UIController, whose created elements go under the root.
+	/// order; one of them holds the UIController, whose created elements go under the root. The root
+	/// also holds the menu's ambience (Scenes.Effects.cs).
 	static void BuildMenuMain() {
 		GameObject input = new GameObject("InputManager");
 		input.tag = "InputManager";
@@ -29,5 +30,6 @@ public static partial class Scenes {
 			part.transform.parent = root.transform;
 		}
 		root.GetComponentInChildren<UIController>(true).uiRoot = root;
+		AddMenuEffects(root);
 	}
 }
