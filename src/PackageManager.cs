@@ -4,10 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Hands named Package objects from one scene to the next. A package is made in the scene
 /// (CreatePackage), kept across loads once sent (SendPackage), found by name (RequestPackage) and
-/// destroyed when its receiver is done with it (NotifyRecieved). A sent package waits for its
-/// receiver: another one sent under the same name before the first was requested is dropped, so
-/// a later, emptier send in the same scene (such as UIController's routing package at level
-/// load) does not replace it.
+/// destroyed when its receiver is done with it (NotifyRecieved). Each sender addresses the next
+/// scene, so a package sent under the name of one held replaces it.
 /// </summary>
 public class PackageManager : MonoBehaviour {
 	private static PackageManager _instance;
@@ -24,7 +22,6 @@ public class PackageManager : MonoBehaviour {
 	}
 
 	private Dictionary<string, Package> _packages = new Dictionary<string, Package>();
-	private HashSet<Package> _requested = new HashSet<Package>();
 
 	public T CreatePackage<T>(string packageName) where T : Package {
 		GameObject newObj = new GameObject(packageName);
@@ -33,13 +30,7 @@ public class PackageManager : MonoBehaviour {
 
 	public void SendPackage<T>(T package) where T : Package {
 		Package held;
-		if (_packages.TryGetValue(package.name, out held) && held != null && held != package) {
-			if (!_requested.Contains(held)) {
-				Destroy(package.gameObject);
-				return;
-			}
-			Release(held);
-		}
+		if (_packages.TryGetValue(package.name, out held) && held != null && held != package) Release(held);
 		package.Initialize();
 		_packages[package.name] = package;
 	}
@@ -50,7 +41,6 @@ public class PackageManager : MonoBehaviour {
 	public T RequestPackage<T>(string packageName) where T : Package {
 		Package held;
 		if (_packages.TryGetValue(packageName, out held) && held != null) {
-			_requested.Add(held);
 			return held as T;
 		}
 		return null;
@@ -62,7 +52,6 @@ public class PackageManager : MonoBehaviour {
 
 	private void Release(Package package) {
 		_packages.Remove(package.name);
-		_requested.Remove(package);
 		Destroy(package.gameObject);
 	}
 }
