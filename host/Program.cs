@@ -8,7 +8,8 @@
 //   down F X Y / move F X Y / up F X Y   finger F touches, moves, lifts
 //   shake S                shake the device for S seconds
 //   click NAME             click the active UI object of that name (uGUI button or NGUI widget)
-//   play LEVEL             load a level, as the menu's level buttons do
+//   play LEVEL [MODE]      load a level, as the menu's level buttons do, sending GameMode_Package
+//                          with MODE (DAY_TIMED or NIGHT_SURVIVAL) first when given
 //   screen                 print the texts of the active UI widgets
 //   quit                   quit the application
 using System;
@@ -78,6 +79,11 @@ public static class Program {
 				Engine.Step();
 				break;
 			case "play":
+				if (words.Length > 2) {
+					StringsPackage mode = PackageManager.Instance.CreatePackage<StringsPackage>("GameMode_Package");
+					mode.strings.Add(words[2]);
+					PackageManager.Instance.SendPackage(mode);
+				}
 				LoadingManager.LoadLevel(words[1]);
 				Engine.Step();
 				break;

@@ -37,10 +37,7 @@ public class LevelTests : GameTest {
 	[Fact]
 	public void TimedLevelFromTheMenuEndsInVictoryAndReportsBackToTheMainMenu() {
 		Engine.LoadScene("Menu_Main");
-		StringsPackage mode = PackageManager.Instance.CreatePackage<StringsPackage>("GameMode_Package");
-		mode.strings.Add("DAY_TIMED");
-		PackageManager.Instance.SendPackage(mode);
-		Program.Run(new[] { "play", "Level_Farm" });
+		Program.Run(new[] { "play", "Level_Farm", "DAY_TIMED" });
 		RunUntil(() => Application.loadedLevelName == "Level_Farm", 5f);
 		Engine.Run(1.1f);
 
