@@ -28,8 +28,9 @@ public class LoadFTUEScene : MonoBehaviour {
 		// Stops the delayed load so a direct call to Load cannot load the scene a second time.
 		StopAllCoroutines();
 
-		// Both branches below load defaultSceneName, so useHistory does not change the result.
-		sceneName = defaultSceneName;
+		// The first-level tutorial loads until the main menu walkthrough has marked the profile's
+		// FTUE complete. Both branches below load that scene, so useHistory does not change the result.
+		sceneName = DataManager.PlayerData.flags_ftue.GetValue<bool>("FTUE Complete") ? defaultSceneName : FTUEsceneName;
 		
 		if (useHistory) {
 			Application.LoadLevel(sceneName);
