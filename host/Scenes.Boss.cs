@@ -1,8 +1,8 @@
-// The boss level the host builds: the common level layout (BuildLevel) marked as a boss level, and the
-// boss with its sound. No player is placed: a boss level takes the player the previous level sent on
-// (PlayerController.PrepareForBossLevelTransition with the boss level among its persistSceneNames), and
-// GameManager's boss branch only applies the character's stats to it. BossManager, the boss state,
-// makes itself when the boss first reports.
+// The boss level the host builds: the common level layout (BuildLevel) marked as a boss level, the
+// player and the boss with its sound. A boss level already contains the player: the active character's
+// prefab stands in the players container before the scene wakes, as GameManager.LoadCharacter places it
+// in other levels, and GameManager's boss branch only applies the character's stats to it. BossManager,
+// the boss state, makes itself when the boss first reports.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,6 +14,10 @@ public static partial class Scenes {
 	static void BuildBossLevel() {
 		Level level = BuildLevel();
 		level.gameManager.isBossLevel = true;
+		GameObject prefab = CharacterDatabase.Asset.GetCharacterData(DataManager.PlayerData.ActiveCharacter.Name).characterPrefab;
+		GameObject player = (GameObject)Object.Instantiate(prefab);
+		player.name = prefab.name;
+		player.transform.SetParent(level.gameManager.playerContainer.transform, false);
 
 		// Its sequence: a pause, a loot drop, the player-support step and the return to the base state.
 		GameObject bossObject = LevelChild(level.root, "Boss", 700f, -120f);

@@ -1,33 +1,25 @@
 using UnityEngine;
 using Xunit;
 
-// J10: the boss level: the player carried over from the level before, the boss's sequence and state,
-// its sound, and the victory its death brings.
+// J10: the boss level: the player it holds, the boss's sequence and state, its sound, and the victory
+// its death brings.
 public class BossTests : GameTest {
-	/// Sends the player of a hospital run on to the boss level, as a boss-level transition does: the
-	/// player outlives the load (its persistSceneNames, which the character prefab would hold, name the
-	/// boss level) and the boss level's GameManager takes it.
-	static PlayerController EnterBossLevel(float health = 100f) {
-		PlayerController player = LevelTests.Play(null, "Level_Hospital").playerController;
-		player.SetImmunityTimer(0f);
-		player.DealDamage((int)(100f - health));
-		player.persistSceneNames = new[] { "TropicoBoss" };
-		player.PrepareForBossLevelTransition();
+	static PlayerController EnterBossLevel() {
 		Program.Run(new[] { "play", "TropicoBoss" });
 		LevelTests.RunUntil(() => Application.loadedLevelName == "TropicoBoss", 5f);
 		Engine.Run(1.1f);
-		return player;
+		return GameManager.SceneInstance.playerController;
 	}
 
 	static int Loot() { return LootManager.SceneInstance.ActiveLoot.Length; }
 
 	[Fact]
-	public void PlayerCarriedIntoTheBossLevelBeatsTheBossAndTheLevelEndsInVictory() {
-		PlayerController player = EnterBossLevel(70f);
+	public void TheBossLevelsPlayerBeatsTheBossAndTheLevelEndsInVictory() {
+		PlayerController player = EnterBossLevel();
 		GameManager game = GameManager.SceneInstance;
 		Assert.True(game.isBossLevel);
-		Assert.Same(player, game.playerController);
-		Assert.Equal(70f, player.Health);
+		Assert.Equal("Talvebex", player.name);
+		Assert.Equal(100f, player.Health);
 		Assert.Equal("Players", player.transform.parent.name);
 		Assert.Equal("BOSS!", LevelTests.Label("LevelTimer"));
 
