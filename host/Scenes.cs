@@ -47,12 +47,15 @@ public static partial class Scenes {
 		} else Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 	}
 
-	/// The first scene: waits its delay, then loads the main menu. The services that live for the
-	/// whole session start here: the tuning download, analytics and sign-in.
+	/// The first scene: waits its delay, then loads the first level's tutorial for a profile that has
+	/// not finished it, else the main menu. The services that live for the
+	/// whole session start here: the tuning download, analytics, sign-in and the social session
+	/// (SocialManager, which names the profile after the signed-in user).
 	static void BuildBoot() {
 		new GameObject("LoadFTUEScene").AddComponent<LoadFTUEScene>();
 		new GameObject("DatabaseAccessSwitch").AddComponent<DatabaseAccessSwitch>();
 		new GameObject("CustomUpsightManager").AddComponent<CustomUpsightManager>();
 		new GameObject("SuperSimpleSocialScript").AddComponent<SuperSimpleSocialScript>();
+		new GameObject("SocialManager").AddComponent<SocialManager>();
 	}
 }

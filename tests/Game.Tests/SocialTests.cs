@@ -43,6 +43,13 @@ public class SocialTests : LoggedTest {
 	}
 
 	[Fact]
+	public void TheBootScenesSocialSessionNamesTheProfileAfterTheSignedInUser() {
+		Engine.LoadScene(Scenes.Boot);
+		Engine.Step();
+		Assert.Equal("LocalPlayer", DataManager.PlayerData.Name);
+	}
+
+	[Fact]
 	public void AnAchievementWaitsForTheSignInButAScoreIsDropped() {
 		PlayGamesPlatform.Activate();
 		LeaderboardManager.RecordScore(LeaderboardManager.e_leaderboardLevels.FARM, 4343);
