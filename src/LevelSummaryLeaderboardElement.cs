@@ -76,14 +76,16 @@ public class LevelSummaryLeaderboardElement : UIElement
         base._Initialize();
 
         //Add Data
-        LevelReportPackage p = PackageManager.Instance.CreatePackage<LevelReportPackage>("Package_Level_Report");
-        // Any GameMode other than exactly "DAY" maps to NIGHT here, unlike SetData, which parses
-        // the name and falls back to NONE.
-        dayOrNight = (DayNightFilter)((p.levelReport.GameMode == "DAY") ? (int)DayNightFilter.DAY : (int)DayNightFilter.NIGHT);
+        LevelReportPackage p = PackageManager.Instance.RequestPackage<LevelReportPackage>("Package_Level_Report");
 
         //Set Status
         status.text = "LOADING...";
         status.gameObject.SetActive(true);
+
+        // The report the level sent is posted and its board listed; without one, Refresh shows
+        // "DATA ERROR".
+        if (p != null)
+            SetData(p.levelReport);
     }
 
     /// <summary>

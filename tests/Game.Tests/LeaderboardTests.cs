@@ -66,6 +66,16 @@ public class LeaderboardTests : OnlineTest {
 	}
 
 	[Fact]
+	public void TheLevelSummaryPostsTheLevelsScoreAndListsItsBoard() {
+		GameManager game = LevelTests.Play();
+		game.killCount = 7;
+		game.StartCoroutine(game.Victory(0f));
+		LevelTests.RunUntil(() => Application.loadedLevelName == "Menu_Main", 10f);
+		Engine.Run(2f);
+		Assert.Equal(new[] { "1 Hero 7" }, Rows(Object.FindObjectOfType<LevelSummaryLeaderboardElement>().grid));
+	}
+
+	[Fact]
 	public void LowerRepeatsAndOffensiveNamesAreNotSent() {
 		EndLevel(200);
 		EndLevel(150);
