@@ -48,9 +48,9 @@ public static partial class Scenes {
 	}
 
 	/// The first scene: waits its delay, then loads the first level's tutorial for a profile that has
-	/// not finished it, else the main menu. The services that live for the
-	/// whole session start here: the tuning download, analytics, sign-in and the social session
-	/// (SocialManager, which names the profile after the signed-in user).
+	/// not finished it, else the main menu. The services that live for the whole session start here:
+	/// the tuning download, analytics, sign-in and the social session (SocialManager, which names the
+	/// profile after the signed-in user).
 	static void BuildBoot() {
 		new GameObject("LoadFTUEScene").AddComponent<LoadFTUEScene>();
 		new GameObject("DatabaseAccessSwitch").AddComponent<DatabaseAccessSwitch>();
