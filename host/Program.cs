@@ -11,7 +11,8 @@
 //                          else the OnGUI button showing that text
 //   slide NAME VALUE       move the named uGUI slider to VALUE
 //   type NAME TEXT         type TEXT into the named NGUI input and submit it
-//   play LEVEL             load a level, as the menu's level buttons do
+//   play LEVEL [MODE]      load a level, as the menu's level buttons do, sending GameMode_Package
+//                          with MODE (DAY_TIMED or NIGHT_SURVIVAL) first when given
 //   screen                 print the texts of the active UI widgets, the camera's x and each
 //                          player's, zombie's and boss's position and health
 //   quit                   quit the application
@@ -89,6 +90,11 @@ public static class Program {
 				Engine.Step();
 				break;
 			case "play":
+				if (words.Length > 2) {
+					StringsPackage mode = PackageManager.Instance.CreatePackage<StringsPackage>("GameMode_Package");
+					mode.strings.Add(words[2]);
+					PackageManager.Instance.SendPackage(mode);
+				}
 				LoadingManager.LoadLevel(words[1]);
 				Engine.Step();
 				break;
