@@ -38,12 +38,9 @@ public class UIPanel : MonoBehaviour {
 	public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp(value, 0f, 1f); } }
 }
 
-/// Lays the active children out top to bottom, cellHeight apart (Vertical, the one arrangement
-/// the scenes set); on Start and on the Update after repositionNow is set.
+/// Lays the active children out top to bottom, cellHeight apart; on Start and on the Update after
+/// repositionNow is set.
 public class UIGrid : MonoBehaviour {
-	public enum Arrangement { Vertical }
-
-	public Arrangement arrangement = Arrangement.Vertical;
 	public float cellHeight = 200f;
 	public bool repositionNow;
 
