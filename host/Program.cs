@@ -203,7 +203,7 @@ public static class Program {
 			Type t = field.FieldType;
 			if (field.GetValue(component) != null || field.IsInitOnly) continue;
 			if (t.IsArray) field.SetValue(component, Array.CreateInstance(t.GetElementType(), 0));
-			else if (t.IsClass && t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null) field.SetValue(component, Activator.CreateInstance(t));
+			else if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null) field.SetValue(component, Activator.CreateInstance(t));
 		}
 		Scenes.UseOnlineSettings(go);
 		if (created) go.SetActive(true);
