@@ -1,8 +1,11 @@
-// The audio objects the scenes hold (the boot scene has none): the Audio Toolkit's AudioController,
-// whose categories list the audio ids the code plays (music and loops play until stopped, the rest
-// for their length), switched on by its AudioSingleton; in the menu and the levels the MusicManager
-// that picks the scene's music and the AudioVolume that applies the saved volumes to the mixer; and
-// in the levels the MusicController that layers the level music by kill streak. They share the
+// The audio objects the scenes hold: the Audio Toolkit's AudioController, whose categories list the
+// audio ids the code plays (music and loops play until stopped, the rest for their length), switched
+// on by its AudioSingleton, with the AudioVolume that applies the saved volumes to the mixer and
+// starts the playlist's music. The first scene builds it (the boot scene in the game) and it lives
+// for the whole session, so the music carries on from scene to scene: the menu's BackgroundAudio
+// starts or resumes it, a game level's pauses it (Scenes.Effects.cs). In the menu and the levels the
+// MusicManager checks for other music playing; in the boss scene it also swaps the music for the
+// boss's. In the levels the MusicController layers the level music by kill streak. They share the
 // mixer asset Audio/MainMixer.
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,26 +13,24 @@ using UnityEngine.Audio;
 
 public static partial class Scenes {
 	static partial void AddSceneAudio(string sceneName) {
-		if (sceneName == Boot) return;
 		bool boss = sceneName == "TropicoBoss", level = boss || sceneName.StartsWith("Level_"), menu = sceneName == "Menu_Main";
+		AudioMixer mixer = Resources.Load<AudioMixer>("Audio/MainMixer");
 
-		GameObject audio = new GameObject("AudioController");
-		audio.tag = "AudioController";
-		AudioController controller = audio.AddComponent<AudioController>();
-		controller.enabled = false;
-		controller.AudioCategories = AudioIds.Categories();
-		controller.musicPlaylist = new[] { boss ? "Boss" : level ? "Music" : "MenuMusic" };
-		controller.loopPlaylist = true;
-		audio.AddComponent<AudioSingleton>();
+		if (GameObject.FindGameObjectsWithTag("AudioController").Length == 0) {
+			GameObject audio = new GameObject("AudioController");
+			audio.tag = "AudioController";
+			Object.DontDestroyOnLoad(audio);
+			AudioController controller = audio.AddComponent<AudioController>();
+			controller.enabled = false;
+			controller.AudioCategories = AudioIds.Categories();
+			controller.musicPlaylist = new[] { "Music" };
+			controller.loopPlaylist = true;
+			audio.AddComponent<AudioSingleton>();
+			audio.AddComponent<AudioVolume>().mainMixer = mixer;
+		}
 		if (!level && !menu) return;
 
-		AudioMixer mixer = Resources.Load<AudioMixer>("Audio/MainMixer");
-		GameObject music = new GameObject("Music");
-		music.AddComponent<AudioVolume>().mainMixer = mixer;
-		MusicManager manager = music.AddComponent<MusicManager>();
-		manager.Menu_Music = menu;
-		manager.Level_Music = level && !boss;
-		manager.Boss_Music = boss;
+		new GameObject("Music").AddComponent<MusicManager>().Boss_Music = boss;
 		if (!level) return;
 
 		GameObject layers = new GameObject("MusicController");

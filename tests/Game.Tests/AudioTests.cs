@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-// J29: music per scene and state, saved volumes on the mixer and the categories, pause muting and
-// the other-music check, as the scenes' audio objects and the game's code drive the AudioController.
+// J29: music per scene and state (a level pauses the menu's music), saved volumes on the mixer and
+// the categories, pause muting and the other-music check, as the scenes' audio objects and the
+// game's code drive the AudioController.
 public class AudioTests : GameTest {
 	static float Mixer(string parameter) {
 		Resources.Load<AudioMixer>("Audio/MainMixer").GetFloat(parameter, out float value);
@@ -24,7 +25,7 @@ public class AudioTests : GameTest {
 		DataManager.Options.soundFXVolume = -30f;
 		Engine.LoadScene("Menu_Main");
 		Engine.Step();
-		Assert.True(AudioController.IsPlaying("MenuMusic"));
+		Assert.True(AudioController.IsPlaying("Music"));
 		Assert.Equal(-6f, Mixer("mxVol"));
 		Assert.Equal(-80f, Mixer("sfxVol"));
 
@@ -32,7 +33,19 @@ public class AudioTests : GameTest {
 		Environment.SetEnvironmentVariable("GAME_OTHER_MUSIC", "1");
 		Engine.Run(1.1f);
 		Assert.Equal(0f, AudioController.GetCategory("Music").Volume);
-		Assert.True(AudioController.IsPlaying("MenuMusic"));
+		Assert.True(AudioController.IsPlaying("Music"));
+	}
+
+	[Fact]
+	public void ALevelPausesTheMenuMusicAndTheMenuResumesIt() {
+		Engine.LoadScene("Menu_Main");
+		Engine.Step();
+		LevelTests.Play("DAY_TIMED");
+		Assert.True(AudioController.IsMusicPaused());
+		Engine.LoadScene("Menu_Main");
+		Engine.Step();
+		Assert.False(AudioController.IsMusicPaused());
+		Assert.True(AudioController.IsPlaying("Music"));
 	}
 
 	[Fact]
@@ -40,7 +53,6 @@ public class AudioTests : GameTest {
 		DataManager.Options.soundFXVolume = -5f;
 		GameManager game = LevelTests.Play("DAY_TIMED");
 		Engine.Run(1.5f);
-		Assert.True(AudioController.IsPlaying("Music") && !AudioController.IsPlaying("MenuMusic"));
 		Assert.True(AudioController.IsPlaying("Base") && AudioController.IsPlaying("Mid") && AudioController.IsPlaying("Epic"));
 		Assert.Equal(0f, Mixer("baseVol"), 0);
 		Assert.True(Mixer("midVol") <= -17.9f && Mixer("epicVol") <= -17.9f);
@@ -63,7 +75,6 @@ public class AudioTests : GameTest {
 		Engine.Run(1f);
 		Assert.Equal(-80f, Mixer("staticObVol"));
 		Assert.True(AudioController.IsPlaying("Pistol"));
-		Assert.False(AudioController.IsMusicPaused());
 		Click("Button_Resume");
 		Engine.Run(1f);
 		Assert.Equal(-5f, Mixer("staticObVol"));
@@ -89,7 +100,6 @@ public class AudioTests : GameTest {
 		LevelTests.Play();
 		GameObject scene = new GameObject("Ambience");
 		scene.SetActive(false);
-		scene.AddComponent<BackgroundAudio>().isGameLevel = true;
 		AudioSource source = scene.AddComponent<AudioSource>();
 		scene.AddComponent<BackgroundAudioObject>().initialVolume = 0.5f;
 		AudioButton button = scene.AddComponent<AudioButton>();
@@ -100,7 +110,6 @@ public class AudioTests : GameTest {
 		fx.slider = slider;
 		fx.sliderType = OptionsSlider.SliderType.FX;
 		scene.SetActive(true);
-		Assert.True(AudioController.IsMusicPaused());
 
 		slider.value = 0.8f;
 		fx.OnValueChange();
