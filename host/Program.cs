@@ -18,7 +18,8 @@
 //   quit                   quit the application
 // and the editor's inspector, for the developer tools (COMPONENT GameObject: the object itself):
 //   add COMPONENT [OBJECT]                    add a component to the object (new if none has the name)
-//   set OBJECT COMPONENT MEMBER VALUE         set a field or property (number, bool, string, enum name)
+//   set OBJECT COMPONENT MEMBER VALUE         set a field or property (number, bool, string, enum name;
+//                                             an object reference: a scene object's name, else an asset path)
 //   call OBJECT COMPONENT METHOD [ARG...]     run a method or [ContextMenu] item
 using System;
 using System.Collections;
@@ -166,11 +167,21 @@ public static class Program {
 
 	/// An object of the open scene by name or path; an inactive one too, as the hierarchy lists it.
 	static GameObject Find(string name) {
-		GameObject found = GameObject.Find(name);
-		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
-			found = found ?? go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name)?.gameObject;
+		GameObject found = Named(name);
 		if (found == null) Console.WriteLine("? no object named " + name);
 		return found;
+	}
+
+	static GameObject Named(string name) {
+		return GameObject.Find(name) ?? Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(go => go.name == name);
+	}
+
+	/// A reference, as dragged into the inspector: the named object of the open scene (or its
+	/// component of that type), else the asset at that path under Resources/.
+	static UnityEngine.Object Reference(string word, Type type) {
+		GameObject go = Named(word);
+		UnityEngine.Object found = go == null ? Resources.Load(word, type) : type.IsAssignableFrom(typeof(GameObject)) ? go : go.GetComponent(type);
+		return found ?? throw new ArgumentException("no " + type.Name + " named " + word);
 	}
 
 	/// The named component of the object (GameObject: the object itself), or null.
@@ -210,6 +221,7 @@ public static class Program {
 	}
 
 	static object Value(string word, Type type) {
+		if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Reference(word, type);
 		return type.IsEnum ? Enum.Parse(type, word) : type == typeof(string) ? word : Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
 	}
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.WWW and WWWForm: real HTTP through System.Net.Http. The request is
-// made at once, in the constructor, with a 10 s timeout, so it is done (isDone) by the time the
-// game yields on it. A form makes it a POST of its fields
+// made at once, in the constructor, with a 10 s timeout; as in Unity, it reads as done (isDone)
+// only from the next frame on. A form makes it a POST of its fields
 // (application/x-www-form-urlencoded); without one it is a GET.
 // Setting: GAME_HOSTS, a comma-separated list of host=addr:port, sends requests for those host
 // names to addresses on this machine (e.g. tuning-server.example=127.0.0.1:5081).
@@ -23,10 +23,12 @@ namespace UnityEngine {
 
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
+		public bool isDone { get { return Time.frameCount != frame; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url) : this(url, null) { }
+
+		readonly int frame = Time.frameCount;
 
 		public WWW(string url, WWWForm form) {
 			try {

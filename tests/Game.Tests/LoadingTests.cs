@@ -4,9 +4,13 @@ using Xunit;
 // J2: LoadingManager goes through the loading scene, which syncs the databases from the
 // spreadsheet service before it loads the scene asked for; the history leads back.
 public class LoadingTests : OnlineTest {
-	// Someone edits the Tips sheet at the spreadsheet service.
+	// Someone edits a row of a sheet at the spreadsheet service.
+	static void EditSheet(string sheet, string action, string fields) {
+		new WWW(Servers.LocalServers.SheetsUrl + "?ssid=&sheet=" + sheet + "&action=" + action + "&" + fields);
+	}
+
 	static void EditTipsSheet(string name, string content) {
-		new WWW(Servers.LocalServers.SheetsUrl + "?ssid=&sheet=Tips&action=SetTipData&tipname=" + name + "&tipcontent=" + System.Uri.EscapeDataString(content));
+		EditSheet("Tips", "SetTipData", "tipname=" + name + "&tipcontent=" + System.Uri.EscapeDataString(content));
 	}
 
 	static void RunLoading() {
@@ -15,8 +19,9 @@ public class LoadingTests : OnlineTest {
 	}
 
 	[Fact]
-	public void LoadingSyncsTheChangedSheetThenLoadsTheSceneAndHistoryLeadsBack() {
-		EditTipsSheet("Reload", "Reload before the horde arrives.");
+	public void LoadingSyncsTheChangedSheetsThenLoadsTheSceneAndHistoryLeadsBack() {
+		EditSheet("Items", "SetItemData", "id=WhiteFlare&itemtype=CONSUMABLE&name=White%20Flare&price=120");
+		EditSheet("KillCombos", "SetKillComboData", "id=MissileStrike&name=Missile%20Strike&combolevel=1&goldcost=50");
 		Engine.LoadScene(Scenes.Boot);
 		string earlier = LoadingManager.GetLastLevelHistory();
 		LoadingManager.LoadLevel("Menu_Main");
@@ -26,9 +31,11 @@ public class LoadingTests : OnlineTest {
 
 		RunLoading();
 		Assert.Equal("Menu_Main", Application.loadedLevelName);
-		TipData tip = Assert.Single(TipDatabase.Asset.tips);
-		Assert.Equal("Reload before the horde arrives.", tip.tipContent);
-		Assert.Equal(1, TipDatabase.Asset.versionID);
+		ItemData flare = Assert.Single(ItemDatabase.Asset.consumables);
+		Assert.Equal(("WhiteFlare", 120), (flare.itemName, flare.goldCost));
+		KillComboData missile = Assert.Single(KillComboDatabase.Asset.comboDatas);
+		Assert.Equal(("MissileStrike", 50), (missile.killComboName, missile.goldCost));
+		Assert.Equal(1, ItemDatabase.Asset.versionID);
 		Assert.Equal(Scenes.Boot, LoadingManager.GetLastLevelHistory());
 
 		LoadingManager.LoadLevel(LoadingManager.GetLastLevelHistory(), LoadingManager.LoadingDirection.BACKWARD);
