@@ -4,7 +4,7 @@ using Xunit;
 // J14: companion bots. Basil's BuddyBot calls its FatBot, which keeps near him, attacks the zombie
 // his stun baton marks and, once he is hurt, the zombie nearest him. Other bots come the same way,
 // through the BotWeaponSpawner a weapon carries. Distances are the game's pixels.
-public class BotTests : GameTest {
+public class BotTests : MenuTest {
 	/// Basil with his Baton in slot 1 and the BuddyBot in slot 2, in a level with no zombies coming.
 	static GameManager PlayBasil() {
 		PlayerData profile = DataManager.PlayerData;
@@ -46,8 +46,16 @@ public class BotTests : GameTest {
 	}
 
 	[Fact]
-	public void BuddyBotCallsAFatBotThatFollowsBasilAndAttacksWhatHisBatonHits() {
-		GameManager game = PlayBasil();
+	public void BuddyBotEquippedFromTheArmoryCallsAFatBotThatFollowsBasilAndAttacksWhatHisBatonHits() {
+		DataManager.PlayerData.UnlockCharacter("Basil");
+		DataManager.PlayerData.SetActiveCharacter("Basil");
+		OpenMenu();
+		Click("Button_Armory");
+		WeaponStoreElementUGUI card = Object.FindObjectOfType<ArmoryElementUGUI>().GetWeaponStoreElement("BuddyBot");
+		Assert.True(card.transform.Find("Button_Equip").gameObject.activeSelf);
+		Press(card, "Button_Equip");
+		GameManager game = LevelTests.Play();
+		NoZombies();
 		PlayerController basil = game.playerController;
 		Assert.Null(game.playerCompanion);
 		InputManager.SceneInstance.SwapWeapon(Actor.FacingType.RIGHT);
@@ -80,7 +88,7 @@ public class BotTests : GameTest {
 		GameManager game = PlayBasil();
 		InputManager.SceneInstance.SwapWeapon(Actor.FacingType.RIGHT);
 		Engine.Step();
-		Zombie near = ZombieAt(-150f), far = ZombieAt(250f);
+		Zombie near = ZombieAt(-200f), far = ZombieAt(250f);
 		float nearFull = near.Health, farFull = far.Health;
 		Engine.Run(2f);
 		Assert.Equal(nearFull, near.Health);

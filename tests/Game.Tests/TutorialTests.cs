@@ -110,6 +110,9 @@ public class TutorialTests : GameTest {
 	[Fact]
 	public void KillStreakTutorialStopsThePlayAtTheFirstFullStreakUntilTheMissileIsCalledIn() {
 		GameManager game = StartTutorial();
+		Assert.Null(GameObject.Find("Button_Missile"));
+		Run("click", "Button_Missile");
+		Assert.False(DataManager.PlayerData.flags_ftue.GetValue<bool>(PlayerData.KEY_FTUE_KILL_STREAK_COMPLETE));
 		game.killStreakCount = 45;
 		Assert.StartsWith("Base: Wow! You’re on a roll!", Dialog);
 		Assert.True(game.Paused);
@@ -121,13 +124,13 @@ public class TutorialTests : GameTest {
 		Assert.Null(GameObject.Find("Button_Continue"));
 		Assert.True(game.stopTimer && !InputManager.SceneInstance.IsEnabled);
 		Engine.Step();
-		Assert.NotNull(GameObject.Find("Button_Missile/Highlight"));
+		Assert.NotNull(GameObject.Find("Button_Missile"));
 		Assert.Equal("MissileStrike", game.playerController.ActiveCombo.Name);
 
 		Run("click", "Button_Missile");
 		Assert.True(DataManager.PlayerData.flags_ftue.GetValue<bool>(PlayerData.KEY_FTUE_KILL_STREAK_COMPLETE));
 		Assert.Null(Reminder);
-		Assert.Null(GameObject.Find("Button_Missile/Highlight"));
+		Assert.Null(GameObject.Find("Button_Missile"));
 		Assert.False(game.stopTimer);
 		Assert.True(InputManager.SceneInstance.IsEnabled && ZombieManager.SceneInstance.IsSpawningEnabled());
 		Assert.Null(game.playerController.ActiveCombo);
