@@ -704,7 +704,7 @@ public class GameManager : MonoBehaviour {
 		int prevLevel = DataManager.PlayerData.PlayerLevel;
 		int levelsGained = 0;
 		// Starting at -1 makes the achievement loop below run at least once for any non-negative
-		// levelAchievementXP.
+		// levelAchievementXP; the -1 itself adds no XP.
 		float achievementPrev = -1;
 		
 		// This is the fraction of the way to the next level before this session. For example, 300
@@ -733,7 +733,7 @@ public class GameManager : MonoBehaviour {
 		
 		//achievement data
 		while(achievementPrev != levelAchievementXP) {
-			xp += (levelAchievementXP - achievementPrev);
+			xp += (levelAchievementXP - Mathf.Max(achievementPrev, 0));
 			achievementPrev = levelAchievementXP;
 			requiredXP = PlayerProgression.CalcRequiredXP(prevLevel+1);
 			while(xp > requiredXP) {

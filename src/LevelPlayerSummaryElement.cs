@@ -324,7 +324,7 @@ public class LevelPlayerSummaryElement : UIElement
 			}
 		}
 		
-		if(_unlockedElements.Count == 0)
+		if(_unlockedElements.Count == 0 && _completedQuestElements.Count == 0)
 		{
 			tipContainer.SetActive(true);
 			rewardContainer.SetActive(false);

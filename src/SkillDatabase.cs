@@ -110,7 +110,7 @@ public class SkillData {
          // Throws KeyNotFoundException when the rank is absent.
          float modifierChange = PerkRanks[rank].modifier > 1f ? PerkRanks[rank].modifier - 1f : PerkRanks[rank].modifier;
          modifierChange *= 100;
-         return modifierChange.ToString();
+         return modifierChange.ToString("G7");
     }
     /// <summary>
     /// Replaces every ":MODIFIER:" token in description with the same percentage as
@@ -120,7 +120,7 @@ public class SkillData {
         String newDescription = description;
         float modifierChange = PerkRanks[rank].modifier > 1f ? PerkRanks[rank].modifier - 1f : PerkRanks[rank].modifier;
         modifierChange *= 100;
-        newDescription = newDescription.Replace(":MODIFIER:", modifierChange.ToString());
+        newDescription = newDescription.Replace(":MODIFIER:", modifierChange.ToString("G7"));
         return newDescription;
     }
     public String GetFormattedUpgradeDescription(int rank)
@@ -128,7 +128,7 @@ public class SkillData {
         String newDescription = upgradeDescription;
         float modifierChange = PerkRanks[rank].modifier > 1f ? PerkRanks[rank].modifier - 1f : PerkRanks[rank].modifier;
         modifierChange *= 100;
-        newDescription = newDescription.Replace(":MODIFIER:", modifierChange.ToString());
+        newDescription = newDescription.Replace(":MODIFIER:", modifierChange.ToString("G7"));
         return newDescription;
     }
 }

@@ -37,7 +37,7 @@ public class AchievementTests : GameTest {
 		Achievement quest = new Achievement { name = "Zombie Challenge", info = "Kill 30 Zombie zombies", currentLoc = Achievement.e_location.Farm, goldReward = 150, xpReward = 200 };
 		quest.requirements.Add(new AchievementReq("Zombie_Generic", 30));
 		profile.savedQuest.Add(quest);
-		int gold = profile.Gold;
+		int gold = profile.Gold, xp = profile.CurrentXP;
 		GameManager game = LevelTests.Play("DAY_TIMED");
 		GameObject notice = Notice();
 
@@ -58,7 +58,12 @@ public class AchievementTests : GameTest {
 
 		game.AddSessionTime(1f - game.LevelTimeSeconds);
 		LevelTests.RunUntil(() => Application.loadedLevelName == "Menu_Main", 12f);
+		Engine.Step();
 		Assert.Equal(150, DataManager.PlayerData.Gold - gold - game.levelGold);
+		LevelReport report = PackageManager.Instance.RequestPackage<LevelReportPackage>("Package_Level_Report").levelReport;
+		Assert.Equal(report.TotalXP, DataManager.PlayerData.CurrentXP - xp);
+		AchievementSummaryInfo row = Assert.Single(GameObject.Find("Rewards/Grid").GetComponentsInChildren<AchievementSummaryInfo>());
+		Assert.Equal("Zombie Challenge", row.title.text);
 		Engine.Reset();
 		Assert.Empty(DataManager.PlayerData.savedQuest);
 		Assert.Equal(30f, DataManager.PlayerData.savedStats.Find(s => s.name == "global_Zombie_Generic").value);

@@ -70,6 +70,7 @@ public class StoreTests : MenuTest {
 		Click("Button_Armory");
 		Click("Button_SkillsTab");
 		Assert.True(Shown("Tab_Skills") && !Shown("Tab_Weapons"));
+		Assert.Equal("Move 15% faster.", Armory.GetSkillStoreElement(SkillType.LEGDAY).description.text);
 		Press(Armory.GetSkillStoreElement(SkillType.DUALPISTOLS), "Button_Purchase");
 		Assert.Equal("PURCHASE", Label("SkillUpgrade/Button_Purchase/Label_Upgrade"));
 		Click("Button_Purchase");
@@ -80,6 +81,7 @@ public class StoreTests : MenuTest {
 		Assert.Equal(4700, DataManager.PlayerData.Gold);
 		Assert.Equal("UPGRADE", Label("SkillUpgrade/Button_Purchase/Label_Upgrade"));
 		Assert.Equal("800", Label("SkillUpgrade/Button_Purchase/Label_Price"));
+		Assert.Equal("40%", Label("SkillUpgrade/Modifiers/Label_ModifierNext"));
 
 		Click("Button_Back");
 		Assert.True(Shown("Tab_Skills"));
