@@ -25,10 +25,9 @@ namespace UnityEngine {
 		public string error { get; private set; }
 		public bool isDone { get { return Time.frameCount != frame; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
+		readonly int frame = Time.frameCount;
 
 		public WWW(string url) : this(url, null) { }
-
-		readonly int frame = Time.frameCount;
 
 		public WWW(string url, WWWForm form) {
 			try {
