@@ -104,17 +104,17 @@ public class ASM : MonoBehaviour {
         //Save reference to prev state so we can pass it to next state
         ASM_State prevState = _activeMovementState;
 
+        //If active override state exits do nothing. still waiting for override to end
+        if (_activeOverrideState != null)
+        {
+            return false;
+        }
+
         //If we have an active state, deal with lock
         if (_activeMovementState != null)
         {
             //If we're locked and old state was more important exit
             if (_activeMovementState.Locked && movementStateType <= _activeMovementState.movementStateType)
-            {
-                return false;
-            }
-
-            //If active override state exits do nothing. still waiting for override to end
-            if (_activeOverrideState != null)
             {
                 return false;
             }
@@ -145,9 +145,9 @@ public class ASM : MonoBehaviour {
             //tell people waiting on transition
             if (onStateTransition != null)
             {
-                // Listeners run before the slot changes, so during the callback the old state is
-                // still active and may be null.
-                onStateTransition(_activeMovementState, newState);
+                // Listeners run before the slot changes and receive the previous state, which
+                // may be null.
+                onStateTransition(prevState, newState);
             }
 
             _activeMovementState = newState;
@@ -190,17 +190,17 @@ public class ASM : MonoBehaviour {
         //Save reference to prev state so we can pass it to next state
         ASM_State prevState = _activeActionState;
 
+        //If active override state exits do nothing. still waiting for override to end
+        if (_activeOverrideState != null)
+        {
+            return false;
+        }
+
         //If we have an active state, deal with lock
         if (_activeActionState != null)
         {
             //If we're locked and old state was more important exit
             if (_activeActionState.Locked && actionStateType <= _activeActionState.actionStateType)
-            {
-                return false;
-            }
-
-            //If active override state exits do nothing. still waiting for override to end
-            if (_activeOverrideState != null)
             {
                 return false;
             }
@@ -229,7 +229,7 @@ public class ASM : MonoBehaviour {
             //tell people waiting on transition
             if (onStateTransition != null)
             {
-                onStateTransition(_activeActionState, newState);
+                onStateTransition(prevState, newState);
             }
 
             _activeActionState = newState;
@@ -313,7 +313,7 @@ public class ASM : MonoBehaviour {
             //tell people waiting on transition
             if (onStateTransition != null)
             {
-                onStateTransition(_activeOverrideState, newState);
+                onStateTransition(prevState, newState);
             }
 
             // Here Start runs before the slot is assigned, the reverse of the other overloads, so
@@ -836,6 +836,7 @@ public class ASM : MonoBehaviour {
             this._speedMod = 1.0f;
             this._lockDuration = 0;
             this._fullDuration = 0.0f;
+            this._locked = false;
 
             if (_stateMachine)
             {
