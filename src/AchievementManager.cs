@@ -604,6 +604,8 @@ public class AchievementManager : MonoBehaviour
 					newDaily.info = ("Get a " + generalReqs[tempRandGenQ] + " killstreak");
 					break;
 				case "games":
+					newReq.currentScope = AchievementReq.e_Scope.global;
+					newReq.countToReach = GetCurrentStatValue(general[tempRandGenQ]) + generalReqs[tempRandGenQ];
 					newDaily.info = ("Play " + generalReqs[tempRandGenQ] + " games");
 					break;
 				}
@@ -675,12 +677,22 @@ public class AchievementManager : MonoBehaviour
 				newDaily.info = "Get " + quantity + " " + talvebexWeaponTypes[mapNameIndexWp] + " kills";
 				
 			}
+			else
+			{
+				ConstructNewDaily();
+				return;
+			}
 			
 		}
 		else 
 		{		
 			int minX = 1; //game map mode index starts at 1
 			int maxX = location.Count;
+			if(maxX < 2)
+			{
+				ConstructNewDaily();
+				return;
+			}
 			// Needs at least two locations, because the draw starts at 1 and reads
 			// location[mapNameIndex].
 			int mapNameIndex = UnityEngine.Random.Range(minX, maxX);
