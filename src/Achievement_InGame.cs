@@ -54,6 +54,7 @@ public class Achievement_InGame : MonoBehaviour
     void OnEnable()
     {
         if (!playing && achievementQueue.Count > 0) {
+            playing = true;
             // If the head notice had already slid out, give it a fresh timeToShow before hiding.
             // Otherwise its slide-out never ran, so start it again.
             if (questShown)
@@ -94,7 +95,7 @@ public class Achievement_InGame : MonoBehaviour
         achievementQueue.Add(a);
         // Only one show/hide chain may run. While playing is true, the running chain picks up new
         // entries when it finishes the current one.
-        if (!playing)
+        if (!playing && isActiveAndEnabled)
         {
             playing = true;
             StartCoroutine(SlideOut(.1f));
@@ -337,6 +338,7 @@ public class Achievement_InGame : MonoBehaviour
         // Remove the entry only once it starts hiding, so OnEnable can still resume it while it is
         // on screen.
         achievementQueue.RemoveAt(0);
+        questShown = false;
         if (achievementQueue.Count > 0)
         {
             // Next notice starts after the hide tween plus a 0.5 s gap. With a 0.5 s tween, it
