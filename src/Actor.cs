@@ -413,8 +413,8 @@ public class Actor : MonoBehaviour
 		Health -= damage;
 		
 		
-		// The hit-reaction objects below run only for zero or negative damage.
-		if (damage <= 0)
+		// The hit-reaction objects below run only for positive damage.
+		if (damage > 0)
 		{
 			if (source != null)
 			{
