@@ -853,9 +853,8 @@ public class ASMAnimationState
                 playType = ActorStateMachine.AnimationPlayType.BLEND_IMMEDIATE;
             }
         }
-        // The comparison is made by enum or by name, so two states that both have an empty
-        // stateIDString count as the same state.
-        if (prevState.stateID == this.stateID || prevState.stateIDString == this.stateIDString)
+        // Only a restart of this very state entry counts as the same state.
+        if (prevState == this)
         {
             if (this.playType == ActorStateMachine.AnimationPlayType.BLEND || this.playType == ActorStateMachine.AnimationPlayType.BLEND_IMMEDIATE)
             {
@@ -912,7 +911,7 @@ public class ASMAnimationState
         {
             if (this.activeAnim != null && this.actorAnimation[this.activeAnim.name] != null)
             {
-                if (conditional != null && conditional.onPlayMessage != null)
+                if (conditional != null && conditional.onPlayMessage != null && this.actorAnimation.isPlaying && playType != ActorStateMachine.AnimationPlayType.INTERRUPT && playType != ActorStateMachine.AnimationPlayType.CROSSFADE && playType != ActorStateMachine.AnimationPlayType.BLEND)
                 {
                     conditional.onPlayMessage.Call();
                 }
@@ -998,17 +997,16 @@ public class ASMAnimationState
                 // fires completion right away.
                 if (this.wrapMode != WrapMode.Loop)
                 {
-                    // The indexer is increased, but the overloads used here do not take it. So an
-                    // earlier timer still fires and unlocks, even after the state has been played
-                    // again.
+                    // The indexer is increased and passed to the timer, so an earlier timer does
+                    // nothing once the state has been played again.
                     this._coroutineIndexer++;
                     if (customLength > 0.0f)
                     {
-                        CoroutineManager.Instance.StartCoroutine(this.OnActivityComplete(customLength));
+                        CoroutineManager.Instance.StartCoroutine(this.OnActivityComplete(customLength, this._coroutineIndexer));
                     }
                     else
                     {
-                        CoroutineManager.Instance.StartCoroutine(this.OnActivityComplete(this.activeAnim.length));
+                        CoroutineManager.Instance.StartCoroutine(this.OnActivityComplete(this.activeAnim.length, this._coroutineIndexer));
                     }
                 }
             }
