@@ -28,7 +28,7 @@ public class AncientDemon :  KillCombo {
         missile.transform.localScale = Vector3.one;
         // Placed xOffset local units ahead in the facing direction; y keeps the value the
         // instantiated object got after reparenting.
-        missile.transform.localPosition = GameManager.SceneInstance.playerController.transform.localPosition + new Vector3(xOffset*GameManager.SceneInstance.playerController.FacingDirection.x, missile.transform.localPosition.y, 0);
+        missile.transform.localPosition = new Vector3(GameManager.SceneInstance.playerController.transform.localPosition.x + xOffset*GameManager.SceneInstance.playerController.FacingDirection.x, missile.transform.localPosition.y, GameManager.SceneInstance.playerController.transform.localPosition.z);
         missile.transform.rotation = missilePrefab.transform.rotation;
         GameManager.SceneInstance.playerDemon = missile.GetComponent<Actor>();
 

@@ -28,7 +28,7 @@ public class Decoy :  KillCombo {
         decoy.transform.localScale = Vector3.one;
         // Final placement is relative to the player's local position; the earlier world start
         // position only matters for the y it leaves behind.
-        decoy.transform.localPosition = GameManager.SceneInstance.playerController.transform.localPosition + new Vector3(xOffset*GameManager.SceneInstance.playerController.FacingDirection.x, decoy.transform.localPosition.y, 0);
+        decoy.transform.localPosition = new Vector3(GameManager.SceneInstance.playerController.transform.localPosition.x + xOffset*GameManager.SceneInstance.playerController.FacingDirection.x, decoy.transform.localPosition.y, GameManager.SceneInstance.playerController.transform.localPosition.z);
         decoy.transform.rotation = decoyPrefab.transform.rotation;
         GameManager.SceneInstance.playerDecoy = decoy.GetComponent<Actor>(); 
     }
