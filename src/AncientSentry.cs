@@ -27,7 +27,7 @@ public class AncientSentry :  KillCombo {
         missile.transform.localScale = Vector3.one;
         // Local position is set after parenting, so xOffset is measured in the container's local
         // units, ahead of the player.
-        missile.transform.localPosition = GameManager.SceneInstance.playerController.transform.localPosition + new Vector3(xOffset*GameManager.SceneInstance.playerController.FacingDirection.x, missile.transform.localPosition.y, 0);
+        missile.transform.localPosition = new Vector3(GameManager.SceneInstance.playerController.transform.localPosition.x + xOffset*GameManager.SceneInstance.playerController.FacingDirection.x, missile.transform.localPosition.y, GameManager.SceneInstance.playerController.transform.localPosition.z);
         missile.transform.rotation = missilePrefab.transform.rotation;
         Actor actorScript = missile.GetComponent<Actor>();
         // Facing is copied only when the prefab carries an Actor; playerSentry is still assigned
