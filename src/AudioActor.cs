@@ -41,6 +41,7 @@ public class AudioActor : MonoBehaviour {
         // Used as a step delay in seconds. With 2 steps per second this gives 1.25 s between
         // heavy-weapon steps, against 0.5 s normally.
         slowedStepsPerSecond = (2.5f)/walkingStepsPerSecond;
+        delay = 1 / walkingStepsPerSecond;
 
         // Requires an ASM on the same GameObject, since the subscription below dereferences it.
         _stateMachine = gameObject.GetComponent<ASM>();
