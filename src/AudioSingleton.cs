@@ -6,9 +6,9 @@ public class AudioSingleton : MonoBehaviour {
     {
         GameObject[] _audioControllerArray = GameObject.FindGameObjectsWithTag("AudioController");
         Logger.Log("Number of AudioControllers: " + _audioControllerArray.Length);
-        // The count includes this object. Up to two tagged controllers are kept; any further copy
+        // The count includes this object. Only one tagged controller is kept; any further copy
         // is destroyed before its AudioController is enabled.
-        if(_audioControllerArray.Length > 2)
+        if(_audioControllerArray.Length > 1)
         {
             DestroyImmediate(gameObject);
         }
