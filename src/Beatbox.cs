@@ -13,7 +13,7 @@ public class Beatbox : Zombie
 	readonly static string BEATBOX_DANCE = "DANCE";
 
 	bool boomboxPlaced = false;
-	bool shieldActive = true;
+	bool shieldActive = false;
 
 	protected override void Start ()
 	{
