@@ -17,7 +17,7 @@ public class BotWeaponSpawner : MonoBehaviour {
 		spawnedObj.transform.localScale = Vector3.one;
 		// This overrides the spawn position: one unit ahead of the player in local space, keeping
 		// the y that the parenting produced.
-		spawnedObj.transform.localPosition = GameManager.SceneInstance.playerController.transform.localPosition + new Vector3(GameManager.SceneInstance.playerController.FacingDirection.x, spawnedObj.transform.localPosition.y, 0);
+		spawnedObj.transform.localPosition = new Vector3(GameManager.SceneInstance.playerController.transform.localPosition.x + GameManager.SceneInstance.playerController.FacingDirection.x, spawnedObj.transform.localPosition.y, GameManager.SceneInstance.playerController.transform.localPosition.z);
 		spawnedObj.transform.rotation = prefab.transform.rotation;
 		Actor spawnedActor = spawnedObj.GetComponent<Actor>();
 		if(spawnedActor != null)
