@@ -33,4 +33,9 @@ public class ButtonSubscription : MonoBehaviour {
     {
         UnSubscribeButtons();
     }
+
+    private void OnDestroy()
+    {
+        Destroy();
+    }
 }
