@@ -67,8 +67,12 @@ public class CameraFocus : MonoBehaviour {
     /// </summary>
     IEnumerator DelayZoomout()
     {
+        MovableActor target = focusObject;
         yield return new WaitForSeconds(timeZoomed);
-        focusObject = null;
+        if (focusObject == target)
+        {
+            focusObject = null;
+        }
     }
 
     /// <summary>
