@@ -71,7 +71,11 @@ public class CharacterMenuMaterialHandler : MonoBehaviour
             foreach (MeshRenderer rend in _childrenRenderers)
             {
                 // Reads and writes sharedMaterial, so every object using this material changes
-                // too, and a material with no main texture throws.
+                // too. A material with no main texture is skipped.
+                if (rend.sharedMaterial.mainTexture == null)
+                {
+                    continue;
+                }
                 string texName = rend.sharedMaterial.mainTexture.name.ToLower();
 
                 if (texName.Contains(characterName.ToLower()) && characterTexture != null)
