@@ -11,8 +11,8 @@ public class CharacterProfileElement : UIElement
 	protected override void _Show(string parameters)
 	{
 		var list = new System.Collections.Generic.List<MenuCharacterContainer>(characters);
-		// Find returns null when no container matches, and active.matHandler below would then
-		// throw.
+		// Find returns null when no container matches, so active is checked before it is used
+		// below.
 		var active = list.Find(x => x.enabler == DataManager.PlayerData.ActiveCharacter.Name);
 		foreach (var container in list)
 		{
@@ -20,11 +20,12 @@ public class CharacterProfileElement : UIElement
 				container.gameObject.SetActive(false);
 		}
 
-		if (active.matHandler != null)
+		if (active != null && active.matHandler != null)
 		{
 		}
 
-		active.gameObject.SetActive(true);
+		if (active != null)
+			active.gameObject.SetActive(true);
 		base._Show(parameters);
 	}
 
@@ -37,7 +38,7 @@ public class CharacterProfileElement : UIElement
 	{
 		var list = new System.Collections.Generic.List<MenuCharacterContainer>(characters);
 		var active = list.Find(x => x.enabler == DataManager.PlayerData.ActiveCharacter.Name);
-		if (active.matHandler != null)
+		if (active != null && active.matHandler != null)
 		{
 		}
 		base.Refresh();
