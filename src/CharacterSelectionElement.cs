@@ -167,15 +167,15 @@ public class CharacterSelectionElement : UIElement
 	
 	public string GetActiveCharacter()
 	{
-		// Truncation, not rounding. The platform has to rest exactly on sector boundaries, which
-		// OnAnimationComplete snaps it to. A yaw such as 359.9 at 90 per sector gives index 3.
-		_activeIndex = (int)(platform.transform.localRotation.eulerAngles.y / _increment);
+		// Rounding, not truncation. The platform has to rest on sector boundaries, which
+		// OnAnimationComplete snaps it to. A yaw such as 359.9 at 90 per sector wraps to index 0.
+		_activeIndex = Mathf.RoundToInt(platform.transform.localRotation.eulerAngles.y / _increment) % characters.Length;
 		return characters[_activeIndex].enabler;
 	}
 	
 	public int GetActiveCharacterIndex()
 	{
-		_activeIndex = (int)(platform.transform.localRotation.eulerAngles.y / _increment);
+		_activeIndex = Mathf.RoundToInt(platform.transform.localRotation.eulerAngles.y / _increment) % characters.Length;
 		return _activeIndex;
 	}
 	
@@ -459,7 +459,7 @@ public class CharacterSelectionElement : UIElement
 	{
 		_animating = false;
 		// Snap the yaw to the nearest sector multiple to remove tween drift. With 90-degree
-		// sectors, 89.7 becomes 90. This keeps the truncating index in GetActiveCharacter correct.
+		// sectors, 89.7 becomes 90. This keeps the rounded index in GetActiveCharacter correct.
 		float rotY = _increment * Mathf.Round(platform.transform.localRotation.eulerAngles.y/ _increment);
 		platform.transform.localRotation = Quaternion.Euler(new Vector3(platform.transform.localRotation.eulerAngles.x, 
 		                                                                rotY, 

@@ -48,6 +48,10 @@ namespace UnityEngine {
 			return (float)Math.Round(f);
 		}
 
+		public static int RoundToInt(float f) {
+			return (int)Math.Round(f);
+		}
+
 		public static int FloorToInt(float f) {
 			return (int)Math.Floor(f);
 		}
