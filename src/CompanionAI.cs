@@ -155,7 +155,7 @@ public class CompanionAI : MovableActor
 			}
 
 			// Always stay in preferred distance of player!
-			if (Vector2.Distance(transform.position, GameManager.SceneInstance.playerController.transform.position) >= preferredDistance.Value)
+			if (!moving && Vector2.Distance(transform.position, GameManager.SceneInstance.playerController.transform.position) >= preferredDistance.Value)
 			{
 				if (Transform.position.x - GameManager.SceneInstance.playerController.transform.position.x > 0)
 				{
