@@ -29,7 +29,7 @@ public class CrateBomb :  KillCombo {
         crateBomb.transform.localScale = Vector3.one;
         // Overrides the spawn position with xOffset local units in the facing direction, keeping
         // the y set at spawn.
-        crateBomb.transform.localPosition = GameManager.SceneInstance.playerController.transform.localPosition + new Vector3(xOffset*GameManager.SceneInstance.playerController.FacingDirection.x, crateBomb.transform.localPosition.y, 0);
+        crateBomb.transform.localPosition = GameManager.SceneInstance.playerController.transform.localPosition + new Vector3(xOffset*GameManager.SceneInstance.playerController.FacingDirection.x, crateBomb.transform.localPosition.y - GameManager.SceneInstance.playerController.transform.localPosition.y, 0);
         crateBomb.transform.rotation = crateBombPrefab.transform.rotation;
     }
 }
