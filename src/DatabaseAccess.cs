@@ -1,5 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -381,7 +382,7 @@ public class DatabaseAccess : MonoBehaviour
 			{
 				currInt = -1;
 				float currFloat = -1f;
-				if (float.TryParse (t_vals[i + 1], out currFloat))
+				if (float.TryParse (t_vals[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out currFloat))
 				{
 					t_rankData.speed = currFloat;
 				}
@@ -595,7 +596,7 @@ public class DatabaseAccess : MonoBehaviour
 			{
 				currInt = -1;
 				float currFloat = -1f;
-				if (float.TryParse (t_vals[i + 1], out currFloat))
+				if (float.TryParse (t_vals[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out currFloat))
 				{
 					// A bad zombie attack speed falls back to 0 here, unlike the -1 used for the
 					// other fields.
@@ -617,7 +618,7 @@ public class DatabaseAccess : MonoBehaviour
 			if (t_vals[i].CompareTo("GoldDropChance") == 0)
 			{
 				float currFloat = -1f;
-				if (float.TryParse (t_vals[i + 1], out currFloat))
+				if (float.TryParse (t_vals[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out currFloat))
 				{
 					t_ZombieData.goldDropChance = currFloat;
 				}
@@ -652,6 +653,9 @@ public class DatabaseAccess : MonoBehaviour
 	void SetPerkData(SkillRank i_perk, string i_name)
 	{
 		SkillType t_perk 	= FindPerkType(i_name);
+		// An unknown perk name is skipped.
+		if(SkillDatabase.Asset.GetSkillData(t_perk) == null)
+			return;
 		// The rank must index both perkRanks and PerkRanks, otherwise the record is skipped.
 		if(!HasIndex(SkillDatabase.Asset.GetSkillData(t_perk).perkRanks, i_perk.rank) ||
 			!SkillDatabase.Asset.GetSkillData(t_perk).PerkRanks.ContainsKey(i_perk.rank))
@@ -665,7 +669,7 @@ public class DatabaseAccess : MonoBehaviour
 	
 	/// <summary>
 	/// Matches the enum names exactly and case-sensitively; unknown names map to SkillType.NONE, so
-	/// their data goes to the NONE entry.
+	/// their data goes to the NONE entry, if the database has one.
 	/// </summary>
 	SkillType FindPerkType(string i_name)
 	{
@@ -755,7 +759,7 @@ public class DatabaseAccess : MonoBehaviour
 			{
 				currInt = -1;
 				float currFloat = -1f;
-				if (float.TryParse (t_vals[i + 1], out currFloat))
+				if (float.TryParse (t_vals[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out currFloat))
 				{
 					t_rank.modifier = currFloat;
 				}
@@ -770,10 +774,12 @@ public class DatabaseAccess : MonoBehaviour
 	
 	void SetItemData(ItemData i_item)
 	{
-		// Unlike the weapon and zombie setters, there is no null check, so an item name the
-		// database does not know fails at this point.
-		ItemDatabase.Asset.GetItemData(i_item.itemName).goldCost = i_item.goldCost;
-		ItemDatabase.Asset.GetItemData(i_item.itemName).progressionData.killsNeeded = i_item.progressionData.killsNeeded;
+		// An item name the database does not know is skipped.
+		var t_item = ItemDatabase.Asset.GetItemData(i_item.itemName);
+		if(t_item == null)
+			return;
+		t_item.goldCost = i_item.goldCost;
+		t_item.progressionData.killsNeeded = i_item.progressionData.killsNeeded;
 	}
 	
 	private void ParseConsumableString()
@@ -825,10 +831,13 @@ public class DatabaseAccess : MonoBehaviour
 	void SetKillComboData(KillComboData i_killCombo)
 	{
 		
-		// Also has no null check on the lookup; an unknown combo name fails here.
-		KillComboDatabase.Asset.GetKillComboData(i_killCombo.killComboName).comboLevel = i_killCombo.comboLevel;
-		KillComboDatabase.Asset.GetKillComboData(i_killCombo.killComboName).goldCost = i_killCombo.goldCost;
-		KillComboDatabase.Asset.GetKillComboData(i_killCombo.killComboName).description = i_killCombo.description;
+		// An unknown combo name is skipped.
+		var t_combo = KillComboDatabase.Asset.GetKillComboData(i_killCombo.killComboName);
+		if(t_combo == null)
+			return;
+		t_combo.comboLevel = i_killCombo.comboLevel;
+		t_combo.goldCost = i_killCombo.goldCost;
+		t_combo.description = i_killCombo.description;
 	}
 	
 	private void ParseKillComboString()
@@ -885,9 +894,12 @@ public class DatabaseAccess : MonoBehaviour
 	
 	void SetCharacterData(CharacterData i_char)
 	{
-		CharacterDatabase.Asset.GetCharacterData(i_char.name).walkSpeedPx = i_char.walkSpeedPx;
-		CharacterDatabase.Asset.GetCharacterData(i_char.name).runSpeedPx = i_char.runSpeedPx;
-		CharacterDatabase.Asset.GetCharacterData(i_char.name).description = i_char.description;
+		var t_char = CharacterDatabase.Asset.GetCharacterData(i_char.name);
+		if(t_char == null)
+			return;
+		t_char.walkSpeedPx = i_char.walkSpeedPx;
+		t_char.runSpeedPx = i_char.runSpeedPx;
+		t_char.description = i_char.description;
 	}
 	
 	private void ParseCharacterString()
@@ -991,8 +1003,11 @@ public class DatabaseAccess : MonoBehaviour
 	
 	void SetLevelData(LevelData i_level)
 	{
-		// Also has no null check on the level lookup.
-		LevelDatabase.Asset.GetLevelData(i_level.levelName).unlockKillCount = i_level.unlockKillCount;
+		// An unknown level name is skipped.
+		var t_level = LevelDatabase.Asset.GetLevelData(i_level.levelName);
+		if(t_level == null)
+			return;
+		t_level.unlockKillCount = i_level.unlockKillCount;
 	}
 	
 	#endregion // PARSING_METHODS
