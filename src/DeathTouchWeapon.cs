@@ -90,7 +90,7 @@ public class DeathTouchWeapon : PlayerWeapon
 
                     // Raise the length
                     if (targets >= hits.Length)
-                        break;
+                        targets = hits.Length;
                 }
             }
         }
