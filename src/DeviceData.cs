@@ -140,8 +140,8 @@ public class DeviceData : MonoBehaviour {
 		// will return true if equal...
 		bool result = false;
 		
-		// A segment is stored only when a separator follows it, so the segment after the last
-		// separator is never added. Example: "2.0.1" yields [2, 0], not [2, 0, 1].
+		// A segment is stored when a separator follows it or the string ends. Example: "2.0.1"
+		// yields [2, 0, 1].
 		for( int i = 0; i < version1.Length; ++i )
 		{
 			if( Char.IsDigit(version1[i])) // parse the data from string to int
@@ -163,6 +163,8 @@ public class DeviceData : MonoBehaviour {
 				}
 			}
 		}
+		if( temp.Length > 0 )
+			v1.Add( ParseInt( temp ) );
 		
 		temp = string.Empty;
 		for( int i = 0; i < version2.Length; ++i )
@@ -184,6 +186,8 @@ public class DeviceData : MonoBehaviour {
 				}
 			}
 		}
+		if( temp.Length > 0 )
+			v2.Add( ParseInt( temp ) );
 		
 		// compare version counts...
 		// for loops will add '0's to ensure lists are the same length...
@@ -212,7 +216,7 @@ public class DeviceData : MonoBehaviour {
 		// Scan the lists for differences is OS version...
 		if (v1.Count == v2.Count)
 		{
-			// Two empty lists skip this loop and leave result false, so versions with no separator
+			// Two empty lists skip this loop and leave result false, so versions with no digits
 			// never compare as equal.
 			for (int i = 0; i < v1.Count; i++)
 			{
@@ -264,6 +268,8 @@ public class DeviceData : MonoBehaviour {
 				}
 			}
 		}
+		if( temp.Length > 0 )
+			v1.Add( ParseInt( temp ) );
 		
 		temp = string.Empty;
 		for( int i = 0; i < version2.Length; ++i )
@@ -285,6 +291,8 @@ public class DeviceData : MonoBehaviour {
 				}
 			}
 		}
+		if( temp.Length > 0 )
+			v2.Add( ParseInt( temp ) );
 		
 		// compare version counts...
 		// for loops will add '0's to ensure lists are the same length...
