@@ -143,14 +143,14 @@ public class DualWeapon : PlayerWeapon
     }
 
     /// <summary>
-    /// Pools both ammo counts and splits them evenly. totalAmmo % 1 is always 0 for an int, so 7
-    /// gives 3 and 3 after truncation, losing one round on odd totals.
+    /// Pools both ammo counts and splits them evenly. On odd totals the main gun gets the extra
+    /// round, so 7 gives 4 and 3.
     /// </summary>
     public void NormalizeAmmo()
     {
         int totalAmmo = this.Ammo + this.DualAmmo;
-        this.Ammo = (int)((totalAmmo / 2.0f) - totalAmmo % 1);
-        this.DualAmmo = (int)((totalAmmo / 2.0f) + totalAmmo % 1);
+        this.Ammo = totalAmmo - totalAmmo / 2;
+        this.DualAmmo = totalAmmo / 2;
         HUDControl.SceneInstance.UpdateAmmo();
     }
 
