@@ -10,6 +10,7 @@ public class Fireball : MonoBehaviour {
     private int _damage = 0;
     private MovableActor _actor;
     private Vector3 _facingDirection;
+    private bool _hit = false;
 
     // Update is called once per frame
     void Update () {
@@ -44,9 +45,10 @@ public class Fireball : MonoBehaviour {
 
     private void OnTriggerEnter(Collider other)
     {
-        // Only active zombies with a MovableActor count as hits.
-        if (other.gameObject.activeSelf && other.gameObject.layer == LayerMask.NameToLayer("Zombies") && other.gameObject.GetComponent<MovableActor>() != null)
+        // Only the first active zombie with a MovableActor counts as a hit.
+        if (!_hit && other.gameObject.activeSelf && other.gameObject.layer == LayerMask.NameToLayer("Zombies") && other.gameObject.GetComponent<MovableActor>() != null)
         {
+            _hit = true;
             iTween.Stop(gameObject);
             MovableActor ma = other.gameObject.GetComponent<MovableActor>();
             ma.DealDamage(_damage, null, false, Actor.AimType.TORSO);

@@ -17,10 +17,12 @@ public class Firework : MonoBehaviour {
     private int _damage = 0;
     private MovableActor _actor;
     private Vector3 _facingDirection;
+    private bool _exploded = false;
 
     public void init(int damage, PixelUnit knockBack, MovableActor actor, Vector3 facingDirection)
     {
         AudioController.Play("BoHiya");
+        _exploded = false;
         _damage = damage;
         _knockBack = knockBack;
         _actor = actor;
@@ -45,8 +47,9 @@ public class Firework : MonoBehaviour {
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.activeSelf && other.gameObject.layer == LayerMask.NameToLayer("Zombies") && other.gameObject.GetComponent<MovableActor>() != null)
+        if (!_exploded && other.gameObject.activeSelf && other.gameObject.layer == LayerMask.NameToLayer("Zombies") && other.gameObject.GetComponent<MovableActor>() != null)
         {
+            _exploded = true;
             iTween.Stop(gameObject);
             Explode();
             OnCannisterLand(true);

@@ -14,6 +14,7 @@ public class PlasmaBolt : MonoBehaviour
 	private PixelUnit _knockBack = new PixelUnit(100);
 	public GameObject[] explosionParticles = new GameObject[0];
 	public PixelUnit explosionRadius = new PixelUnit(50);
+	private bool _exploded = false;
 
 	public PlasmaBolt()
 	{
@@ -82,12 +83,13 @@ public class PlasmaBolt : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		// Only active objects on the Zombies layer that carry a MovableActor set off the
-		// explosion.
-		if (!other.gameObject.activeSelf || other.gameObject.layer != LayerMask.NameToLayer("Zombies") || !(other.gameObject.GetComponent<MovableActor>() != null))
+		// Only the first active object on the Zombies layer that carries a MovableActor sets off
+		// the explosion.
+		if (_exploded || !other.gameObject.activeSelf || other.gameObject.layer != LayerMask.NameToLayer("Zombies") || !(other.gameObject.GetComponent<MovableActor>() != null))
 		{
 			return;
 		}
+		_exploded = true;
 		iTween.Stop(base.gameObject);
         this.Explode();
 		this.OnCannisterLand(true);
