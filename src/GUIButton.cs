@@ -31,8 +31,8 @@ public class GUIButton : MonoBehaviour
                     _longPressTimer = 0f;
                     OnLongPress();
 
-                    // Call OnPress instead to continue deteching press and release
-                    this.OnPress(false);
+                    // Clear the pressed state directly so release is only reported on the actual release
+                    _isPressed = false;
                 }
             }
             else {
