@@ -743,9 +743,9 @@ public class GameManager : MonoBehaviour {
 				requiredXP = PlayerProgression.CalcRequiredXP(prevLevel+1);
 			}
 			
-			// This passes the level at the start of the session and the total gained so far. With
-			// level 10 and 2 gained, unlocks at levels 10 and 9 are counted.
-			CheckUnlocks(level, levelsGained);
+			// This passes the level reached and the total gained so far. With level 12 reached
+			// and 2 gained, unlocks at levels 12 and 11 are counted.
+			CheckUnlocks(prevLevel, levelsGained);
 			
 			_achManager.ReplaceStat("global_playerLevel", prevLevel);
 			
