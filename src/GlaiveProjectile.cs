@@ -34,6 +34,7 @@ public class GlaiveProjectile : MonoBehaviour
     {
         this.damage = damage;
         this.range = range;
+        this.source = source;
         this.crit = crit;
         this.aim = aim;
         this.returnOffset = returnOffset;
