@@ -21,6 +21,7 @@ public class GunTurretActor : Actor {
 
 	public float lifetime = 15.0f; //How long until the turret self-destructs
 	private float lifeTimer;
+	private bool exploded = false;
 
 	public GameObject[] explosionParticles = new GameObject[0];
 
@@ -90,10 +91,11 @@ public class GunTurretActor : Actor {
 			}
 
 			lifeTimer += Time.deltaTime;
-			// Nothing stops this check from passing again on later frames while destruction is
-			// pending, so Explode may run again.
-			if(lifeTimer >= lifetime) //if this thing's been alive for its lifespan, make it explode
+			// The exploded flag keeps this check from passing again on later frames while
+			// destruction is pending, so Explode runs only once.
+			if(!exploded && lifeTimer >= lifetime) //if this thing's been alive for its lifespan, make it explode
 			{
+				exploded = true;
 				Explode();
 			}
 
