@@ -178,8 +178,11 @@ public class InputManager : MonoBehaviour
                 _animationTimer -= Time.deltaTime;
                 EventResult result = new EventResult();
                 // Replays the stored facing every frame of a scripted walk; this bypasses the
-                // input flags and the move null check.
-                move(_animatingFacing, ref result);
+                // input flags.
+                if (move != null)
+                {
+                    move(_animatingFacing, ref result);
+                }
 
                 if (_animationTimer <= 0)
                 {
@@ -197,8 +200,11 @@ public class InputManager : MonoBehaviour
 
     public void ManualShake()
     {
-        // Invokes listeners directly, with no null check on the event.
-        deviceShake();
+        // Invokes listeners directly.
+        if (deviceShake != null)
+        {
+            deviceShake();
+        }
     }
 
     #region FLAGS
