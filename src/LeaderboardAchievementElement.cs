@@ -34,9 +34,12 @@ public class LeaderboardAchievementElement : UIElement
 	
 	private string _levelName = string.Empty;
 	
+	private string earnedBGDefault;
+	
 	private void Awake()
 	{
 		earnedBG = earnedIconContainer.GetComponent<UISprite>();
+		earnedBGDefault = earnedBG.spriteName;
 	}
 	
 	public override void Refresh ()
@@ -248,9 +251,8 @@ public class LeaderboardAchievementElement : UIElement
 		{
 			this.achievement = achievement;
 			
-			// complete is only ever set to true here, so a reused row stays marked complete.
-			if (achievement.completed)
-				complete = true;
+			// complete follows the achievement each time, so a reused row is redrawn correctly.
+			complete = achievement.completed;
 			
 			name.text = this.achievement.name;
 			descr.text = this.achievement.info;
@@ -259,6 +261,7 @@ public class LeaderboardAchievementElement : UIElement
 			{
 				name.color = Color.gray;
 				descr.color = Color.gray;
+				earnedBG.spriteName = earnedBGDefault;
 			}
 			else
 			{
