@@ -33,6 +33,13 @@ public class LeaderboardAchievementElementUGUI : UIElement
 	
 	private string _levelName = string.Empty;
 	
+	private Sprite earnedBGDefault;
+	
+	private void Awake()
+	{
+		earnedBGDefault = earnedBG.sprite;
+	}
+	
 	/// <summary>
 	/// Colours for incomplete and complete icons, set in the Inspector; both default to white, so
 	/// with the defaults incomplete icons look no different.
@@ -326,8 +333,7 @@ public class LeaderboardAchievementElementUGUI : UIElement
 		{
 			this.achievement = achievement;
 			
-			if (achievement.completed)
-				complete = true;
+			complete = achievement.completed;
 			
 			name.text = this.achievement.name;
 			descr.text = this.achievement.info;
@@ -357,6 +363,7 @@ public class LeaderboardAchievementElementUGUI : UIElement
 				name.color = Color.gray;
 				descr.color = Color.gray;
 				completedCheckMark.SetActive(false);
+				earnedBG.sprite = earnedBGDefault;
 			}
 			else
 			{
