@@ -48,31 +48,34 @@ public class HighScoreLeaderboardElement : UIElement
         // is running.
         if (scoreFramework.Running == 1)
         {
-            // This flag alternates between true and false across calls; the delay coroutine only
-            // resets it and holds back nothing.
+            // QueryDelay waits for that query to finish and then refreshes again; only one
+            // delayed refresh is pending at a time.
             if (m_DelayQuery)
             {
                 CoroutineManager.Instance.StartCoroutine(QueryDelay());
             }
-            else
-            {
-                m_DelayQuery = true;
-            }
+            return;
         }
         else
         {
             QueryGlobal();
         }
 
-        // Always waits for the framework to go idle before filling the board, whether or not a new
-        // query began.
+        // Waits for the framework to go idle before filling the board.
         CoroutineManager.Instance.StartCoroutine(QueryComplete());
     }
 
     private IEnumerator QueryDelay()
     {
         m_DelayQuery = false;
-        yield return new WaitForSeconds(1f);
+
+        while (scoreFramework.Running == 1)
+        {
+            yield return null;
+        }
+
+        m_DelayQuery = true;
+        Refresh();
     }
 
     private IEnumerator QueryComplete()

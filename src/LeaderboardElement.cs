@@ -192,19 +192,15 @@ public class LeaderboardElement : TabMasterElement
 		{
 			bool updateStatus = true;
 
-			// A query is still in flight. The first call here only sets m_DelayQuery; the next
-			// call starts QueryDelay, which clears it. Either way, QueryComplete below still waits
-			// for Running to leave 1.
+			// A query is still in flight. QueryDelay waits for it to finish and then refreshes
+			// again; only one delayed refresh is pending at a time.
 			if (scoreFramework.Running == 1)
 			{
+			    updateStatus = false;
 			    if (m_DelayQuery == true)
                 {
                     CoroutineManager.Instance.StartCoroutine(QueryDelay());
                 }
-			    else
-			    {
-			        m_DelayQuery = true;
-			    }
 			}
 			else
 			{
@@ -267,7 +263,7 @@ public class LeaderboardElement : TabMasterElement
 	}
 
     /// <summary>
-    /// Starts true, so the first in-flight Refresh only re-arms it.
+    /// True when no delayed refresh is pending.
     /// </summary>
     private bool m_DelayQuery = true;
 
@@ -275,7 +271,13 @@ public class LeaderboardElement : TabMasterElement
     {
         m_DelayQuery = false;
 
-        yield return new WaitForSeconds(1f);
+        while (scoreFramework.Running == 1)
+        {
+            yield return null;
+        }
+
+        m_DelayQuery = true;
+        Refresh();
     }
 	
 	/// <summary>
@@ -604,16 +606,11 @@ public class LeaderboardElement : TabMasterElement
             ++arrayIndex;
         }
 
-        // Trims the tracked list to the current number of dailies, e.g. 3 elements with 2 dailies
-        // leaves 2.
-        while (_questElements.Count > achieveMan.dailies.Count)
+        // Rows past the current number of dailies are hidden and kept for reuse, e.g. 3 elements
+        // with 2 dailies shows 2.
+        for (int i = 0; i < _questElements.Count; i++)
         {
-            _questElements.RemoveAt(_questElements.Count - 1);
-        }
-
-        foreach (LeaderboardQuestElement elem in _questElements)
-        {
-            elem.gameObject.SetActive(true);
+            _questElements[i].gameObject.SetActive(i < achieveMan.dailies.Count);
         }
 
         questGrid.repositionNow = true;
