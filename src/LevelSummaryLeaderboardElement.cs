@@ -66,8 +66,8 @@ public class LevelSummaryLeaderboardElement : UIElement
     List<LeaderboardScoreElement> _elements = new List<LeaderboardScoreElement>();
 
     /// <summary>
-    /// When true, a busy ScoreFramework starts a one-second wait coroutine; when false, the flag is
-    /// reset for the next call instead.
+    /// When true, a busy ScoreFramework starts a wait coroutine that refreshes again once it is
+    /// free; false while that refresh is pending.
     /// </summary>
     bool m_DelayQuery = true;
 
@@ -115,16 +115,15 @@ public class LevelSummaryLeaderboardElement : UIElement
         LevelData data = LevelDatabase.Asset.GetLevelData(_levelReport.LevelName);       
         if (data != null)
         {
-            // Stays true whenever a query was started or the framework was busy; only the "UNDER
+            // Stays true whenever a query was started; a busy framework and the "UNDER
             // CONSTRUCTION" filters clear it.
             bool queryComplete = true;
             //This can occur when the scene loads, but there's a wait before CoroutineManager is initialized.  So just wait a second.
             if (scoreFramework.Running == 1)
             {
+                queryComplete = false;
                 if (m_DelayQuery)
                     CoroutineManager.Instance.StartCoroutine(QueryDelay());
-                else
-                    m_DelayQuery = true;
             }
             else
             {
@@ -241,6 +240,12 @@ public class LevelSummaryLeaderboardElement : UIElement
     {
         m_DelayQuery = false;
         yield return new WaitForSeconds(1.0f);
+
+        while (scoreFramework.Running == 1)
+            yield return null;
+
+        m_DelayQuery = true;
+        Refresh();
     }
 
     IEnumerator QueryComplete(ScoreFramework.UserFilter i_userFilter)
@@ -394,11 +399,33 @@ public class LevelSummaryLeaderboardElement : UIElement
 
     void SetSocialData()
     {
-        LeaderboardScoreElement element = UIController.SceneInstance.CreateElement(scoreElementPrefab, grid.transform) as LeaderboardScoreElement;
+        foreach (LeaderboardScoreElement oldElement in _elements)
+            oldElement.gameObject.SetActive(false);
+
+        if (m_scores == null)
+        {
+            status.text = "NO DATA";
+            status.gameObject.SetActive(true);
+            return;
+        }
+        int j = 0;
         foreach (Score score in m_scores)
         {
-            element.SetData(score, _levelReport.LevelName, scoreFramework);
-            _elements.Add(element);
+            if (score != null)
+            {
+                if (_elements.Count > j)
+                {
+                    _elements[j].SetData(score, _levelReport.LevelName, scoreFramework);
+                    _elements[j].gameObject.SetActive(true);
+                }
+                else
+                {
+                    LeaderboardScoreElement element = UIController.SceneInstance.CreateElement(scoreElementPrefab, grid.transform) as LeaderboardScoreElement;
+                    element.SetData(score, _levelReport.LevelName, scoreFramework);
+                    _elements.Add(element);
+                }
+            }
+            j++;
         }
         grid.repositionNow = true;
     }
