@@ -52,11 +52,22 @@ public class LevelSummaryUnlocks : UIElement
     }
 
     /// <summary>
-    /// Only enables the tweens; after a SlideOff has swapped from and to, this plays the off-screen
-    /// direction again rather than sliding back on.
+    /// Restores the off-to-on endpoints cached in Awake, rewinds the tweens and enables them so the
+    /// panel slides back on.
     /// </summary>
     public void SlideOn()
     {
+        unlockTransformTween.from = offScreenPos;
+        unlockTransformTween.to = onScreenPos;
+        unlockRotationTween.from = offScreenRot;
+        unlockRotationTween.to = onScreenRot;
+        unlockScaleTween.from = offScreenScale;
+        unlockScaleTween.to = onScreenScale;
+
+        unlockTransformTween.ResetToBeginning();
+        unlockRotationTween.ResetToBeginning();
+        unlockScaleTween.ResetToBeginning();
+
         unlockTransformTween.enabled = true;
         unlockRotationTween.enabled = true;
         unlockScaleTween.enabled = true;
