@@ -288,13 +288,13 @@ public class MainTutorialSequence : MonoBehaviour
             }
         }
 
-        // This branch has no null check on activeControlScheme, unlike the three above.
+        // This branch also checks activeControlScheme for null, like the three above.
         if (this.weaponSwapDemo != null)
         {
             this.weaponSwapDemo.SetActive(false);
 
             GestureArea_Holder gestureAreaHolder =
-               InputManager.SceneInstance.activeControlScheme.gameObject.GetComponent<GestureArea_Holder>();
+               InputManager.SceneInstance.activeControlScheme != null ? InputManager.SceneInstance.activeControlScheme.gameObject.GetComponent<GestureArea_Holder>() : null;
 
             if (gestureAreaHolder != null)
             {
@@ -534,7 +534,7 @@ public class MainTutorialSequence : MonoBehaviour
                 this.weaponSwapDemo.SetActive(false);
 
                 GestureArea_Holder gestureAreaHolder =
-                    InputManager.SceneInstance.activeControlScheme.gameObject.GetComponent<GestureArea_Holder>();
+                    InputManager.SceneInstance.activeControlScheme != null ? InputManager.SceneInstance.activeControlScheme.gameObject.GetComponent<GestureArea_Holder>() : null;
 
                 if (gestureAreaHolder != null)
                 {
