@@ -45,6 +45,8 @@ public class MovableActor : Actor {
 	protected Transform			_transform;
 	protected List<StatusEffect> statusEffects = new List<StatusEffect>();
 	protected float _speedModifier = 1;
+	private IEnumerator _lerpRoutine;
+	private Dictionary<ParticleSystem, float> _baseStartSpeeds = new Dictionary<ParticleSystem, float>();
 	
 	public bool					canAttack = true;
 	
@@ -242,16 +244,17 @@ public class MovableActor : Actor {
 		// Only one lerp runs at a time. A new knockback replaces the old movement, starting from
 		// the current position.
 		if (_isLerping) {
-			StopCoroutine("LerpToPos");
+			StopCoroutine(_lerpRoutine);
 		}
 		_isLerping = true;
-		StartCoroutine(LerpToPos(target, start, dest, time));
+		_lerpRoutine = LerpToPos(target, start, dest, time);
+		StartCoroutine(_lerpRoutine);
 	}
 	
 	private System.Collections.IEnumerator LerpToPos(GameObject target, Vector3 start, Vector3 dest, float time) {
 		float lerpAmt = 0;
 		float lerpTimer = 0;
-		while (lerpTimer <= time || target.transform.position == dest) {
+		while (lerpTimer <= time && target.transform.position != dest) {
 			lerpAmt += Time.deltaTime/time;
 			// Clamped so that a long frame cannot overshoot dest.
 			if (lerpAmt > 1) {
@@ -343,6 +346,7 @@ public class MovableActor : Actor {
 		for(int i = 0; i < statusEffects.Count; i++) {
 			if(statusEffects[i].id == id) {
 				statusEffects.Remove(statusEffects[i]);
+				SetModifiers();
 				break;
 			}
 		}
@@ -394,10 +398,13 @@ public class MovableActor : Actor {
 					// Sets the particle direction from facing first, then scales it by the
 					// optional per-system multiplier. A multiplier of 0 or a missing one leaves
 					// the speed unchanged.
+					if(!_baseStartSpeeds.ContainsKey(persistentAttackEffects[i].persistentAttackEffects[j])) {
+						_baseStartSpeeds[persistentAttackEffects[i].persistentAttackEffects[j]] = Mathf.Abs(persistentAttackEffects[i].persistentAttackEffects[j].startSpeed);
+					}
 					if(Facing == FacingType.RIGHT) {
-						persistentAttackEffects[i].persistentAttackEffects[j].startSpeed = Mathf.Abs(persistentAttackEffects[i].persistentAttackEffects[j].startSpeed);
+						persistentAttackEffects[i].persistentAttackEffects[j].startSpeed = _baseStartSpeeds[persistentAttackEffects[i].persistentAttackEffects[j]];
 					} else {
-						persistentAttackEffects[i].persistentAttackEffects[j].startSpeed = -Mathf.Abs(persistentAttackEffects[i].persistentAttackEffects[j].startSpeed);
+						persistentAttackEffects[i].persistentAttackEffects[j].startSpeed = -_baseStartSpeeds[persistentAttackEffects[i].persistentAttackEffects[j]];
 					}
 					if(persistentAttackEffects[i].particleDirectionMultiplier.Length > j && persistentAttackEffects[i].particleDirectionMultiplier[j] != 0) {
 						persistentAttackEffects[i].persistentAttackEffects[j].startSpeed *= persistentAttackEffects[i].particleDirectionMultiplier[j];
