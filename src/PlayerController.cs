@@ -957,8 +957,8 @@ public class PlayerController : MovableActor
                                 break;
                             default:
                                 // The single version is not held. If a dual version already is,
-                                // the pickup becomes ammo for it, using the dual pistol data and
-                                // the pistol rank.
+                                // the pickup becomes ammo for it, using that dual weapon's data and
+                                // the rank of its single version.
                                 if (IsEquipped(SkillConstants.dualPistolsDualWeaponName) != -1 ||
                                     IsEquipped(SkillConstants.dualSMGsDualWeaponName) != -1)
                                 {
@@ -966,8 +966,17 @@ public class PlayerController : MovableActor
                                     //equipped so just throw the ammo at that
                                     //weapon...
                                     Logger.Log("Adding ammo... (default)");
-                                    wepData = WeaponDatabase.Asset.GetWeaponData(SkillConstants.dualPistolsDualWeaponName);
-                                    int rank = DataManager.PlayerData.ActiveCharacter.GetWeaponRank(SkillConstants.dualPistolsWeaponName);
+                                    string singleName = SkillConstants.dualPistolsWeaponName;
+                                    string dualName = SkillConstants.dualPistolsDualWeaponName;
+                                    if (IsEquipped(SkillConstants.dualSMGsDualWeaponName) != -1 &&
+                                        (wepData.weaponName == SkillConstants.dualSMGsWeaponName ||
+                                         IsEquipped(SkillConstants.dualPistolsDualWeaponName) == -1))
+                                    {
+                                        singleName = SkillConstants.dualSMGsWeaponName;
+                                        dualName = SkillConstants.dualSMGsDualWeaponName;
+                                    }
+                                    wepData = WeaponDatabase.Asset.GetWeaponData(dualName);
+                                    int rank = DataManager.PlayerData.ActiveCharacter.GetWeaponRank(singleName);
                                     AddAmmo(wepData.weaponName, wepData.WeaponRanks[rank].ammo);
                                 }
                                 else
