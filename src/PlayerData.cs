@@ -330,6 +330,7 @@ public class PlayerData {
 				catch 
 				{
 					Logger.LogError("ERROR: Failed to deserialize local XML file. This may indicate the file was created with an old version of this class.");
+					readStream.Close();
 					Logger.Log ("Creating new XML file...");
 
 					// Attempt to Recreate XML
@@ -649,7 +650,8 @@ public class PlayerData {
 			entry.HighScore = report;
 
 			// Check for global high
-			if(report.Kills > attributes.GetValue<LevelReport>(KEY_HIGH_SCORE).Kills) {
+			LevelReport globalHigh = attributes.GetValue<LevelReport>(KEY_HIGH_SCORE);
+			if(globalHigh == null || report.Kills > globalHigh.Kills) {
 				attributes.SetValue(KEY_HIGH_SCORE, report);
 			}
 		}
