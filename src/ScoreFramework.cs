@@ -529,7 +529,15 @@ public class ScoreFramework : MonoBehaviour
             yield break;
         }
 
-        CheckName(name);
+        if(blockBadNames == true && CheckName(name).CompareTo("offensive") == 0)
+        {
+            status = "Chosen Name Is Offensive";
+            if(callback != null)
+            {
+                callback(false);
+            }
+            yield break;
+        }
         yield return StartCoroutine(CreateUser(name));
 
         if(callback != null)
