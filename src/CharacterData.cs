@@ -45,14 +45,15 @@ public class CharacterData {
 	}
 
 	/// <summary>
-	/// Cache built on first access, keyed by each entry's rank; Add throws on a duplicate rank.
+	/// Cache built on first access, keyed by each entry's rank; a duplicate rank replaces the earlier
+	/// entry.
 	/// </summary>
 	public Dictionary<int, CharacterRank> CharacterRanks {
 		get {
 			if (_characterRanks == null) {
 				_characterRanks = new Dictionary<int, CharacterRank>();
 				for (int i = 0; i < characterRanks.Length; ++i) {
-					_characterRanks.Add(characterRanks[i].rank, characterRanks[i]);
+					_characterRanks[characterRanks[i].rank] = characterRanks[i];
 				}
 			}
 

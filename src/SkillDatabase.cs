@@ -92,9 +92,9 @@ public class SkillData {
             if (_perkRanks == null) {
                 _perkRanks = new Dictionary<int, SkillRank>();    
                 for(int  i = 0; i < perkRanks.Length; ++i) {
-                    // Dictionary.Add throws when two entries share a rank value, and the three
+                    // When two entries share a rank value the later one is kept, and the three
                     // default ranks are all 0.
-                    _perkRanks.Add(perkRanks[i].rank, perkRanks[i]);
+                    _perkRanks[perkRanks[i].rank] = perkRanks[i];
                 }
             }
              
