@@ -47,6 +47,7 @@ public class SkillStoreElementUGUI : UIElement
 			{
 				lockParent.SetActive(false);
 				comingSoonParent.SetActive(false);
+				description.gameObject.SetActive(true);
 			}
 			else
 			{
