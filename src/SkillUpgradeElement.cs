@@ -60,12 +60,12 @@ public class SkillUpgradeElement : UIElement
 			{
 				upgradeDescription.text = _data.GetFormattedUpgradeDescription(_rank);
 				modifier.text = _data.GetFormattedModifier(_rank) + "%";
-				modifierNext.text = _data.GetFormattedModifier(_rankNext) + "%";
+				modifierNext.text = _rankNext < _data.perkRanks.Length ? _data.GetFormattedModifier(_rankNext) + "%" : string.Empty;
 			}
 
-			// _rankNext must be a valid index; if the skill is at its last rank, this index is
-			// past the end of perkRanks.
-			upgradePrice.text = _data.perkRanks[_rankNext].goldCost.ToString();
+			// If the skill is at its last rank, _rankNext is past the end of perkRanks and no
+			// next modifier or price is shown.
+			upgradePrice.text = _rankNext < _data.perkRanks.Length ? _data.perkRanks[_rankNext].goldCost.ToString() : string.Empty;
 		}
 
 		foreach (CenterWidget cw in centerWidgets)
