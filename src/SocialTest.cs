@@ -63,6 +63,7 @@ public class SocialTest : MonoBehaviour
 
 
             Debug.Log("Checking achievements");
+            Social.LoadAchievements(ProcessLoadedAchievements);
             if (authSuccess != null)
             {
                 authSuccess.SetActive(true);
