@@ -45,8 +45,9 @@ public class FatBot : DirectAttackBot
 			attackSprite.SetActive(false);
 		}
 		
-		// Ranks outside 0..5 fall through and keep the inspector values; ActiveCharacter is used
-		// here before its null check.
+		// Ranks outside 0..5 fall through and keep the inspector values, as does a bot with no
+		// active character or weapon.
+		if(DataManager.PlayerData.ActiveCharacter != null && activeWeapon != null)
 		switch(DataManager.PlayerData.ActiveCharacter.GetWeaponRank("FatBot"))
 		{
 			case 0:

@@ -40,8 +40,9 @@ public class StingerBot : DirectAttackBot
 			attackSprite.SetActive(false);
 		}
 
-		// Ranks outside 0..5 keep the inspector values; ActiveCharacter is dereferenced before its
-		// null check.
+		// Ranks outside 0..5 keep the inspector values, as does a bot with no active character or
+		// weapon.
+		if(DataManager.PlayerData.ActiveCharacter != null && activeWeapon != null)
 		switch(DataManager.PlayerData.ActiveCharacter.GetWeaponRank("StingerBot"))
 		{
 			case 0:
