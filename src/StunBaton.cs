@@ -6,6 +6,8 @@ using System;
 public class StunBaton : PlayerWeapon 
 {
 	public float stunDuration = 0.5f;
+	
+	private float speedFreakMod = 1f;
 		
 	override protected void OnEnable()
 	{
@@ -35,19 +37,27 @@ public class StunBaton : PlayerWeapon
 				break;
 		}
 		
-		// This multiplies rateOfFire each time the weapon is enabled, so repeated enables compound
-		// the modifier. A rank above 2 leaves it unchanged.
+		// The modifier of the last enable is divided out first, so repeated enables do not compound
+		// it. A rank above 2 applies none.
+		rateOfFire /= speedFreakMod;
+		speedFreakMod = 1f;
 		if (DataManager.PlayerData.ActiveCharacter.GetActiveSkillRank(SkillType.SPEED_FREAK) == 0)
 		{
-			rateOfFire *= SkillConstants.speedFreakRank0Mod;
+			speedFreakMod = SkillConstants.speedFreakRank0Mod;
 		}
 		else if (DataManager.PlayerData.ActiveCharacter.GetActiveSkillRank(SkillType.SPEED_FREAK) == 1)
 		{
-			rateOfFire *= SkillConstants.speedFreakRank1Mod;
+			speedFreakMod = SkillConstants.speedFreakRank1Mod;
 		}
 		else if (DataManager.PlayerData.ActiveCharacter.GetActiveSkillRank(SkillType.SPEED_FREAK) == 2)
 		{
-			rateOfFire *= SkillConstants.speedFreakRank2Mod;
+			speedFreakMod = SkillConstants.speedFreakRank2Mod;
+		}
+		rateOfFire *= speedFreakMod;
+		// SetData replaces a rate scaled before the data was set.
+		if (!_dataIsSet)
+		{
+			speedFreakMod = 1f;
 		}
 		
 		// This falls back to the player controller so that DoAttack can read the actor's position
