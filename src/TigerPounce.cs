@@ -47,7 +47,7 @@ public class TigerPounce : ZombieAbility
 	public override void AbilityUpdate()
 	{
 		base.AbilityUpdate();
-		if(!abilityInProgress)
+		if(!abilityInProgress && !stunApplied)
 			return;
 
 		if(_jumping)
@@ -67,9 +67,9 @@ public class TigerPounce : ZombieAbility
 				// The stun lasts a fixed 5 seconds, separate from pinTime, and is also removed
 				// explicitly when the pin ends.
 				GameManager.SceneInstance.playerController.ApplyStatusEffect("Stun_TigerPin", MovableActor.ActorStatusEffectType.STUN, 5f, 1f);
-				// Clearing abilityInProgress here ends the per-frame updates, so from here pin
-				// time and pin damage only advance while the ability is active again, and it stops
-				// once this pass returns.
+				// Clearing abilityInProgress here lets other abilities run; the per-frame updates
+				// continue while stunApplied is set, so pin time and pin damage keep advancing
+				// until the pin ends.
 				abilityInProgress = false; // to allow other passive abilities while stun is on player.
 				stunApplied = true;
 			}
