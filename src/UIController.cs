@@ -609,7 +609,7 @@ public class UIController : MonoBehaviour
     {
         // Drops return entries above the current flow depth; with flowIndex 1 and three entries,
         // two are popped. A zero or negative flowIndex empties the stack.
-        while (_returnActions.Count > flowIndex)
+        while (_returnActions.Count > 0 && _returnActions.Count > flowIndex)
         {
             _returnActions.Pop();
         }
