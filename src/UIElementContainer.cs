@@ -84,13 +84,14 @@ public class UIElementContainer : MonoBehaviour
 			Hashtable moveArgs = iTween.Hash("time", 			transitionTime,
 			              			  "easetype", 		easeType,
 			                          "position", 		anchorOnScreen.transform.position,
+			              			  "oncompletetarget", 	this.gameObject, 
+			              			  "oncomplete", 		"OnShowSlideComplete",
 			              			  "ignoretimescale",   true);
 			
 			// Snapping off screen before the move makes every slide start from the same place.
 			transform.position = anchorOffScreen.transform.position;
 			
-			// This move sets no completion callback, so a slide show never calls
-			// OnShowSlideComplete and stays working until the periodic reset.
+			// This move calls OnShowSlideComplete when it finishes.
 			iTween.MoveTo(this.gameObject, moveArgs);
 			
 			for (int i = 0; i < panels.Length; ++i)
@@ -257,11 +258,11 @@ public class UIElementContainer : MonoBehaviour
 
 	public void OnShowSlideComplete()
 	{
-		// Panels are set transparent on show completion, the same as on hide.
+		// Panels are set opaque on show completion.
 		for (int i = 0; i < panels.Length; ++i)
 		{
 			if (panels[i] != null)
-				panels[i].alpha = 0f;
+				panels[i].alpha = 1f;
 		}
 
 		OnShowComplete();
