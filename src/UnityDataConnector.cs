@@ -68,6 +68,9 @@ public class UnityDataConnector : MonoBehaviour {
 	
 	private JsonData[] ssObjects;
 	
+	// remote versions from the last version check, applied to each database once its download succeeds
+	private VersionCheck pendingVersions;
+	
 	private bool _initialized = false;
 	
 	//Bools for update checks
@@ -633,60 +636,52 @@ public class UnityDataConnector : MonoBehaviour {
 		UpdateZombies = false;
 		UpdateLevels = false;
 		
-		// The local versionID is raised to the remote value before the download runs, so a later
-		// failed download still leaves that sheet marked as current.
+		// The local versionID is raised to the remote value only after that sheet's download
+		// succeeds, so a failed download leaves the sheet to be fetched again.
+		pendingVersions = vCheck;
 		if(SkillDatabase.Asset.versionID < vCheck.skillsVersionID)
 		{
 			UpdateSkills = true;
-			SkillDatabase.Asset.versionID = vCheck.skillsVersionID;
 		}
 		
 		if(ItemDatabase.Asset.versionID < vCheck.itemsVersionID)
 		{
 			UpdateItems = true;
-			ItemDatabase.Asset.versionID = vCheck.itemsVersionID;
 		}
 		
 		if(TipDatabase.Asset.versionID < vCheck.tipsVersionID)
 		{
 			UpdateTips = true;
-			TipDatabase.Asset.versionID = vCheck.tipsVersionID;
 		}
 		
 		if(CharacterDatabase.Asset.versionID < vCheck.charactersVersionID)
 		{
 			UpdateCharacters = true;
-			CharacterDatabase.Asset.versionID = vCheck.charactersVersionID;
 		}
 		
 		if(KillComboDatabase.Asset.versionID < vCheck.killCombosVersionID)
 		{
 			UpdateKillCombos = true;
-			KillComboDatabase.Asset.versionID = vCheck.killCombosVersionID;
 		}
 		
 		if(LootDatabase.Asset.versionID < vCheck.lootVersionID)
 		{
 			UpdateLoot = true;
-			LootDatabase.Asset.versionID = vCheck.lootVersionID;
 		}
 		
 		if(WeaponDatabase.Asset.versionID < vCheck.weaponsVersionID)
 		{
 			UpdateWeapons = true;
-			WeaponDatabase.Asset.versionID = vCheck.weaponsVersionID;
 		}
 		
 		if(ZombieDatabase.Asset.versionID < vCheck.zombiesVersionID)
 		{
 			UpdateZombies = true;
-			ZombieDatabase.Asset.versionID = vCheck.zombiesVersionID;
 		}
 		
 		if(LevelDatabase.Asset.versionID < vCheck.levelsVersionID)
 		{
 			UpdateLevels = true;
-			LevelDatabase.Asset.versionID = vCheck.levelsVersionID;
 		}
 		
 		yield return null;
@@ -1330,8 +1325,8 @@ public class UnityDataConnector : MonoBehaviour {
 			yield return null;
 		}
 		
-		// ssObjects is shared by every download and is not cleared before a fetch. After a failed
-		// request it may still hold rows from an earlier sheet.
+		// ssObjects is shared by every download and is cleared when a fetch fails, so it is null
+		// after a failed request.
 		if(ssObjects == null)
 		{
 			Debug.LogError("ssObjects is null!");
@@ -1382,6 +1377,10 @@ public class UnityDataConnector : MonoBehaviour {
 			}
 			
 			SkillDatabase.Asset.skillDatas = skillDatas.ToArray();
+			if(pendingVersions != null)
+			{
+				SkillDatabase.Asset.versionID = pendingVersions.skillsVersionID;
+			}
 			Debug.Log("Skill Database Updated!");
 			break;
 			
@@ -1416,6 +1415,10 @@ public class UnityDataConnector : MonoBehaviour {
 			
 			ItemDatabase.Asset.loot = loot.ToArray();
 			ItemDatabase.Asset.consumables = consumables.ToArray();
+			if(pendingVersions != null)
+			{
+				ItemDatabase.Asset.versionID = pendingVersions.itemsVersionID;
+			}
 			Debug.Log("Item Database Updated!");
 			break;
 			
@@ -1433,6 +1436,10 @@ public class UnityDataConnector : MonoBehaviour {
 			}
 			
 			TipDatabase.Asset.tips = tipDatas.ToArray();
+			if(pendingVersions != null)
+			{
+				TipDatabase.Asset.versionID = pendingVersions.tipsVersionID;
+			}
 			Debug.Log("Tip Database Updated!");
 			break;
 				
@@ -1481,6 +1488,10 @@ public class UnityDataConnector : MonoBehaviour {
 			_SetFields(CharacterDatabase.Asset, ssObjects[ssObjects.Length-1], fields.ToArray());
 			
 			CharacterDatabase.Asset.characterDatas = characterDatas.ToArray();
+			if(pendingVersions != null)
+			{
+				CharacterDatabase.Asset.versionID = pendingVersions.charactersVersionID;
+			}
 			Debug.Log("Character Database Updated!");
 			break;
 			
@@ -1509,6 +1520,10 @@ public class UnityDataConnector : MonoBehaviour {
 			}
 			
 			KillComboDatabase.Asset.comboDatas = killComboDatas.ToArray();
+			if(pendingVersions != null)
+			{
+				KillComboDatabase.Asset.versionID = pendingVersions.killCombosVersionID;
+			}
 			Debug.Log("KillCombo Database Updated!");
 			break;
 			
@@ -1537,6 +1552,10 @@ public class UnityDataConnector : MonoBehaviour {
 			}
 			
 			LevelDatabase.Asset.levelDatas = levelDatas.ToArray();
+			if(pendingVersions != null)
+			{
+				LevelDatabase.Asset.versionID = pendingVersions.levelsVersionID;
+			}
 			Debug.Log("Level Database Updated!");
 			break;
 			
@@ -1572,6 +1591,10 @@ public class UnityDataConnector : MonoBehaviour {
 			LootDatabase.Asset.lootDatasWeapons = lootWeaponDatas.ToArray();
 			LootDatabase.Asset.lootDatasItems = lootItemDatas.ToArray();
 			LootDatabase.Asset.lootDatasConsumableDrops = lootConsumableDatas.ToArray();
+			if(pendingVersions != null)
+			{
+				LootDatabase.Asset.versionID = pendingVersions.lootVersionID;
+			}
 			Debug.Log("Loot Database Updated!");
 			break;
 			
@@ -1600,6 +1623,10 @@ public class UnityDataConnector : MonoBehaviour {
 			}
 			
 			WeaponDatabase.Asset.weaponDatas = weaponDatas.ToArray();
+			if(pendingVersions != null)
+			{
+				WeaponDatabase.Asset.versionID = pendingVersions.weaponsVersionID;
+			}
 			Debug.Log("Weapon Database Updated!");
 			break;
 			
@@ -1628,6 +1655,10 @@ public class UnityDataConnector : MonoBehaviour {
 			}
 			
 			ZombieDatabase.Asset.zombieDatas = zombieDatas.ToArray();
+			if(pendingVersions != null)
+			{
+				ZombieDatabase.Asset.versionID = pendingVersions.zombiesVersionID;
+			}
 			Debug.Log("Zombie Database Updated!");
 			break;
 		
@@ -1656,6 +1687,7 @@ public class UnityDataConnector : MonoBehaviour {
 			{
 				currentStatus = "Max wait time reached, connection aborted.";
 				Debug.Log(currentStatus);
+				ssObjects = null;
 				activeRequests.Remove(request);
 				yield break;
 			}
@@ -1668,6 +1700,7 @@ public class UnityDataConnector : MonoBehaviour {
 		{
 			currentStatus = "Connection error after" + elapsedTime + "seconds: " + www.error;
 			Debug.LogError(currentStatus);
+			ssObjects = null;
 			activeRequests.Remove(request);
 			yield break;
 		}
@@ -1681,6 +1714,7 @@ public class UnityDataConnector : MonoBehaviour {
 		{
 			currentStatus = "Connection error: Incorrect Password.";
 			Debug.LogError(currentStatus);
+			ssObjects = null;
 			activeRequests.Remove(request);
 			yield break;
 		}
@@ -1695,6 +1729,7 @@ public class UnityDataConnector : MonoBehaviour {
 		{
 			currentStatus = "Data error: could not parse retrieved data as json.";
 			Debug.LogError(currentStatus);
+			ssObjects = null;
 			activeRequests.Remove(request);
 			yield break;
 		}
