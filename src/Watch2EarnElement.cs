@@ -15,8 +15,8 @@ public class Watch2EarnElement : UIElement
     private bool aquiringOffers;
 
     /// <summary>
-    /// Static, so the SDK start and the handler subscription run only once per app run, however
-    /// many panels are created.
+    /// Static, so the SDK start and the first request run only once per app run, however many
+    /// panels are created.
     /// </summary>
     public static bool initialized = false;
 
@@ -29,13 +29,17 @@ public class Watch2EarnElement : UIElement
             sponsorPayPlugin.Start("YOUR_SPONSORPAY_APP_ID", null, "YOUR_SPONSORPAY_SECURITY_TOKEN");
             sponsorPayPlugin.RequestBrandEngageOffers("boost", true);
             aquiringOffers = true;
-            sponsorPayPlugin.OnBrandEngageRequestResponseReceived += OnSPBrandEngageResponseReceived;
-            sponsorPayPlugin.OnBrandEngageRequestErrorReceived    += OnSPBrandEngageErrorReceived;
-            // Only this element subscribes to the result event; later instances skip this block
-            // and so never subscribe.
-            sponsorPayPlugin.OnBrandEngageResultReceived          += OnMBEResultReceived;
             
             initialized = true;
+        }
+
+        // Every element subscribes to the offer and result events itself, so a panel created
+        // later still receives them.
+        if(sponsorPayPlugin != null)
+        {
+            sponsorPayPlugin.OnBrandEngageRequestResponseReceived += OnSPBrandEngageResponseReceived;
+            sponsorPayPlugin.OnBrandEngageRequestErrorReceived    += OnSPBrandEngageErrorReceived;
+            sponsorPayPlugin.OnBrandEngageResultReceived          += OnMBEResultReceived;
         }
     }
 	
@@ -98,13 +102,14 @@ public class Watch2EarnElement : UIElement
         base._Show (parameters);
 
         sponsorPayPlugin = SponsorPayPluginMonoBehaviour.PluginInstance;
-        // Here the handlers are added again on every show while no request is open, so one
-        // response can reach the handler several times.
+        // Removing the handlers before adding them keeps a single subscription for each show.
         if(sponsorPayPlugin != null && !aquiringOffers)
         {
             sponsorPayPlugin.Start("YOUR_SPONSORPAY_APP_ID", null, "YOUR_SPONSORPAY_SECURITY_TOKEN");
             sponsorPayPlugin.RequestBrandEngageOffers("boost", true);
             aquiringOffers = true;
+            sponsorPayPlugin.OnBrandEngageRequestResponseReceived -= OnSPBrandEngageResponseReceived;
+            sponsorPayPlugin.OnBrandEngageRequestErrorReceived    -= OnSPBrandEngageErrorReceived;
             sponsorPayPlugin.OnBrandEngageRequestResponseReceived += OnSPBrandEngageResponseReceived;
             sponsorPayPlugin.OnBrandEngageRequestErrorReceived    += OnSPBrandEngageErrorReceived;
         }
@@ -120,6 +125,13 @@ public class Watch2EarnElement : UIElement
 
     public void OnMBEResultReceived(string message)
     {
+        // A destroyed element drops its own subscription and leaves the result to the live one.
+        if (this == null)
+        {
+            sponsorPayPlugin.OnBrandEngageResultReceived -= OnMBEResultReceived;
+            return;
+        }
+
         // A watched offer is used up, so availability is reset and a new request is made before
         // the result is handled.
         offersAvailible = false;
@@ -153,11 +165,13 @@ public class Watch2EarnElement : UIElement
         {
             UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple ("YOU MUST COMPLETE THE AD TO RECIEVE YOUR REWARD", 
                                                                       new StringMessage(this.gameObject, "RewardAccepted", "true"), "OK");
+            UIController.SceneInstance.ConfirmationPrompt.Show ();
         }
         else
         {
             UIController.SceneInstance.ConfirmationPrompt.SetPromptSimple ("AN UNKNOWN ERROR HAS OCCURRED", 
                                                                       new StringMessage(this.gameObject, "RewardAccepted", "true"), "OK");
+            UIController.SceneInstance.ConfirmationPrompt.Show ();
         }
     }
     public void OnSPBrandEngageResponseReceived(bool offersAvailable) {
