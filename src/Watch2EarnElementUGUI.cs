@@ -24,6 +24,8 @@ public class Watch2EarnElementUGUI : UIElement
             sponsorPayPlugin.Start("YOUR_SPONSORPAY_APP_ID", null, "YOUR_SPONSORPAY_SECURITY_TOKEN");
             sponsorPayPlugin.RequestBrandEngageOffers("Revive", true);
             aquiringOffers = true;
+            sponsorPayPlugin.OnBrandEngageRequestResponseReceived -= OnSPBrandEngageResponseReceived;
+            sponsorPayPlugin.OnBrandEngageRequestErrorReceived    -= OnSPBrandEngageErrorReceived;
             sponsorPayPlugin.OnBrandEngageRequestResponseReceived += OnSPBrandEngageResponseReceived;
             sponsorPayPlugin.OnBrandEngageRequestErrorReceived    += OnSPBrandEngageErrorReceived;
         }
@@ -51,8 +53,10 @@ public class Watch2EarnElementUGUI : UIElement
             {
                 sponsorPayPlugin.RequestBrandEngageOffers("Revive", true);
                 aquiringOffers = true;
-                // Each repeated request adds the handlers again, so the number of callbacks grows
-                // with every poll.
+                // Removing the handlers before adding them keeps a single subscription for each
+                // repeated request.
+                sponsorPayPlugin.OnBrandEngageRequestResponseReceived -= OnSPBrandEngageResponseReceived;
+                sponsorPayPlugin.OnBrandEngageRequestErrorReceived    -= OnSPBrandEngageErrorReceived;
                 sponsorPayPlugin.OnBrandEngageRequestResponseReceived += OnSPBrandEngageResponseReceived;
                 sponsorPayPlugin.OnBrandEngageRequestErrorReceived    += OnSPBrandEngageErrorReceived;
             }
@@ -68,6 +72,8 @@ public class Watch2EarnElementUGUI : UIElement
             sponsorPayPlugin.Start("YOUR_SPONSORPAY_APP_ID", null, "YOUR_SPONSORPAY_SECURITY_TOKEN");
             sponsorPayPlugin.RequestBrandEngageOffers("Revive", true);
             aquiringOffers = true;
+            sponsorPayPlugin.OnBrandEngageRequestResponseReceived -= OnSPBrandEngageResponseReceived;
+            sponsorPayPlugin.OnBrandEngageRequestErrorReceived    -= OnSPBrandEngageErrorReceived;
             sponsorPayPlugin.OnBrandEngageRequestResponseReceived += OnSPBrandEngageResponseReceived;
             sponsorPayPlugin.OnBrandEngageRequestErrorReceived    += OnSPBrandEngageErrorReceived;
         }
@@ -92,6 +98,8 @@ public class Watch2EarnElementUGUI : UIElement
         {
             sponsorPayPlugin.RequestBrandEngageOffers("Revive", true);
             aquiringOffers = true;
+            sponsorPayPlugin.OnBrandEngageRequestResponseReceived -= OnSPBrandEngageResponseReceived;
+            sponsorPayPlugin.OnBrandEngageRequestErrorReceived    -= OnSPBrandEngageErrorReceived;
             sponsorPayPlugin.OnBrandEngageRequestResponseReceived += OnSPBrandEngageResponseReceived;
             sponsorPayPlugin.OnBrandEngageRequestErrorReceived    += OnSPBrandEngageErrorReceived;
         }
@@ -135,5 +143,16 @@ public class Watch2EarnElementUGUI : UIElement
     private void RewardAccepted(string showPrompt)
     {
         UIController.SceneInstance.ConfirmationPrompt.Hide();
+    }
+    
+    // The plug-in outlives the scene, so a destroyed element takes its handlers off it.
+    private void OnDestroy()
+    {
+        if(sponsorPayPlugin != null)
+        {
+            sponsorPayPlugin.OnBrandEngageRequestResponseReceived -= OnSPBrandEngageResponseReceived;
+            sponsorPayPlugin.OnBrandEngageRequestErrorReceived    -= OnSPBrandEngageErrorReceived;
+            sponsorPayPlugin.OnBrandEngageResultReceived          -= OnMBEResultReceived;
+        }
     }
 }
