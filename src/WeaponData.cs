@@ -254,16 +254,17 @@ public class WeaponData {
 
     
      /// <summary>
-     /// Cache built on first access; Add throws on a duplicate rank, and the five defaults all use
-     /// rank 0.
+     /// Cache built on first access; a duplicate rank replaces the earlier entry, and the five
+     /// defaults all use rank 0.
      /// </summary>
      public Dictionary<int, WeaponRank> WeaponRanks {
         get {
             if (_weaponRanks == null) {
-                _weaponRanks = new Dictionary<int, WeaponRank>();    
+                Dictionary<int, WeaponRank> ranks = new Dictionary<int, WeaponRank>();    
                 for(int  i = 0; i < weaponRanks.Length; ++i) {
-                    _weaponRanks.Add(weaponRanks[i].rank, weaponRanks[i]);
+                    ranks[weaponRanks[i].rank] = weaponRanks[i];
                 }
+                _weaponRanks = ranks;
             }
              
             return _weaponRanks;
