@@ -156,6 +156,12 @@ public class WeaponStoreElementUGUI : UIElement
                     }
                 }
                 lockParent.SetActive(false);
+                lockedIcon.gameObject.SetActive(_wData.isComingSoon);
+                rankControl.gameObject.SetActive(true);
+                equipButton.SetActive(true);
+                unequipButton.SetActive(true);
+                upgradeButton.SetActive(true);
+                weaponDescription.gameObject.SetActive(true);
             }
 
             if (_wData.isDefaultWeapon)
