@@ -41,10 +41,12 @@ public class SkillUpgradeElementUGUI : UIElement
 		{
 			// sync top skill portrait art with lower list art
 			string iconName = string.IsNullOrEmpty(_data.spriteNameLarge) ? string.Empty : _data.spriteNameLarge;
-			// With no large sprite name the icon is hidden, and nothing here turns it back on.
+			// With no large sprite name the icon is hidden; a later skill that has one turns it
+			// back on.
 			if(iconName != string.Empty)
 			{
 				icon.sprite = Resources.Load<Sprite>(iconName);
+				icon.gameObject.SetActive(true);
 			}
 			else
 			{

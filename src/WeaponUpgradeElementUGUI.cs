@@ -66,11 +66,12 @@ public class WeaponUpgradeElementUGUI : UIElement {
             if (rankImage != null)
             {
                 icon.sprite = rankImage;
+                icon.gameObject.SetActive(true);
             }
             else
             {
-                // The icon is hidden when no image exists but never turned back on here, so a
-                // later weapon that has an image stays hidden.
+                // The icon is hidden when no image exists; the branch above turns it back on
+                // for a later weapon that has an image.
                 icon.gameObject.SetActive(false);
             }
             weaponName.text = _data.weaponName;
