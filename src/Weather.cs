@@ -15,7 +15,7 @@ public class Weather : MonoBehaviour
             {
                 if (data != null)
                 {
-                    if (data.chance <= chanceToEnable)
+                    if (chanceToEnable < data.chance)
                     {
                         data.enableObjects.SetActive(true);
                     }
