@@ -263,24 +263,23 @@ public class ZombieSpawnMaster : MonoBehaviour
 				// guaranteed rare; other waves end without an extra spawn.
 				if (wave!=0 && wave%5==0) {
 					if (bossZombies.Count>0) {
-						// Random.value can return 1, which would make the index equal to Count.
-						ZombieManager.SceneInstance.SpawnZombieManual(bossZombies[Mathf.FloorToInt(bossZombies.Count*Random.value)].name, spawnSide);
+						ZombieManager.SceneInstance.SpawnZombieManual(bossZombies[Random.Range(0, bossZombies.Count)].name, spawnSide);
 					}
 				} else if (wave==1) {
-					ZombieManager.SceneInstance.SpawnZombieManual(rareZombies[Mathf.FloorToInt(rareZombies.Count*Random.value)].name, spawnSide);
+					ZombieManager.SceneInstance.SpawnZombieManual(rareZombies[Random.Range(0, rareZombies.Count)].name, spawnSide);
 				}
 				waitingOnFinalKill = true;
 				rareDifficultyTier = 0;
 			} else {
 				if (Random.value <= spawnRareChance){
-					ZombieManager.SceneInstance.SpawnZombieManual(rareZombies[Mathf.FloorToInt(rareZombies.Count * Random.value)].name, spawnSide);
+					ZombieManager.SceneInstance.SpawnZombieManual(rareZombies[Random.Range(0, rareZombies.Count)].name, spawnSide);
 				}
 				rareTimer = 0;
 			}
 		} else if (genericZombies.Count>0) {
 			// Generic zombies come in pairs, one from each side.
-			ZombieManager.SceneInstance.SpawnZombieManual(genericZombies[Mathf.FloorToInt(genericZombies.Count * Random.value)].name, Actor.FacingType.LEFT);
-			ZombieManager.SceneInstance.SpawnZombieManual(genericZombies[Mathf.FloorToInt(genericZombies.Count * Random.value)].name, Actor.FacingType.RIGHT);
+			ZombieManager.SceneInstance.SpawnZombieManual(genericZombies[Random.Range(0, genericZombies.Count)].name, Actor.FacingType.LEFT);
+			ZombieManager.SceneInstance.SpawnZombieManual(genericZombies[Random.Range(0, genericZombies.Count)].name, Actor.FacingType.RIGHT);
 		}
 
 		yield return new WaitForSeconds (spawnInterval * intervalMultiplier);
@@ -297,7 +296,7 @@ public class ZombieSpawnMaster : MonoBehaviour
     {
         if (bossZombies.Count > 0)
         {
-            ZombieManager.SceneInstance.SpawnZombieManual(bossZombies[Mathf.FloorToInt(bossZombies.Count * Random.value)].name, Actor.FacingType.LEFT);
+            ZombieManager.SceneInstance.SpawnZombieManual(bossZombies[Random.Range(0, bossZombies.Count)].name, Actor.FacingType.LEFT);
         }
     }
 }
