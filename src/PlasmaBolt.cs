@@ -85,7 +85,7 @@ public class PlasmaBolt : MonoBehaviour
 	{
 		// Only the first active object on the Zombies layer that carries a MovableActor sets off
 		// the explosion.
-		if (_exploded || !other.gameObject.activeSelf || other.gameObject.layer != LayerMask.NameToLayer("Zombies") || !(other.gameObject.GetComponent<MovableActor>() != null))
+		if (_exploded || !other.gameObject.activeSelf || other.gameObject.layer != LayerMask.NameToLayer("Zombies") || other.gameObject.GetComponent<MovableActor>() == null)
 		{
 			return;
 		}
@@ -99,19 +99,18 @@ public class PlasmaBolt : MonoBehaviour
 	{
 		// The bounds are explosionRadius wide in x centred on the bolt, so a radius of 400 reaches
 		// 200 on either side; y and z are ignored by the X overlap check.
-		Bounds bounds = new Bounds(base.transform.position, new Vector3((float)this.explosionRadius.Value, 1f, 1f));
+		Bounds bounds = new Bounds(base.transform.position, new Vector3(this.explosionRadius.Value, 1f, 1f));
 		GameObject[] zombies = ZombieManager.SceneInstance.ActiveZombies;
-		GameObject[] objArray = CameraManager.CheckOverlap(bounds, CameraManager.OverlapType.X, zombies);
-		for (int i = 0; i < objArray.Length; i++)
+		GameObject[] hits = CameraManager.CheckOverlap(bounds, CameraManager.OverlapType.X, zombies);
+		for (int i = 0; i < hits.Length; i++)
 		{
-			GameObject g = objArray[i];
-			GameObject gameObject = g.GetComponent<Collider>().gameObject;
-			MovableActor component = gameObject.GetComponent<MovableActor>();
+			GameObject hitObject = hits[i].GetComponent<Collider>().gameObject;
+			MovableActor target = hitObject.GetComponent<MovableActor>();
 			// Zombies from the active list are filtered again because some may be inactive or on
 			// another layer by now.
-			if (component != null && gameObject.activeSelf && LayerMask.NameToLayer("Zombies") == gameObject.layer)
+			if (target != null && hitObject.activeSelf && LayerMask.NameToLayer("Zombies") == hitObject.layer)
 			{
-				component.DealDamage(this._damage, null, false, Actor.AimType.TORSO);
+				target.DealDamage(this._damage, null, false, Actor.AimType.TORSO);
 			}
 		}
         this.DoExplosionEffects();

@@ -50,16 +50,16 @@ public class Shuriken : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		if (!other.gameObject.activeSelf || other.gameObject.layer != LayerMask.NameToLayer("Zombies") || !(other.gameObject.GetComponent<MovableActor>() != null))
+		if (!other.gameObject.activeSelf || other.gameObject.layer != LayerMask.NameToLayer("Zombies") || other.gameObject.GetComponent<MovableActor>() == null)
 		{
 			return;
 		}
 		// Stopping before damage prevents the tween's completion message from landing the
 		// projectile a second time.
 		iTween.Stop(base.gameObject);
-		MovableActor component = other.gameObject.GetComponent<MovableActor>();
-		component.DealDamage(this._damage, null, false, Actor.AimType.TORSO);
-		component.KnockBack(this._knockBack.Value, this._facingDirection);
+		MovableActor target = other.gameObject.GetComponent<MovableActor>();
+		target.DealDamage(this._damage, null, false, Actor.AimType.TORSO);
+		target.KnockBack(this._knockBack.Value, this._facingDirection);
 		this.OnCannisterLand(true);
 	}
 }
