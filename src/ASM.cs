@@ -914,7 +914,7 @@ public class ASM : MonoBehaviour {
                 message.Call();
             }
 
-            bool playedAnimation = false;
+            bool playbackFailed = false;
 
             foreach (string animation in action.animations)
             {
@@ -924,15 +924,14 @@ public class ASM : MonoBehaviour {
                 }
                 else
                 {
-                    // The name is misleading: this flag is set when playback failed, and it
-                    // schedules a retry one frame later. The retry resends the messages too and
-                    // repeats every frame while fsa stays null.
-                    playedAnimation = true;
+                    // A failed playback schedules a retry one frame later. The retry resends the
+                    // messages too and repeats every frame while fsa stays null.
+                    playbackFailed = true;
                     Debug.LogError("Statemachine or FSA are null!");
                 }
             }
 
-            if (playedAnimation)
+            if (playbackFailed)
             {
                 CoroutineManager.Instance.StartCoroutine(DelayActionOneFrame(action));
             }

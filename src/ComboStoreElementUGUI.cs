@@ -325,20 +325,20 @@ public class ComboStoreElementUGUI : UIElement
     protected override void _Show(string parameters)
     {
         // Throws if parameters is null, because Contains is called on it.
-        bool contains = parameters.Contains("slot1");
-        if (contains)
+        bool isSlot1 = parameters.Contains("slot1");
+        if (isSlot1)
         {
             parameters = parameters.Replace("slot1", string.Empty);
             this._activeSlot = 1;
         }
-        bool containsSlot = parameters.Contains("slot2");
-        if (containsSlot)
+        bool isSlot2 = parameters.Contains("slot2");
+        if (isSlot2)
         {
             parameters = parameters.Replace("slot2", string.Empty);
             this._activeSlot = 2;
         }
-        bool contains2 = parameters.Contains("slot3");
-        if (contains2)
+        bool isSlot3 = parameters.Contains("slot3");
+        if (isSlot3)
         {
             parameters = parameters.Replace("slot3", string.Empty);
             this._activeSlot = 3;
