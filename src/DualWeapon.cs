@@ -192,7 +192,7 @@ public class DualWeapon : PlayerWeapon
 		else
 		{
 			// An ammo of -1 passes through unscaled, and DualAttack then treats -1 as unlimited.
-			this.DualAmmo = (int)wData.WeaponRanks[rankIndex].ammo;
+			this.DualAmmo = wData.WeaponRanks[rankIndex].ammo;
 		}
         // Normalizing after setting both counts means the final split does not depend on which
         // count was filled first.

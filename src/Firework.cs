@@ -68,7 +68,7 @@ public class Firework : MonoBehaviour {
             if (ma != null && ma.gameObject.activeSelf && LayerMask.NameToLayer("Zombies") == ma.gameObject.layer)
             {
                 // Integer division drops an odd point, e.g. 15 becomes 7.
-                ma.DealDamage((int)_damage / 2, null, false, Actor.AimType.TORSO);
+                ma.DealDamage(_damage / 2, null, false, Actor.AimType.TORSO);
             }
         }
 		explosionBounds = new Bounds(transform.position, new Vector3(largeExplosionRadius.Value, 1, 1));
@@ -78,7 +78,7 @@ public class Firework : MonoBehaviour {
 			MovableActor ma = zombies[i].GetComponent<Collider>().gameObject.GetComponent<MovableActor>();
 			if (ma != null && ma.gameObject.activeSelf && LayerMask.NameToLayer("Zombies") == ma.gameObject.layer)
 			{
-				ma.DealDamage((int)_damage / 2, null, false, Actor.AimType.TORSO);
+				ma.DealDamage(_damage / 2, null, false, Actor.AimType.TORSO);
 			}
 		}
         

@@ -402,7 +402,7 @@ public class GameManager : MonoBehaviour {
 		get {
 			// levelLength is in minutes and _levelTime is the remaining countdown in seconds, so
 			// this is the elapsed fraction. With levelLength 5 and 120 s left: (5 - 2) / 5 = 0.6.
-			return ((float)levelLength - ((float)_levelTime / 60f)) / (float)levelLength;
+			return (levelLength - (_levelTime / 60f)) / levelLength;
 		}
 	}
 
@@ -415,7 +415,7 @@ public class GameManager : MonoBehaviour {
 	public float LevelTimeSecondsElapsed {
 		get {
 			// Elapsed seconds. With levelLength 5 and 120 s left: 300 - 120 = 180.
-			return (float)levelLength * 60 - (float)_levelTime;
+			return levelLength * 60 - _levelTime;
 		}
 	}
 
