@@ -165,7 +165,7 @@ public class SkillStoreElement : UIElement
 
 		if (_didComeFromLoadout)
 		{
-			// MR-476: This screen should no longer go back to the Loadout if it originated from there.
+			// This screen should no longer go back to the Loadout if it originated from there.
 		}
 
 		// The armory list is refreshed so the other cards show the new equip state.
@@ -178,7 +178,7 @@ public class SkillStoreElement : UIElement
 
 		if (_didComeFromLoadout)
 		{
-			// MR-476: This screen should no longer go back to the Loadout if it originated from there.
+			// This screen should no longer go back to the Loadout if it originated from there.
 		}
 
 		UIController.SceneInstance.RefreshElement("Element_Armory");

@@ -194,7 +194,7 @@ public class SkillStoreElementUGUI : UIElement
 		
 		if (_didComeFromLoadout)
 		{
-			// MR-476: This screen should no longer go back to the Loadout if it originated from there.
+			// This screen should no longer go back to the Loadout if it originated from there.
 		}
 		
 		UIController.SceneInstance.RefreshElement("Element_Armory");
@@ -212,7 +212,7 @@ public class SkillStoreElementUGUI : UIElement
 		
 		if (_didComeFromLoadout)
 		{
-			// MR-476: This screen should no longer go back to the Loadout if it originated from there.
+			// This screen should no longer go back to the Loadout if it originated from there.
 		}
 		
 		UIController.SceneInstance.RefreshElement("Element_Armory");

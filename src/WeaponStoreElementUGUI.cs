@@ -117,9 +117,9 @@ public class WeaponStoreElementUGUI : UIElement
 
                     // Shows the remaining kills needed. For example, with killReq 50 and 32 kills
                     // it shows 18. The float count is truncated before subtracting.
-                    int killsRequiredd = _wData.killReq - (int)weapKills;
+                    int killsLeft = _wData.killReq - (int)weapKills;
 
-                    killsRequired.text = killsRequiredd.ToString();
+                    killsRequired.text = killsLeft.ToString();
                 }
                 else
                 {
