@@ -8,7 +8,7 @@ public static partial class Scenes {
 	public const string Boot = "Boot";
 
 	/// Build order, as Application.LoadLevel(int) and OnLevelWasLoaded number the scenes.
-	public static readonly string[] Names = { Boot, "Menu_Main", "Menu_Loading", "Level_FTUE", "Level_Farm", "Level_Zoo", "Level_Prison", "Level_Hospital", "TropicoBoss", "Menu_Cutscene" };
+	public static readonly string[] Names = { Boot, "Menu_Main", "Menu_Loading", "Level_FTUE", "Level_Farm", "Level_Zoo", "Level_Prison", "Level_Hospital", "TropicoBoss", Cutscene };
 
 	static readonly Dictionary<string, System.Action> builders = new Dictionary<string, System.Action> {
 		{ Boot, BuildBoot },

@@ -546,7 +546,7 @@ public class ActorStateMachine : MonoBehaviour
             this.ClearLockedState(stateType);
         }
         // If there are any queued states, set it into motion.
-        if (queuedAllowed && this._queuedState != null && (int)this._queuedState.stateIDType != 0)
+        if (queuedAllowed && this._queuedState != null && this._queuedState.stateIDType != ActorStateType.NONE)
         {
             if (this._queuedState.stateID != ActorState.NONE)
             {
@@ -799,8 +799,8 @@ public class ASMAnimationState
     {
         ASMConditionalAnim conditional = null;
 
-        // A playType of NONE (value 0) means the state's own configured playType is used.
-        if ((int)playType == 0)
+        // A playType of NONE means the state's own configured playType is used.
+        if (playType == ActorStateMachine.AnimationPlayType.NONE)
         {
             playType = this.playType;
         }
