@@ -108,4 +108,32 @@ public class LeaderboardTests : OnlineTest {
 		Engine.Run(0.5f);
 		Assert.Empty(Rows(board.chaseGrid));
 	}
+
+	[Fact]
+	public void ARefreshDuringAnotherQueryWaitsAndThenQueriesItsOwnFilter() {
+		SendFromAnotherDevice("Rival", 300);
+		SendFromAnotherDevice("Other", 100);
+		EndLevel(200);
+		UICamera.Click(Row(summary.grid, "Rival").chaseButton.gameObject);
+		Engine.Run(0.5f);
+
+		// each first refresh starts a global query; the chase refresh comes while it runs
+		summary.Refresh();
+		summary.SendMessage("SetUserFilterType", "Chase");
+		summary.Refresh();
+		Engine.Run(2f);
+		Assert.Equal(new[] { "1 Rival 300" }, Rows(summary.grid));
+
+		LeaderboardElement board = (LeaderboardElement)ui.GetElement("Element_Leaderboard");
+		ui.ShowElement("Element_Leaderboard", "chase");
+		board.SendMessage("SetUserFilterType", "Chase");
+		ui.RefreshElement("Element_Leaderboard");
+		Engine.Run(1f);
+		Assert.Equal(new[] { "1 Rival 300" }, Rows(board.chaseGrid));
+
+		ui.RefreshElement("Element_Leaderboard");
+		HighScoreLeaderboardElement top = (HighScoreLeaderboardElement)ui.ShowElement("Element_HighScores");
+		Engine.Run(1f);
+		Assert.Equal(new[] { "Rival", "Hero", "Other" }, new[] { top.globalName1.text, top.globalName2.text, top.globalName3.text });
+	}
 }

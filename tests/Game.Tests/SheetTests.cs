@@ -59,4 +59,16 @@ public class SheetTests : OnlineTest {
 		Assert.Equal("Edited", TipDatabase.Asset.tips[0].tipContent);
 		Assert.Equal(0, TipDatabase.Asset.versionID);
 	}
+
+	[Fact]
+	public void AFailedDownloadAfterAnotherLeavesTheTipsAlone() {
+		Sync();
+		string[] tips = TipDatabase.Asset.tips.Select(t => t.tipContent).ToArray();
+		LocalServers.SheetsPassword = "secret";
+		connector.password = "guess";
+		connector.UpdateLocalDatabase("TipDatabase");
+		RunWhile(() => connector.Working);
+		Engine.Run(0.2f);
+		Assert.Equal(tips, TipDatabase.Asset.tips.Select(t => t.tipContent));
+	}
 }

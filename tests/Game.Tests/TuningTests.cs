@@ -1,3 +1,4 @@
+using System.Globalization;
 using Servers;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,21 @@ public class TuningTests : OnlineTest {
 		Assert.Equal(1.5f, vanish.PerkRanks[2].modifier);
 		Assert.Equal(120, ItemDatabase.Asset.GetItemData("WhiteFlare").goldCost);
 		Assert.Equal(220, CharacterDatabase.Asset.GetCharacterData("Talvebex").runSpeedPx);
+	}
+
+	[Fact]
+	public void OnACommaDecimalDeviceTheFractionsStillComeThrough() {
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try {
+			CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+			new GameObject("DatabaseAccessSwitch").AddComponent<DatabaseAccessSwitch>();
+			Engine.Run(0.6f);
+			Assert.Equal(3.2f, PistolRank(1).speed);
+			Assert.Equal(0.75f, ZombieDatabase.Asset.GetZombieData("Zombie_Generic").goldDropChance);
+			Assert.Equal(1.5f, SkillDatabase.Asset.GetSkillData(SkillType.VANISH).PerkRanks[2].modifier);
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
