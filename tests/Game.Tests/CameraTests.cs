@@ -66,4 +66,20 @@ public class CameraTests : GameTest {
 		Engine.Run(1f);
 		Assert.Equal(1f, main.orthographicSize);
 	}
+
+	[Fact]
+	public void ASecondKillCamTargetKeepsItsFullTimeAfterTheFirst() {
+		LevelTests.Play();
+		LevelTests.RunUntil(() => ZombieManager.SceneInstance.ActiveZombies.Length > 1, 5f);
+		GameObject[] zombies = ZombieManager.SceneInstance.ActiveZombies;
+		CameraFocus focus = CameraFocus.SceneInstance;
+		focus.focusObject = zombies[0].GetComponent<Zombie>();
+		Engine.Run(1f);
+		Zombie second = zombies[1].GetComponent<Zombie>();
+		focus.focusObject = second;
+		Engine.Run(1.5f);
+		Assert.Same(second, focus.focusObject);
+		Engine.Run(1f);
+		Assert.Null(focus.focusObject);
+	}
 }

@@ -55,6 +55,17 @@ public class WeaponTests : GameTest {
 	}
 
 	[Fact]
+	public void DeathTouchReachesPastACorpseToKillTheZombieBehindIt() {
+		PlayerController player = Play().playerController;
+		Zombie corpse = ZombieAhead(player);
+		Zombie zombie = ZombieAhead(player, 150);
+		corpse.Kill();
+		Assert.True(player.Equip(LootManager.SceneInstance.GetWeapon("DeathTouch")));
+		HoldAttack(() => zombie.IsDead, 2f);
+		Assert.True(zombie.IsDead);
+	}
+
+	[Fact]
 	public void AmmoRunsDownPickUpsRefillItAndASpentWeaponGivesWayToTheMachete() {
 		DataManager.PlayerData.ActiveCharacter.UnlockWeapon("SMG");
 		PlayerController player = Play().playerController;

@@ -142,6 +142,40 @@ public class ZombieTests : GameTest {
 		Assert.True(Stunned(player));
 		Assert.True(Gap(tiger, player) < PixelUnit.ConvertToWorldUnit(50));
 		Assert.True(player.Health <= 95f);
+		// The pin bites for 5 a tick until it ends (the tiger's claw does 6 or more), then lets go.
+		float last = player.Health;
+		int bites = 0;
+		LevelTests.RunUntil(() => { if (last - player.Health == 5f) bites++; last = player.Health; return bites == 3; }, 4f);
+		Assert.Equal(3, bites);
+		Engine.Run(2.5f);
+		Assert.False(Stunned(player));
+	}
+
+	[Fact]
+	public void BeatboxTakesDamageFromAfarBeforeItSetsDownItsBoombox() {
+		PlayerController player = Quiet("Level_Zoo");
+		Zombie goer = Spawn("Zombie_ZooGoer2");
+		Engine.Step();
+		Assert.True(Gap(goer, player) > PixelUnit.ConvertToWorldUnit(350));
+		goer.DealDamage(1000);
+		Assert.True(goer.IsDead);
+	}
+
+	[Fact]
+	public void InmateLatchedOnSlowsThePlayerUntilItIsKilled() {
+		PlayerController player = Quiet("Level_Prison");
+		player.SetImmunityTimer(1000f);
+		Zombie inmate = Spawn("Zombie_Inmate");
+		// The player steps back after each lunge that does not latch on.
+		LevelTests.RunUntil(() => {
+			if (player.MoveSpeed < 115) return true;
+			if (Gap(inmate, player) < PixelUnit.ConvertToWorldUnit(20)) PlaceBeside(inmate, player, 200f);
+			return false;
+		}, 60f);
+		Assert.Equal(86, player.MoveSpeed);
+		inmate.Kill();
+		Engine.Step();
+		Assert.Equal(115, player.MoveSpeed);
 	}
 
 	[Fact]
