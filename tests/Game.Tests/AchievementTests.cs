@@ -70,6 +70,24 @@ public class AchievementTests : GameTest {
 	}
 
 	[Fact]
+	public void ANoticeQueuedWhileThePanelIsOffShowsWhenItIsBackAndTheNextOneToo() {
+		Achievement first = new Achievement { name = "General Challenge" }, second = new Achievement { name = "Zombie Challenge" };
+		first.requirements.Add(new AchievementReq("kills", 1));
+		second.requirements.Add(new AchievementReq("Zombie_Generic", 2));
+		Returning(DateTime.Now).savedQuest.AddRange(new[] { first, second });
+		LevelTests.Play("DAY_TIMED");
+		GameObject notice = Notice();
+		notice.SetActive(false);
+		Kill("Zombie_Generic", 1);
+		notice.SetActive(true);
+		Engine.Run(1.5f);
+		Assert.Equal("General Challenge", Text(notice, "Title"));
+		Kill("Zombie_Generic", 1);
+		Engine.Run(5.5f);
+		Assert.Equal("Zombie Challenge", Text(notice, "Title"));
+	}
+
+	[Fact]
 	public void EachLevelFollowsItsOwnAndAnywhereQuestsFromAFreshCount() {
 		PlayerData profile = Returning(DateTime.Now);
 		Achievement farm = new Achievement { name = "General Challenge", currentLoc = Achievement.e_location.Farm };
@@ -133,6 +151,25 @@ public class AchievementTests : GameTest {
 	}
 
 	[Fact]
+	public void DailiesForAnotherCharacterOnOneLevelAllHaveARequirementAndAName() {
+		PlayerData profile = DataManager.PlayerData;
+		profile.SetFTUECompete();
+		profile.UnlockCharacter("Rae");
+		profile.SetActiveCharacter("Rae");
+		profile.LockLevel("Level_FTUE");
+		Engine.LoadScene("Menu_Main");
+		AchievementManager quests = AchievementManager.GetInstance();
+		Engine.Step();
+		quests.SendMessage("ConstructNewDaily");
+		// Rae has no weapon quests and one level gives no zombie quest, so all four are general ones.
+		Assert.Equal(4, quests.dailies.Count);
+		foreach (Achievement daily in quests.dailies) {
+			Assert.Single(daily.requirements);
+			Assert.Equal("General Challenge", daily.name);
+		}
+	}
+
+	[Fact]
 	public void QuestTabShowsTheQuestsAndASkipReplacesAQuestOncePerDay() {
 		Achievement quest = new Achievement { name = "General Challenge", info = "Get 200 kills", currentLoc = Achievement.e_location.Farm, goldReward = 100 };
 		quest.requirements.Add(new AchievementReq("kills", 200));
@@ -171,5 +208,6 @@ public class AchievementTests : GameTest {
 		prompt.ReplyYes();
 		Engine.Step();
 		Assert.Empty(quests.dailies);
+		Assert.False(row.gameObject.activeSelf);
 	}
 }

@@ -44,6 +44,20 @@ public class StoreTests : MenuTest {
 	}
 
 	[Fact]
+	public void AWeaponCardShowsItsRankDescriptionAndButtonsOnceTheLevelUnlocksIt() {
+		OpenMenu();
+		Click("Button_Armory");
+		WeaponStoreElementUGUI card = Armory.GetWeaponStoreElement("SMG");
+		Assert.False(card.transform.Find("Button_Upgrade").gameObject.activeSelf);
+		Click("Button_Back");
+		DataManager.PlayerData.LevelPlayerUp();
+		Click("Button_Armory");
+		Assert.Same(card, Armory.GetWeaponStoreElement("SMG"));
+		foreach (string part in new[] { "RankBar", "Label_Description", "Button_Equip", "Button_Unequip", "Button_Upgrade" })
+			Assert.True(card.transform.Find(part).gameObject.activeInHierarchy, part);
+	}
+
+	[Fact]
 	public void WithoutTheGoldThePromptLeadsToTheStoreAndBack() {
 		DataManager.PlayerData.LevelPlayerUp();
 		DataManager.PlayerData.SpendGold(4500);

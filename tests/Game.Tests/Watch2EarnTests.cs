@@ -32,4 +32,19 @@ public class Watch2EarnTests : MenuTest {
 		Assert.Equal("YOU MUST COMPLETE THE AD TO RECIEVE YOUR REWARD", Prompt);
 		Assert.Equal(5025, DataManager.PlayerData.Gold);
 	}
+
+	[Fact]
+	public void AfterTheMenuIsLoadedAgainAFinishedVideoPaysOnce() {
+		for (int i = 0; i < 2; i++) {
+			OpenMenu();
+			Click("Button_Store");
+			Engine.Run(1.5f);
+			SponsorPayPlugin.TestProvideOffer("CLOSE_FINISHED");
+			LevelTests.RunUntil(() => Shown("Button_Watch"), 3f);
+			Click("Button_Watch");
+			Engine.Run(1.1f);
+			Assert.Equal(5025 + 25 * i, DataManager.PlayerData.Gold);
+			Click("Button_Yes");
+		}
+	}
 }
