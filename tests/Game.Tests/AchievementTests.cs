@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J25: daily quests: granted and refilled by date, followed through the level's stats, completed
+// Daily quests: granted and refilled by date, followed through the level's stats, completed
 // with their notice and rewards, saved at the level's end and listed on the leaderboard's quest tab.
 public class AchievementTests : GameTest {
 	/// Spawns zombies of a type beside the camera and kills each with a hit of the player's weapon.

@@ -26,7 +26,7 @@ public abstract class LoggedTest : GameTest {
 	}
 }
 
-// J28: CustomUpsightManager opens the analytics session, sends the game's events with the
+// CustomUpsightManager opens the analytics session, sends the game's events with the
 // player's level, asks for the ad placements some events lead to, and follows pause and resume.
 public class AnalyticsTests : LoggedTest {
 	public AnalyticsTests() {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-// J29: music per scene and state (a level pauses the menu's music), saved volumes on the mixer and
+// Music per scene and state (a level pauses the menu's music), saved volumes on the mixer and
 // the categories, pause muting and the other-music check, as the scenes' audio objects and the
 // game's code drive the AudioController.
 public class AudioTests : GameTest {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J10: the boss level: the player it holds, the boss's sequence and state, its sound, and the victory
+// The boss level: the player it holds, the boss's sequence and state, its sound, and the victory
 // its death brings.
 public class BossTests : GameTest {
 	static PlayerController EnterBossLevel() {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J14: companion bots. Basil's BuddyBot calls its FatBot, which keeps near him, attacks the zombie
+// Companion bots. Basil's BuddyBot calls its FatBot, which keeps near him, attacks the zombie
 // his stun baton marks and, once he is hurt, the zombie nearest him. Other bots come the same way,
 // through the BotWeaponSpawner a weapon carries. Distances are the game's pixels.
 public class BotTests : MenuTest {

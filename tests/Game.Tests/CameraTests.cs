@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J17: the level camera: it follows the player with a look-ahead inside the level's edges, drags
+// The level camera: it follows the player with a look-ahead inside the level's edges, drags
 // the parallax layer, shakes on a hit and focuses in slow motion on a kill.
 public class CameraTests : GameTest {
 	static void Hold(float x, float seconds) {

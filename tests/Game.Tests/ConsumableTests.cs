@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J13: the consumables equipped before a level wait in the HUD tray, one button per kind with the
+// The consumables equipped before a level wait in the HUD tray, one button per kind with the
 // uses left; pressing one applies it and spends it from the inventory.
 public class ConsumableTests : GameTest {
 	/// The first zombie, standing still 100 px ahead of the player.

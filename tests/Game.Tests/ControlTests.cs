@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J7: the touch schemes and the device shake, as the player's fingers reach them through
+// The touch schemes and the device shake, as the player's fingers reach them through
 // FingerGestures, on to InputManager and the player. Screen points are pixels of the 1280x720
 // screen, y up.
 public class ControlTests : GameTest {

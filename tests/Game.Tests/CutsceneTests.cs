@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J19: a cutscene plays the frames CutsceneDatabase lists for the name the "Package_Cutscene_Info"
+// A cutscene plays the frames CutsceneDatabase lists for the name the "Package_Cutscene_Info"
 // package gives ([cutscene, next scene, allow back, allow skip]), one every 2.5 s with the next
 // button flashing, then loads the next scene; skip jumps a frame.
 public class CutsceneTests : GameTest {

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J31: the testers' tools: the cheats' inspector switches and context menu, the on-screen console,
+// The testers' tools: the cheats' inspector switches and context menu, the on-screen console,
 // the HUD's QA buttons and the test components driven by keys and buttons.
 public class DebugToolTests : GameTest {
 	static void Click(string name) { Program.Run(new[] { "click", name }); }
@@ -143,7 +143,7 @@ public class DebugToolTests : GameTest {
 	}
 }
 
-// J31: the score-server admin panel (ScoreFrameworkTester's OnGUI buttons in debug mode).
+// The score-server admin panel (ScoreFrameworkTester's OnGUI buttons in debug mode).
 public class ScoreAdminTests : OnlineTest {
 	[Fact]
 	public void AdminButtonsFillAndEmptyATableAndClearTheRegistration() {

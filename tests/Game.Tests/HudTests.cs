@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J16: the HUD GameManager puts up, fed by the session (kills, streak, gold, ammo, weapon slots,
+// The HUD GameManager puts up, fed by the session (kills, streak, gold, ammo, weapon slots,
 // health, damage edges) and the floating texts over the level.
 public class HudTests : GameTest {
 	static bool Shown(string name) { return GameObject.Find(name) != null; }

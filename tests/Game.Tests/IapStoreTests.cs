@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J22: the real-money boost store through the billing stand-in, which takes no payment: a purchase
+// The real-money boost store through the billing stand-in, which takes no payment: a purchase
 // fails and grants nothing unless the test itself lets it through.
 public class IapStoreTests : MenuTest {
 	[Fact]

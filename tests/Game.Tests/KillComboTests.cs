@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J12: a full kill streak readies the player's kill combo in the HUD tray; spending it strikes the
+// A full kill streak readies the player's kill combo in the HUD tray; spending it strikes the
 // zombies, summons a helper or buffs the player.
 public class KillComboTests : GameTest {
 	/// The level with one tough zombie standing still 150 px ahead of the player; no more come.

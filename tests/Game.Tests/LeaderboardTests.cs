@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
 
-// J24: the main menu's leaderboard elements send scores to the score server, read them back
+// The main menu's leaderboard elements send scores to the score server, read them back
 // ranked and set chases on rivals. The menu's leaderboard prefab stands under a UIController;
 // other players' scores are posted to the server as their devices would.
 public class LeaderboardTests : OnlineTest {

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// J6: a level session from setup to its end: the timer, pause, victory, defeat with the revive
-// offer (J23: paid or by watching a video), the battle report and the way back to the main menu.
+// A level session from setup to its end: the timer, pause, victory, defeat with the revive
+// offer (paid or by watching a video), the battle report and the way back to the main menu.
 public class LevelTests : GameTest {
 	/// Sends the game mode the way the menu does, loads the level and waits out the second before
 	/// the controls come on.

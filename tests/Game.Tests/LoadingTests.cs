@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J2: LoadingManager goes through the loading scene, which syncs the databases from the
+// LoadingManager goes through the loading scene, which syncs the databases from the
 // spreadsheet service before it loads the scene asked for; the history leads back.
 public class LoadingTests : OnlineTest {
 	// Someone edits a row of a sheet at the spreadsheet service.

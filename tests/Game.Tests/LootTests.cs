@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J11: what kills drop (gold coins and pick-ups from the level's drop tables) and what the player
+// What kills drop (gold coins and pick-ups from the level's drop tables) and what the player
 // gets from picking them up.
 public class LootTests : GameTest {
 	readonly LevelDatabase levels = LevelDatabase.Asset;

@@ -48,7 +48,7 @@ public abstract class MenuTest : GameTest {
 	protected string Prompt { get { return Shown("ConfirmationPrompt_UGUI") ? Label("ConfirmationPrompt_UGUI/Label_Prompt") : null; } }
 }
 
-// J20: the menu's elements, groups, tabs, return stack and routing; the loadout, profile, settings
+// The menu's elements, groups, tabs, return stack and routing; the loadout, profile, settings
 // and name entry on it.
 public class MenuTests : MenuTest {
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J32: packages handed from one scene to the next through PackageManager, between the scenes as
+// Packages handed from one scene to the next through PackageManager, between the scenes as
 // the host builds them.
 public class PackageTests : GameTest {
 	[Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// J5: the profile and options DataManager creates, saves and loads, and the rules they rest on.
+// The profile and options DataManager creates, saves and loads, and the rules they rest on.
 // Engine.Reset stands for the next start of the game: the DataManager is gone and the next read
 // of DataManager.PlayerData makes a new one, which loads the saves from disk.
 public class ProfileTests : GameTest {

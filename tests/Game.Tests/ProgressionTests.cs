@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J26: player progression as the level report the level sends back to the main menu shows it: the
+// Player progression as the level report the level sends back to the main menu shows it: the
 // summary with gold, XP, the level-up and its unlocks, then the menu's level and XP bar.
 public class ProgressionTests : MenuTest {
 	/// What the level does at its end (GameManager.GenerateBattleReport): records the run, sends the

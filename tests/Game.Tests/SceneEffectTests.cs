@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J30: the effects a level scene holds as the host builds it: the weather, the lightning, the crows
+// The effects a level scene holds as the host builds it: the weather, the lightning, the crows
 // of the background effect, the fade area the player walks through and the kill box the player walks
 // into. Positions are the game's pixels under the level's root.
 public class SceneEffectTests : GameTest {

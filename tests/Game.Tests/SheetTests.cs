@@ -4,7 +4,7 @@ using Servers;
 using UnityEngine;
 using Xunit;
 
-// J4: the admin side of UnityDataConnector: a database goes up to its sheet (clear, one request
+// The admin side of UnityDataConnector: a database goes up to its sheet (clear, one request
 // a row, sort), and after a version reset the next sync brings the sheet back down.
 public class SheetTests : OnlineTest {
 	readonly UnityDataConnector connector;

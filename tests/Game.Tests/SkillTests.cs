@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J15: the skill in a character's skill slot changes what the game works out in the level: the
+// The skill in a character's skill slot changes what the game works out in the level: the
 // rounds a picked-up gun holds, how fast a weapon attacks, the damage taken and dealt, the pistol a
 // pick-up turns into, and the flip a move action makes.
 public class SkillTests : GameTest {

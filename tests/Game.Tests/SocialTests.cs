@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
 
-// J27: SuperSimpleSocialScript turns Play Games on and signs in; SocialManager reports the
+// SuperSimpleSocialScript turns Play Games on and signs in; SocialManager reports the
 // platform achievements PlayerData unlocks, LeaderboardManager the level's kills.
 public class SocialTests : LoggedTest {
 	public SocialTests() {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J21: the gold store of the armory and the character carousel: buying spends gold and unlocks or
+// The gold store of the armory and the character carousel: buying spends gold and unlocks or
 // ranks up; without the gold a prompt offers the real-money store instead.
 public class StoreTests : MenuTest {
 	ArmoryElementUGUI Armory { get { return Object.FindObjectOfType<ArmoryElementUGUI>(); } }

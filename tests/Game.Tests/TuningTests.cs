@@ -3,7 +3,7 @@ using Servers;
 using UnityEngine;
 using Xunit;
 
-// J3: half a second after a DatabaseAccessSwitch starts, DatabaseAccess reads the tuning server's
+// Half a second after a DatabaseAccessSwitch starts, DatabaseAccess reads the tuning server's
 // tables (its fixed host name reaches the stand-in through GAME_HOSTS) into the databases.
 public class TuningTests : OnlineTest {
 	static WeaponRank PistolRank(int rank) {

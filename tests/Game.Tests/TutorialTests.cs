@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J18: the tutorials. The first level walks a new player through moving, fighting, crates and
+// The tutorials. The first level walks a new player through moving, fighting, crates and
 // waves, each step shown in the dialog box and moved on by the player's own input, before free
 // play; the kill streak tutorial stops the game at the first full streak until the missile is
 // called in; the main menu's walkthrough ends with the first skill bought.

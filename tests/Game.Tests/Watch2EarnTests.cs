@@ -2,7 +2,7 @@ using SponsorPay;
 using UnityEngine;
 using Xunit;
 
-// J23: the store's watch-to-earn through the ad stand-in, which has no offers unless the test
+// The store's watch-to-earn through the ad stand-in, which has no offers unless the test
 // provides one: a finished video pays 25 gold, an aborted one nothing.
 public class Watch2EarnTests : MenuTest {
 	[Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J8: every kind of player weapon attacks and hurts a zombie; ammo runs down, pick-ups and a
+// Every kind of player weapon attacks and hurts a zombie; ammo runs down, pick-ups and a
 // caught glaive refill it, and a spent weapon gives way to the fallback one.
 public class WeaponTests : GameTest {
 	/// The level with no zombies about, so each check places its own.

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J9: the zombies as the level's spawner sends them: timed and survival spawning, depth lanes,
+// The zombies as the level's spawner sends them: timed and survival spawning, depth lanes,
 // walking in, hitting the player, dying into the kill count, and the special kinds' abilities and
 // weapons.
 public class ZombieTests : GameTest {
