@@ -260,11 +260,10 @@ public class WeaponData {
      public Dictionary<int, WeaponRank> WeaponRanks {
         get {
             if (_weaponRanks == null) {
-                Dictionary<int, WeaponRank> ranks = new Dictionary<int, WeaponRank>();    
+                _weaponRanks = new Dictionary<int, WeaponRank>();    
                 for(int  i = 0; i < weaponRanks.Length; ++i) {
-                    ranks[weaponRanks[i].rank] = weaponRanks[i];
+                    _weaponRanks[weaponRanks[i].rank] = weaponRanks[i];
                 }
-                _weaponRanks = ranks;
             }
              
             return _weaponRanks;
