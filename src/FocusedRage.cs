@@ -57,34 +57,33 @@ public class FocusedRage :  KillCombo {
         GameManager.SceneInstance.playerController._damageReductionMod *= defensiveMultiplier;
         // The reversal runs on the shared coroutine manager, so it fires after duration even
         // though this asset has no scene lifetime.
-        CoroutineManager.Instance.StartCoroutine(ReverseBuffs());
+        CoroutineManager.Instance.StartCoroutine(ReverseBuffs(GameManager.SceneInstance.playerController.defaultWeapon, GameManager.SceneInstance.playerController.secondaryWeapon, GameManager.SceneInstance.playerController.tertiaryWeapon));
     }
 
-    private IEnumerator ReverseBuffs()
+    private IEnumerator ReverseBuffs(Weapon defaultWeapon, Weapon secondaryWeapon, Weapon tertiaryWeapon)
     {
-        // Reverses against whatever weapons are equipped when the timer ends, which may differ
-        // from those buffed.
+        // Reverses the weapons that were buffed, even if others have been equipped since.
         yield return new WaitForSeconds(duration);
         GameManager.SceneInstance.playerController.externalMoveSpeedModifier /= offensiveMultiplier;
-        GameManager.SceneInstance.playerController.defaultWeapon.rateOfFire /= offensiveMultiplier;
-        GameManager.SceneInstance.playerController.defaultWeapon.RefreshCooldownDuration();
+        defaultWeapon.rateOfFire /= offensiveMultiplier;
+        defaultWeapon.RefreshCooldownDuration();
         // With a non-integer multiplier flooring does not round-trip, e.g. 5 * 1.5 = 7, then 7 /
         // 1.5 = 4.
-        GameManager.SceneInstance.playerController.defaultWeapon.minDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.defaultWeapon.minDamage / offensiveMultiplier);
-        GameManager.SceneInstance.playerController.defaultWeapon.maxDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.defaultWeapon.maxDamage / offensiveMultiplier);
-        if (GameManager.SceneInstance.playerController.secondaryWeapon != null)
+        defaultWeapon.minDamage = Mathf.FloorToInt(defaultWeapon.minDamage / offensiveMultiplier);
+        defaultWeapon.maxDamage = Mathf.FloorToInt(defaultWeapon.maxDamage / offensiveMultiplier);
+        if (secondaryWeapon != null)
         {
-            GameManager.SceneInstance.playerController.secondaryWeapon.rateOfFire /= offensiveMultiplier;
-            GameManager.SceneInstance.playerController.secondaryWeapon.RefreshCooldownDuration();
-            GameManager.SceneInstance.playerController.secondaryWeapon.minDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.secondaryWeapon.minDamage / offensiveMultiplier);
-            GameManager.SceneInstance.playerController.secondaryWeapon.maxDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.secondaryWeapon.maxDamage / offensiveMultiplier);
+            secondaryWeapon.rateOfFire /= offensiveMultiplier;
+            secondaryWeapon.RefreshCooldownDuration();
+            secondaryWeapon.minDamage = Mathf.FloorToInt(secondaryWeapon.minDamage / offensiveMultiplier);
+            secondaryWeapon.maxDamage = Mathf.FloorToInt(secondaryWeapon.maxDamage / offensiveMultiplier);
         }
-        if (GameManager.SceneInstance.playerController.tertiaryWeapon != null)
+        if (tertiaryWeapon != null)
         {
-            GameManager.SceneInstance.playerController.tertiaryWeapon.rateOfFire /= offensiveMultiplier;
-            GameManager.SceneInstance.playerController.tertiaryWeapon.RefreshCooldownDuration();
-            GameManager.SceneInstance.playerController.tertiaryWeapon.minDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.tertiaryWeapon.minDamage / offensiveMultiplier);
-            GameManager.SceneInstance.playerController.tertiaryWeapon.maxDamage = Mathf.FloorToInt(GameManager.SceneInstance.playerController.tertiaryWeapon.maxDamage / offensiveMultiplier);
+            tertiaryWeapon.rateOfFire /= offensiveMultiplier;
+            tertiaryWeapon.RefreshCooldownDuration();
+            tertiaryWeapon.minDamage = Mathf.FloorToInt(tertiaryWeapon.minDamage / offensiveMultiplier);
+            tertiaryWeapon.maxDamage = Mathf.FloorToInt(tertiaryWeapon.maxDamage / offensiveMultiplier);
         }
 
         // Dividing by 0.5 doubles the modifier back to its value before the buff.

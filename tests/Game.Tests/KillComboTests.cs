@@ -82,4 +82,19 @@ public class KillComboTests : GameTest {
 			Engine.Run(1f);
 		}
 	}
+
+	[Fact]
+	public void FocusedRageEndsOnTheWeaponsItBuffedAndLeavesOnePickedUpMeanwhile() {
+		DataManager.PlayerData.ActiveCharacter.UnlockWeapon("Shotgun");
+		PlayerController player = LevelTests.Play().playerController;
+		Weapon pistol = player.secondaryWeapon;
+		int pistolDamage = pistol.maxDamage;
+		((KillCombo)ScriptableObject.CreateInstance("FocusedRage")).Activate();
+		WeaponTests.PickUp("Shotgun");
+		Weapon shotgun = player.activeWeapon;
+		int shotgunDamage = shotgun.maxDamage;
+		Engine.Run(5.5f);
+		Assert.Equal(pistolDamage, pistol.maxDamage);
+		Assert.Equal(shotgunDamage, shotgun.maxDamage);
+	}
 }
