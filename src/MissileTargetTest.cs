@@ -53,8 +53,8 @@ public class MissileTargetTest : MonoBehaviour
             }
         }
 
-        // First strike lands immediately; the loop below adds two more, each followed by a 2
-        // second wait.
+        // First strike lands immediately; the loop below adds two more, each after a 2 second
+        // wait.
         missileTest.Activate(new Vector3(target.transform.position.x, groundLevel, target.transform.position.z));
 
         if (LauncherObject != null)
@@ -71,8 +71,8 @@ public class MissileTargetTest : MonoBehaviour
         // i is only 0 or 1, so the i != 4 check never blocks a launcher spawn.
         for (int i = 0; i < 2; i++)
         {
-            missileTest.Activate(new Vector3(target.transform.position.x, groundLevel, target.transform.position.z));
             yield return new WaitForSeconds(2f);
+            missileTest.Activate(new Vector3(target.transform.position.x, groundLevel, target.transform.position.z));
 
            
             if (LauncherObject != null && i != 4)

@@ -135,6 +135,12 @@ public class TutorialTests : GameTest {
 		Assert.True(InputManager.SceneInstance.IsEnabled && ZombieManager.SceneInstance.IsSpawningEnabled());
 		Assert.Null(game.playerController.ActiveCombo);
 		Assert.Equal(0, game.killStreakCount);
+		// Beside the combo's own strike, the call brings three, two seconds apart; each missile
+		// is gone soon after its blast.
+		Engine.Run(2.2f);
+		Assert.Equal(2, Object.FindObjectsOfType<Missile>().Length);
+		Engine.Run(4f);
+		Assert.Single(Object.FindObjectsOfType<Missile>());
 
 		game.killStreakCount = 45;
 		game.killStreakCount = 50;
