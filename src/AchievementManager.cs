@@ -569,7 +569,7 @@ public class AchievementManager : MonoBehaviour
 					// A lifetime target is an absolute count. With 1,000 lifetime kills it becomes
 					// 1,000 + 200 * 3 = 1,600.
 					newReq.countToReach = GetCurrentStatValue(general[tempRandGenQ]) + (generalReqs[tempRandGenQ] * 3);
-					newDaily.info = ("Get " + generalReqs[tempRandGenQ] + " kills");
+					newDaily.info = ("Get " + (generalReqs[tempRandGenQ] * 3) + " kills");
 					break;
 				case "time":
 					// Survival time and killstreak count within one game only, so the scope is

@@ -167,6 +167,15 @@ public class AchievementTests : GameTest {
 			Assert.Single(daily.requirements);
 			Assert.Equal("General Challenge", daily.name);
 		}
+
+		// A lifetime kills quest asks in its text for the kills it counts, none made yet.
+		Achievement lifetimeKills = null;
+		for (int i = 0; i < 200 && lifetimeKills == null; i++) {
+			quests.dailies.Clear();
+			quests.SendMessage("ConstructNewDaily");
+			lifetimeKills = quests.dailies.Find(d => d.info.EndsWith(" kills") && d.requirements[0].currentScope == AchievementReq.e_Scope.global);
+		}
+		Assert.Equal("Get " + lifetimeKills.requirements[0].countToReach + " kills", lifetimeKills.info);
 	}
 
 	[Fact]
