@@ -828,9 +828,8 @@ public class GameManager : MonoBehaviour {
 		levelReportPkg.levelReport.Combo3 = (comboLevel3 != null) ? comboLevel3.Name: string.Empty;
 		levelReportPkg.levelReport.Skill1 = DataManager.PlayerData.ActiveCharacter.EquippedSkill;
 		
-		// This subtracts the packed minutes.seconds value from levelLength in minutes. With
-		// levelLength 5 and LevelTime 2.05, it gives 2.95.
-		levelReportPkg.levelReport.SessionTime = levelLength - LevelTime;
+		// The minutes played: with levelLength 5 and 125 s left, 5 - 125 / 60 = about 2.92.
+		levelReportPkg.levelReport.SessionTime = levelLength - LevelTimeSeconds / 60f;
 		
 		levelReportPkg.shots_fired = shots_fired;
 		// Remaining health as a percentage of max health.

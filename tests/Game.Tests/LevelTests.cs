@@ -118,6 +118,8 @@ public class LevelTests : GameTest {
 		Click("Button_SkipRevive");
 		RunUntil(() => Application.loadedLevelName == "Menu_Main", 10f);
 		Assert.Empty(Report().Loot);
+		// The minutes played, here the few seconds before the death.
+		Assert.InRange(Report().SessionTime * 60f, 2f, 5f);
 		Assert.Equal(0, DataManager.PlayerData.inventory.GetItem("BonusCoinCrate")?.Quantity ?? 0);
 	}
 
