@@ -16,24 +16,28 @@ public class ArmoryElementUGUI : TabMasterElement
 	public ScrollRect weaponPanel;
 	public GameObject weaponElementPrefab;
 	private List<WeaponStoreElementUGUI> _weaponElements = new List<WeaponStoreElementUGUI>();
+	private int _weaponCount;
 	
 	public UIElement skillsTabElement;
 	public GameObject skillGrid;
 	public ScrollRect skillPanel;
 	public GameObject skillElementPrefab;
 	private List<SkillStoreElementUGUI> _skillElements = new List<SkillStoreElementUGUI>();
+	private int _skillCount;
 	
 	public UIElement combosTabElement;
 	public GameObject comboGrid;
 	public ScrollRect comboPanel;
 	public GameObject comboElementPrefab;
 	private List<ComboStoreElementUGUI> _comboElements = new List<ComboStoreElementUGUI>();
+	private int _comboCount;
 	
 	public UIElement itemsTabElement;
 	public UIGrid itemGrid;
 	public UIScrollView itemPanel;
 	public GameObject itemElementPrefab;
 	private List<ItemStoreElement> _itemElements = new List<ItemStoreElement>();
+	private int _itemCount;
 	
 	public override void Refresh ()
 	{
@@ -74,7 +78,8 @@ public class ArmoryElementUGUI : TabMasterElement
 			ii++;
 		}
 		// Elements beyond the current data count stay in the pool but are hidden, so switching to
-		// a character with fewer weapons leaves no stale entries.
+		// a character with fewer weapons leaves no stale entries; _Show shows only the filled ones.
+		_weaponCount = weaponsData.Count;
 		for (int j = weaponsData.Count; j < _weaponElements.Count; j++)
 		{
 			_weaponElements[j].Hide("immediate");
@@ -120,6 +125,7 @@ public class ArmoryElementUGUI : TabMasterElement
 			}
 			return comparison;
 		});
+		_skillCount = skillsData.Count;
 		for (int j = skillsData.Count; j < _skillElements.Count; j++)
 		{
 			_skillElements[j].Hide("immediate");
@@ -181,9 +187,9 @@ public class ArmoryElementUGUI : TabMasterElement
 			ii++;
 			i++;
 		}
-		// j starts at the data count, not the element count. With pairs, pool elements from
-		// comboData.Count/2 up to comboData.Count are not hidden by this loop.
-		for (int j = comboData.Count; j < _comboElements.Count; j++)
+		// Each element holds a pair, so the surplus starts at the number of elements filled.
+		_comboCount = ii;
+		for (int j = ii; j < _comboElements.Count; j++)
 		{
 			_comboElements[j].Hide("immediate");
 		}
@@ -203,6 +209,7 @@ public class ArmoryElementUGUI : TabMasterElement
 				_itemElements.Add(element);
 			}
 		}
+		_itemCount = itemsData.Count;
 		for (int j = itemsData.Count; j < _itemElements.Count; j++)
 		{
 			_itemElements[j].Hide("immediate");
@@ -281,7 +288,7 @@ public class ArmoryElementUGUI : TabMasterElement
 			System.Collections.Generic.Dictionary<string,string> trackArgs = new System.Collections.Generic.Dictionary<string, string>();
 			CustomUpsightManager.CustomEvent("menu_gun", trackArgs);
 			UIController.SceneInstance.ShowTab(this.weaponsTabElement.gameObject.name, parameters, "immediate");
-			foreach (WeaponStoreElementUGUI storeElement in _weaponElements)
+			foreach (WeaponStoreElementUGUI storeElement in _weaponElements.GetRange(0, _weaponCount))
 			{
 				storeElement.Show(parameters);
 			}
@@ -296,7 +303,7 @@ public class ArmoryElementUGUI : TabMasterElement
 			System.Collections.Generic.Dictionary<string,string> trackArgs = new System.Collections.Generic.Dictionary<string, string>();
 			CustomUpsightManager.CustomEvent("menu_skill", trackArgs);
 			UIController.SceneInstance.ShowTab(this.skillsTabElement.gameObject.name, parameters, "immediate");
-			foreach (SkillStoreElementUGUI storeElement in _skillElements)
+			foreach (SkillStoreElementUGUI storeElement in _skillElements.GetRange(0, _skillCount))
 			{
 				storeElement.Show(parameters);
 			}
@@ -311,7 +318,7 @@ public class ArmoryElementUGUI : TabMasterElement
 			System.Collections.Generic.Dictionary<string,string> trackArgs = new System.Collections.Generic.Dictionary<string, string>();
 			CustomUpsightManager.CustomEvent("menu_combo", trackArgs);
 			UIController.SceneInstance.ShowTab(this.combosTabElement.gameObject.name, parameters, "immediate");
-			foreach (ComboStoreElementUGUI storeElement in _comboElements)
+			foreach (ComboStoreElementUGUI storeElement in _comboElements.GetRange(0, _comboCount))
 			{
 				storeElement.Show(parameters);
 			}
@@ -326,7 +333,7 @@ public class ArmoryElementUGUI : TabMasterElement
 			System.Collections.Generic.Dictionary<string,string> trackArgs = new System.Collections.Generic.Dictionary<string, string>();
 			CustomUpsightManager.CustomEvent("menu_boost", trackArgs);
 			UIController.SceneInstance.ShowTab(this.itemsTabElement.gameObject.name, parameters, "immediate");
-			foreach (ItemStoreElement storeElement in _itemElements)
+			foreach (ItemStoreElement storeElement in _itemElements.GetRange(0, _itemCount))
 			{
 				storeElement.Show(parameters);
 			}

@@ -160,6 +160,20 @@ public class StoreTests : MenuTest {
 	}
 
 	[Fact]
+	public void AfterACharacterWithMoreTheArmoryShowsOnlyTheCardsOfTheNextOne() {
+		OpenMenu();
+		Click("Button_Armory");
+		Click("Button_Back");
+		DataManager.PlayerData.UnlockCharacter("Basil");
+		DataManager.PlayerData.SetActiveCharacter("Basil");
+		CharacterData basil = DataManager.PlayerData.ActiveCharacter.Data;
+		Click("Button_Armory");
+		Assert.All(Object.FindObjectsOfType<WeaponStoreElementUGUI>(), card => Assert.True(basil.HasUniqueWeapon(card._wData.weaponName), card._wData.weaponName));
+		Click("Button_CombosTab");
+		Assert.All(Object.FindObjectsOfType<ComboStoreElementUGUI>(), card => Assert.NotEqual(-1, basil.HasUniqueKillCombo(card._kData.killComboName)));
+	}
+
+	[Fact]
 	public void TheFailedComboEquipPromptCloses() {
 		OpenMenu();
 		Click("Button_Armory");
