@@ -356,11 +356,10 @@ public class UnityDataConnector : MonoBehaviour {
 		}
 	}
 	
-	// utility method for replacing URL-conflicting characters with safe alternatives.
+	// utility method for replacing URL-conflicting characters with safe alternatives. Names and
+	// descriptions are escaped where they are added, so their %XX codes are left as they are.
 	public string FormatURL(string url)
 	{
-		// % must be replaced first, or the %20 made by the next line would become %2520.
-		url = url.Replace("%", "%25"); // % char requires more replacing than other invalid chars
 		url = url.Replace(" ", "%20");
 		return url;
 	}
@@ -803,9 +802,9 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "&sheet=" + worksheets[databaseName]
 						+ "&pass=" + password
 						+ "&id=" + skill.skillType.ToString()
-						+ "&name=" + skill.displayName
+						+ "&name=" + Uri.EscapeDataString(skill.displayName)
 						+ "&purchasable=" + skill.isPurchasable.ToString()
-						+ "&description=" + skill.description
+						+ "&description=" + Uri.EscapeDataString(skill.description)
 						+ "&killsrequired=" + skill.progressionData.killsNeeded.ToString()
 						+ "&ranks=" + ConvertFormattableStringToUrlString( ConvertArrayToFormattableList(skill.perkRanks).ToString(), urlKeys, skill.perkRanks.Length, urlKeys.Length, 5)
 						+ "&action=" + action;
@@ -829,11 +828,11 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "&pass=" + password
 						+ "&id=" + item.itemName
 						+ "&itemtype=" + item.itemType.ToString()
-						+ "&name=" + item.displayName
+						+ "&name=" + Uri.EscapeDataString(item.displayName)
 						+ "&unique=" + item.unique.ToString()
 						+ "&purchasable=" + item.isPurchasable.ToString()
 						+ "&price=" + item.goldCost.ToString()
-						+ "&description=" + item.description
+						+ "&description=" + Uri.EscapeDataString(item.description)
 						+ "&killsrequired=" + item.progressionData.killsNeeded.ToString()
 						+ "&action=" + action;
 				
@@ -852,11 +851,11 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "&pass=" + password
 						+ "&id=" + item.itemName
 						+ "&itemtype=" + item.itemType.ToString()
-						+ "&name=" + item.displayName
+						+ "&name=" + Uri.EscapeDataString(item.displayName)
 						+ "&unique=" + item.unique.ToString()
 						+ "&purchasable=" + item.isPurchasable.ToString()
 						+ "&price=" + item.goldCost.ToString()
-						+ "&description=" + item.description
+						+ "&description=" + Uri.EscapeDataString(item.description)
 						+ "&killsrequired=" + item.progressionData.killsNeeded.ToString()
 						+ "&action=" + action;
 				
@@ -876,8 +875,8 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "?ssid=" + spreadsheetId
 						+ "&sheet=" + worksheets[databaseName]
 						+ "&pass=" + password
-						+ "&tipname=" + tip.tipName
-						+ "&tipcontent=" + tip.tipContent
+						+ "&tipname=" + Uri.EscapeDataString(tip.tipName)
+						+ "&tipcontent=" + Uri.EscapeDataString(tip.tipContent)
 						+ "&action=" + action;
 				
 				connectionString = FormatURL(connectionString);
@@ -898,10 +897,10 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "?ssid=" + spreadsheetId
 						+ "&sheet=" + worksheets[databaseName]
 						+ "&pass=" + password
-						+ "&name=" + character.name
+						+ "&name=" + Uri.EscapeDataString(character.name)
 						+ "&walkspeed=" + character.walkSpeedPx.ToString()
 						+ "&runspeed=" + character.runSpeedPx.ToString()
-						+ "&description=" + character.description
+						+ "&description=" + Uri.EscapeDataString(character.description)
 						+ "&purchasable=" + character.isPurchasable.ToString()
 						+ "&wpns="
 						+ "&lvl1cmbs="
@@ -1036,11 +1035,11 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "&sheet=" + worksheets[databaseName]
 						+ "&pass=" + password
 						+ "&id=" + combo.killComboName
-						+ "&name=" + combo.displayName
+						+ "&name=" + Uri.EscapeDataString(combo.displayName)
 						+ "&combolevel=" + combo.comboLevel.ToString()
 						+ "&goldcost=" + combo.goldCost.ToString()
 						+ "&purchasable=" + combo.isPurchasable.ToString()
-						+ "&description=" + combo.description
+						+ "&description=" + Uri.EscapeDataString(combo.description)
 						+ "&killsneeded=" + combo.progressionData.killsNeeded.ToString()
 						+ "&action=" + action;
 				
@@ -1062,7 +1061,7 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "&sheet=" + worksheets[databaseName]
 						+ "&pass=" + password
 						+ "&id=" + level.levelName
-						+ "&name=" + level.displayName
+						+ "&name=" + Uri.EscapeDataString(level.displayName)
 						+ "&lvlindex=" + level.levelIndex.ToString()
 						+ "&unlckillcnt=" + level.unlockKillCount.ToString()
 						+ "&action=" + action;
@@ -1147,7 +1146,7 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "&sheet=" + worksheets[databaseName]
 						+ "&pass=" + password
 						+ "&id=" + weapon.weaponName
-						+ "&name=" + weapon.displayName
+						+ "&name=" + Uri.EscapeDataString(weapon.displayName)
 						+ "&isdefault=" + weapon.isDefaultWeapon.ToString()
 						+ "&special=" + weapon.isSpecialWeapon.ToString()
 						+ "&player=" + weapon.isPlayerWeapon.ToString()
@@ -1158,8 +1157,8 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "&mintargets=" + weapon.minNumTargets.ToString()
 						+ "&maxtargets=" + weapon.maxNumTargets.ToString()
 						+ "&weight=" + weapon.weight.ToString()
-						+ "&description=" + weapon.description
-						+ "&hiddendescription=" + weapon.hiddenDescription
+						+ "&description=" + Uri.EscapeDataString(weapon.description)
+						+ "&hiddendescription=" + Uri.EscapeDataString(weapon.hiddenDescription)
 						+ "&killsneeded=" + weapon.progressionData.killsNeeded.ToString()
 						+ "&ranks=" + ConvertFormattableStringToUrlString2( string.Join("_", weapon.weaponRanks.Select(r => r.ToString()).ToArray()), urlKeys, weapon.weaponRanks.Length, urlKeys.Length, 6)
 						+ "&action=" + action;
@@ -1182,7 +1181,7 @@ public class UnityDataConnector : MonoBehaviour {
 						+ "&sheet=" + worksheets[databaseName]
 						+ "&pass=" + password
 						+ "&id=" + zombie.zombieName
-						+ "&name=" + zombie.displayName
+						+ "&name=" + Uri.EscapeDataString(zombie.displayName)
 						+ "&calloutspawn=" + zombie.calloutSpawn.ToString()
 						+ "&size=" + ConvertVector3ToString(zombie.zombieSize)
 						+ "&depthpriority=" + zombie.depthPriority.ToString()

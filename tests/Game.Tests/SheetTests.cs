@@ -61,6 +61,18 @@ public class SheetTests : OnlineTest {
 	}
 
 	[Fact]
+	public void TextWithTheSignsOfAQueryComesBackAsItWasSent() {
+		string text = "Aim & fire: 1+1=2 #hits, 100% sure";
+		TipDatabase.Asset.tips[0].tipContent = text;
+		connector.UpdateGdocsDatabase("TipDatabase");
+		RunWhile(() => connector.Working);
+		TipDatabase.Asset.tips[0].tipContent = "Edited";
+		connector.ResetDatabaseVersions();
+		Sync();
+		Assert.Contains(text, TipDatabase.Asset.tips.Select(t => t.tipContent));
+	}
+
+	[Fact]
 	public void AFailedDownloadAfterAnotherLeavesTheTipsAlone() {
 		Sync();
 		string[] tips = TipDatabase.Asset.tips.Select(t => t.tipContent).ToArray();
