@@ -804,7 +804,8 @@ public class ASMAnimationState
         {
             playType = this.playType;
         }
-        if (this.lockState)
+        // A looping clip starts no completion timer to clear the lock, so only other states lock.
+        if (this.lockState && this.wrapMode != WrapMode.Loop)
         {
             this._isLocked = true;
         }
