@@ -781,8 +781,7 @@ public class ASM : MonoBehaviour {
                 {
                     // This is the clip length divided by the requested time. For example, a 1 s
                     // clip over a duration of 2 s gives a speed of about 0.49. Speeds are set
-                    // after the clips have started, and they persist on the shared clips after
-                    // End.
+                    // after the clips have started, and End sets them back to 1.
                     _speedMod = maxActionLength / _fullDuration;
                     foreach (string actionEnabler in actionEnablers)
                     {
@@ -832,6 +831,13 @@ public class ASM : MonoBehaviour {
             }
 
             //Reset
+            if (this._speedMod != 1.0f)
+            {
+                foreach (ASM_Action action in this.actions)
+                {
+                    this.SetActionAnimSpeed(1.0f, action.name);
+                }
+            }
             this._timer = 0.0f;
             this._speedMod = 1.0f;
             this._lockDuration = 0;
