@@ -105,8 +105,8 @@ public class GlaiveProjectile : MonoBehaviour
             
             if(zombie != null)
             {
-                // No hit record is kept, so a zombie in the sweep is damaged every frame it
-                // overlaps.
+                // No hit record is kept: a zombie in the sweep is hit every frame it overlaps,
+                // and its immunity after a hit drops the repeats.
                 zombie.DealDamage(this.damage, this.source, this.crit, this.aim);
             }
         }

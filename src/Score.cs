@@ -79,8 +79,8 @@ public class Score
 
     /// <summary>
     /// Reads one colon-separated record: name, score, character, level, perk, three weapons, three
-    /// combos, three consumables, uber, then rank. Null or single-field text keeps every
-    /// initializer default.
+    /// combos, three consumables, uber, one field that is not read, then rank. Null or single-field
+    /// text keeps every initializer default.
     /// </summary>
     public Score(string text)
     {
